@@ -1,0 +1,8 @@
+public enum HeroInfoMenuType
+{
+    /// <summary>
+    /// INFOMATION is 0, so it is the default value.
+    /// </summary>
+    INFOMATION,
+    UPGRADE
+}

@@ -1,0 +1,11 @@
+public enum LanguageType
+{
+    Japan,
+    English,
+    TraditionalChinese,
+    Thai,
+    /// <summary>
+    /// Max is 4; adding a language above it raises Max with it.
+    /// </summary>
+    Max,
+}

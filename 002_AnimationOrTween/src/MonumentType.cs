@@ -1,0 +1,10 @@
+public enum MonumentType
+{
+    /// <summary>
+    /// Max is 3, counting None.
+    /// </summary>
+    None,
+    BattleTime,
+    HeroDown,
+    Max,
+}
