@@ -3849,11 +3849,11 @@ public class BattleManager : MonoBehaviour
                         int[] tutorialFlags = (int[])m_pGlobalValMng.GetPlayerInfo().sTutorial.Clone();
                         if (m_pTutorialMng.GetTutorialType() == Tutorial.Single1)
                         {
-                            tutorialFlags[(int)TutorialIndex.Battle] = (int)GameBattleTutorialIndex.Single1Complete;
+                            tutorialFlags[(int)TutorialIndex.FirstDesc] = (int)GameBattleTutorialIndex.Single1Complete;
                         }
                         else if (m_pTutorialMng.GetTutorialType() == Tutorial.Single2)
                         {                            
-                            tutorialFlags[(int)TutorialIndex.Battle] = (int)GameBattleTutorialIndex.Single2Complete;
+                            tutorialFlags[(int)TutorialIndex.FirstDesc] = (int)GameBattleTutorialIndex.Single2Complete;
                         }
                         FacilityAutoUpload.Instance.AddSyncTutorial(tutorialFlags, 0);
                     }
@@ -3875,11 +3875,11 @@ public class BattleManager : MonoBehaviour
                         int[] tutorialFlags = (int[])m_pGlobalValMng.GetPlayerInfo().sTutorial.Clone();
                         if (m_pTutorialMng.GetTutorialType() == Tutorial.Single1)
                         {
-                            tutorialFlags[(int)TutorialIndex.Battle] = (int)GameBattleTutorialIndex.Single1Complete;
+                            tutorialFlags[(int)TutorialIndex.FirstDesc] = (int)GameBattleTutorialIndex.Single1Complete;
                         }
                         else if (m_pTutorialMng.GetTutorialType() == Tutorial.Single2)
                         {
-                            tutorialFlags[(int)TutorialIndex.Battle] = (int)GameBattleTutorialIndex.Single2Complete;
+                            tutorialFlags[(int)TutorialIndex.FirstDesc] = (int)GameBattleTutorialIndex.Single2Complete;
                         }
                         FacilityAutoUpload.Instance.AddSyncTutorial(tutorialFlags, 0);
                     }
@@ -3897,7 +3897,7 @@ public class BattleManager : MonoBehaviour
                     if (m_pTutorialMng.GetTutorialType() == Tutorial.Multi )
                     {
                         int[] tutorialFlags = (int[])m_pGlobalValMng.GetPlayerInfo().sTutorial.Clone();
-                        tutorialFlags[(int)TutorialIndex.Battle] = (int)GameBattleTutorialIndex.MultiplayComplete;
+                        tutorialFlags[(int)TutorialIndex.FirstDesc] = (int)GameBattleTutorialIndex.MultiplayComplete;
                         FacilityAutoUpload.Instance.AddSyncTutorial(tutorialFlags, 0);
                     }
                 }
@@ -4024,7 +4024,7 @@ public class BattleManager : MonoBehaviour
         }
 
         // 勝ったら
-        if(m_pBattleInfoMenuUI.IsVictory() && m_pGlobalValMng.GetNpcTable(iIndex+1) == (int)NpcReleaseStatus.Close)
+        if(m_pBattleInfoMenuUI.IsVictory() && m_pGlobalValMng.GetNpcTable(iIndex+1) == (int)NpcReleaseStatus.None)
         {
             // 次にやるマップ
             m_pGlobalValMng.SetNpcTable(iIndex+1, NpcReleaseStatus.NewStage);

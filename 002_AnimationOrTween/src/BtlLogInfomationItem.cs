@@ -53,7 +53,7 @@ public class BtlLogInfomationItem : MonoBehaviour
 		UISprite loseSprite     = transform.FindChild( "Result/Sprite/Lose" ).GetComponent<UISprite>();
 		// For languages other than Japanese the Lose sprite is swapped, and its width is always
 		// forced to 150 with the atlas height kept.
-		if( MessageManager.Instance.GetLanguageType() != Apsara.LanguageType.JP )
+		if( MessageManager.Instance.GetLanguageType() != LanguageType.Japanese )
 		{
 			loseSprite.spriteName = "btn_0240";
 		}

@@ -107,7 +107,7 @@ public class DecoFlowerbedClass : FacilityBaseClass
 	protected override void _Process(){
 		//----------------------------------------------------------------.
 		// デコ表示演出中は無効.
-		if( m_eSceneType != GameSceneMode.MapScene ){
+		if( m_eSceneType != SceneType.Main ){
 			return;
 		}
 

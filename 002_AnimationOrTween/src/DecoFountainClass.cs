@@ -154,7 +154,7 @@ public class DecoFountainClass : FacilityBaseClass
 		}
 		//----------------------------------------------------------------.
 		// デコ表示演出中は無効.
-		if( m_eSceneType != GameSceneMode.MapScene ){
+		if( m_eSceneType != SceneType.Main ){
 			return;
 		}
 

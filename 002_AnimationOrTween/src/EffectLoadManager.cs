@@ -507,7 +507,7 @@ public class EffectLoadManager : MonoBehaviour {
 	/// <returns>The effect path.</returns>
 	/// <param name="eType">E type.</param>
 	/// <param name="sAddPath">S add path.</param>
-	private string GetEffectPath(EffectType eType,string sAddPath = "")
+	public string GetEffectPath(EffectType eType,string sAddPath = "")
 	{
 		// Types with no case return an empty string, which then goes into the set and the load
 		// calls like any other path.

@@ -8,6 +8,9 @@ using UnityEngine;
 
 public class GlobalVariable : MonoBehaviour
 {
+    /** Replay speed, indexed as the battle's speed button cycles it. */
+    public enum BattlePlaySpeed { x1, x2, x4 }
+
     /** サーバー通信を行わずにフロント側でデバッグする場合はtrue */
     private const bool m_bServerNotConnect = false;
     /** デバッグ用の各種機能を起動するフラグ */
@@ -780,7 +783,7 @@ public class GlobalVariable : MonoBehaviour
         {
             eType = (MagicType)i;
             // The loop covers MagicType values 0 to 6 and skips NONE.
-            if (eType == MagicType.NONE)
+            if (eType == MagicType.None)
             {
                 continue;
             }
@@ -3101,7 +3104,7 @@ public class GlobalVariable : MonoBehaviour
             int iLevel = pItemList[i].GetLevel();
 
             // Entries with neither a hero nor a magic type are skipped.
-            if (eChara == CharacterType.NONE && eMagic == MagicType.NONE)
+            if (eChara == CharacterType.NONE && eMagic == MagicType.None)
             {
                 continue;
             }
@@ -3566,7 +3569,7 @@ public class GlobalVariable : MonoBehaviour
     */
     public MagicInfo GetMagicData(MagicType eMagicType)
     {
-        if (eMagicType == MagicType.NONE)
+        if (eMagicType == MagicType.None)
         {
             return null;
         }

@@ -187,7 +187,7 @@ public class HeroBaseInfoMenuManager : MonoBehaviour
 		m_pCorrection.SetActive( false );
 
 		// 施設詳細情報
-		if( m_eModeType == HeroInfoMenuType.INFO )
+		if( m_eModeType == HeroInfoMenuType.INFOMATION )
 		{
 			int iHeroLevel = 0;	// 稼働中のキャラのレベル
 			int iActiveHeroNum = 0;	// 稼働中のキャラの枠

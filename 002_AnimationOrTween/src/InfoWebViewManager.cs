@@ -68,7 +68,7 @@ public class InfoWebViewManager : MonoBehaviour {
 		m_bClose		= false;
         m_bShowDialog   = false;
 
-		if( eStyle == WebViewStyle.Small ) {
+		if( eStyle == WebViewStyle.Startup ) {
 
 		}
 		else if( eStyle == WebViewStyle.Capture ) {

@@ -88,7 +88,7 @@ public class InnClass : FacilityBaseClass
 			{
 				// The effect is recreated only on the home scene, matching where _Process shows
 				// facility visuals.
-				if(m_eSceneType == SceneType.HOME)
+				if(m_eSceneType == SceneType.Main)
 				{
 					EffectBaseClass pEffectObj = m_pEffMng.CreateEffect(EffectType.FacilityBoost, GetPosition(), false);
 					m_pBoostEffectObj = pEffectObj.transform.gameObject;
@@ -224,7 +224,7 @@ public class InnClass : FacilityBaseClass
 			return;
 		}
 
-		if(m_eSceneType == SceneType.HOME)
+		if(m_eSceneType == SceneType.Main)
 		{
 			// ブースト
 			bool bUpdate = false;

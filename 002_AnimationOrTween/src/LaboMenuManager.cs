@@ -409,6 +409,11 @@ public class LaboMenuManager : MonoBehaviour
         
     }
     
+    public bool IsEnd()
+    {
+        return m_bClose ;
+    }
+
     public bool IsSelect()
     {
         return m_bSelected ;

@@ -1,6 +1,6 @@
 public enum LanguageType
 {
-    Japan,
+    Japanese,
     English,
     TraditionalChinese,
     Thai,
@@ -8,4 +8,5 @@ public enum LanguageType
     /// Max is 4; adding a language above it raises Max with it.
     /// </summary>
     Max,
+    NONE = -1,
 }

@@ -698,7 +698,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Single2 ||
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy ||
-                                        m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.FreahHero ||
+                                        m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                                     {
                                         // The Edit and ReEmploy tutorials always restart from step
@@ -771,7 +771,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         m_pInfomationUiObj.SetActive(true);
                         m_pTopMenuObj.SetActive(true);
                         m_pSubEditorMenuObj.SetActive(true);
-                        m_pButtonList[(int)TouchObject.TutorialSkip].SetActive(true);
+                        m_pButtonList[(int)TouchObject.SkipBtn].SetActive(true);
                         m_pTutorialMng.NextStep();
 
                         m_eState = MapEditorProc.MapEditorState.Standby;
@@ -1107,7 +1107,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Single2 ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy ||
-                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.FreahHero ||
+                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
                                 if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
@@ -1189,7 +1189,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Single2 ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy ||
-                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.FreahHero ||
+                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
                                 if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
@@ -1266,7 +1266,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Single2 ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy ||
-                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.FreahHero ||
+                                m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
                                 if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
@@ -1935,7 +1935,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                             }
 
                             // 移動なしでメニュー範囲に来たら上に当たる前にレイキャストしてしまうので再度確認
-                            if (m_eCameraState == CameraState.Wait &&
+                            if (m_eCameraState == MapEditorCameraState.None &&
                                 m_bStorageMenu == false)
                             {
                                 m_pTouchObject = null;
@@ -1966,7 +1966,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 }
                             }
                             // マウスから指を離した時にカメラが停止していたらメニューを閉じる
-                            else if (m_eCameraState == CameraState.Wait &&
+                            else if (m_eCameraState == MapEditorCameraState.None &&
                                 m_bStorageMenu == true)
                             {
                                 if (m_pStorageMenuMng.IsWindowTouch() == false)
@@ -2561,7 +2561,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         else if (m_pHeroMenuMng.GetHeroStatus() == HeroStatusType.LOCK &&
                             m_pHeroMenuMng.IsSelectedHeroLockedByResource() == true)
                         {
-                            HeroButton pSelectedHeroButton = m_pHeroMenuMng.GetSelectedHeroButton();
+                            HeroMenuBtn pSelectedHeroButton = m_pHeroMenuMng.GetSelectedHeroButton();
                             int nUnlockCost = pSelectedHeroButton.GetUnlockCostAmount();
 
                             // The unlock dialog names the currency. If the cost type is not one of
@@ -2664,7 +2664,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
             case MapEditorProc.MapEditorState.HeroUnlockDialog:
                 if (m_pDialogBoxMng.IsOk())
                 {
-                    HeroButton pSelectedHeroButton = m_pHeroMenuMng.GetSelectedHeroButton();
+                    HeroMenuBtn pSelectedHeroButton = m_pHeroMenuMng.GetSelectedHeroButton();
 
                     // The hero is added and the cost paid only after the dialog is confirmed. The
                     // data is synced right away, then the hero menu is rebuilt so it shows the

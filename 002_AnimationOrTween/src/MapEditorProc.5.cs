@@ -893,7 +893,7 @@ public partial class MapEditorProc : MonoBehaviour
 				//施設のない部分をタッチしたらキャンセル
 				if( !m_pInputMng.IsTouchGUI() &&
 				    m_pTouchObject == null &&
-				   m_eCameraState == CameraState.Stop &&
+				   m_eCameraState == MapEditorCameraState.None &&
 				   m_eState == MapEditorState.ObjMove){
 					return _UpdateObjCancel();
 				}
@@ -903,7 +903,7 @@ public partial class MapEditorProc : MonoBehaviour
 			//オペレーションメニュー非操作時、施設移動を行っていない時、カメラ非ドラッグ時のみ
 			if( m_pInputMng.IsTouchGUI() == false && 
 			   m_pTouchObject == null &&
-			   m_eCameraState == CameraState.Stop ){
+			   m_eCameraState == MapEditorCameraState.None ){
 				return _UpdateObjCancel();
 			}
 		}

@@ -173,7 +173,7 @@ public partial class MapEditorProc : MonoBehaviour {
 					//チュートリアル関連
 					if(m_pTutorialMng.GetNowParam() == TutorialParam.SHOP_BTN)
 					{
-						if( i != (int)TouchObject.SubEditorMenuBtn
+						if( i != (int)TouchObject.ShopBtn
 							&& i != (int)TouchObject.FctHuman
 							&& i != (int)TouchObject.FctGirl
 							&& i != (int)TouchObject.FctShieldHuman
@@ -184,7 +184,7 @@ public partial class MapEditorProc : MonoBehaviour {
 					}
 					else if(m_pTutorialMng.GetNowParam() == TutorialParam.SAKABA_ETC_PLACE)
 					{
-						if( i != (int)TouchObject.SubEditorMenuBtn
+						if( i != (int)TouchObject.ShopBtn
 							&& i != (int)TouchObject.FctHuman
 							&& i != (int)TouchObject.FctGirl
 							&& i != (int)TouchObject.FctShieldHuman
@@ -203,7 +203,7 @@ public partial class MapEditorProc : MonoBehaviour {
 					}
 					else if(m_pTutorialMng.GetNowParam() == TutorialParam.SINGLE_BTN)
 					{
-						if( i != (int)TouchObject.SingleBattleBtn )
+						if( i != (int)TouchObject.SinglePlayBtn )
 						{
 							return;
 						}
@@ -223,7 +223,7 @@ public partial class MapEditorProc : MonoBehaviour {
 					}
 					else if(m_pTutorialMng.GetNowParam() == TutorialParam.REPLAY_BTN)
 					{
-						if( i != (int)TouchObject.WolrdTel )
+						if( i != (int)TouchObject.ReplayBtn )
 						{
 							return;
 						}
@@ -231,7 +231,7 @@ public partial class MapEditorProc : MonoBehaviour {
 					
 					// The tutorial mana button is refused while a tutorial is running, so it
 					// cannot be pressed in the middle of another step.
-					if( i == (int)TouchObject.TutorialGetManaBtn )
+					if( i == (int)TouchObject.ManaCollection )
 					{
 						if(m_pTutorialMng.IsProcess()) {
 							return;

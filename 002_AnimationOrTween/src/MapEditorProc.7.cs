@@ -138,6 +138,8 @@ public partial class MapEditorProc : MonoBehaviour
         AddStamina,     //!< スタミナ追加ボタン
         SkipBtn,        //!< チュートリアルスキップボタン
 
+        FctHuman, FctGirl, FctShieldHuman, FctShieldGirl, FctArrowTower,   //!< not in m_pButtonList, so no button matches them
+
         Max
     };
 

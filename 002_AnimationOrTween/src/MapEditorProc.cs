@@ -460,69 +460,69 @@ public partial class MapEditorProc : MonoBehaviour {
     m_pStorageBadgeBtn = m_pAnchorObj.transform.FindChild("Editor/TopMenuContainer/TopMenu/StorageBtn/BadgeButton").gameObject.GetComponent<BadgeButtonClass>();
 
     //メニューボタンを取得
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_BATTLE_BTN] = m_pTopMenuObj.transform.FindChild("BattleBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_REPLAY_BTN] = m_pTopMenuObj.transform.FindChild("ReplayBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_SHOP_BTN] = m_pTopMenuObj.transform.FindChild("ShopBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_SINGLE_BTN] = m_pTopMenuObj.transform.FindChild("SinglePlayBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MULTI_BTN] = m_pTopMenuObj.transform.FindChild("MultiPlayBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_RANKING_BTN] = m_pTopMenuObj.transform.FindChild("RankingBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_FRIEND_BTN] = m_pTopMenuObj.transform.FindChild("FriendBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_STORAGE_BTN] = m_pTopMenuObj.transform.FindChild("StorageBtn").gameObject;
+    m_pButtonList[(int)TouchObject.BattleBtn] = m_pTopMenuObj.transform.FindChild("BattleBtn").gameObject;
+    m_pButtonList[(int)TouchObject.ReplayBtn] = m_pTopMenuObj.transform.FindChild("ReplayBtn").gameObject;
+    m_pButtonList[(int)TouchObject.ShopBtn] = m_pTopMenuObj.transform.FindChild("ShopBtn").gameObject;
+    m_pButtonList[(int)TouchObject.SinglePlayBtn] = m_pTopMenuObj.transform.FindChild("SinglePlayBtn").gameObject;
+    m_pButtonList[(int)TouchObject.MultiPlayBtn] = m_pTopMenuObj.transform.FindChild("MultiPlayBtn").gameObject;
+    m_pButtonList[(int)TouchObject.RankingBtn] = m_pTopMenuObj.transform.FindChild("RankingBtn").gameObject;
+    m_pButtonList[(int)TouchObject.FriendBtn] = m_pTopMenuObj.transform.FindChild("FriendBtn").gameObject;
+    m_pButtonList[(int)TouchObject.StorageMenuBtn] = m_pTopMenuObj.transform.FindChild("StorageBtn").gameObject;
 
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_NAMEPLATE_BTN] = m_pInfomationUiObj.transform.FindChild("NamePlateUI").gameObject;
+    m_pButtonList[(int)TouchObject.ProfileBtn] = m_pInfomationUiObj.transform.FindChild("NamePlateUI").gameObject;
 
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_CRYSTAL_BTN] = m_pOparationMenuObj.transform.FindChild("CrystalBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_INFO_BTN] = m_pOparationMenuObj.transform.FindChild("InfoBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_NO_BTN] = m_pOparationMenuObj.transform.FindChild("NoBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_ON_BTN] = m_pOparationMenuObj.transform.FindChild("OnBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_UPGRADE_BTN] = m_pOparationMenuObj.transform.FindChild("UpgradeBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MANAGATHERING_BTN] = m_pOparationMenuObj.transform.FindChild("ManaCollectionBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_GOLDGATHERING_BTN] = m_pOparationMenuObj.transform.FindChild("GoldCollectionBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_LABO_BTN] = m_pOparationMenuObj.transform.FindChild("LaboBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_EMPLOY_BTN] = m_pOparationMenuObj.transform.FindChild("EmployBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MAGIC_BTN] = m_pOparationMenuObj.transform.FindChild("MagicBtn").gameObject;
+    m_pButtonList[(int)TouchObject.CrystalBtn] = m_pOparationMenuObj.transform.FindChild("CrystalBtn").gameObject;
+    m_pButtonList[(int)TouchObject.InfoBtn] = m_pOparationMenuObj.transform.FindChild("InfoBtn").gameObject;
+    m_pButtonList[(int)TouchObject.NoBtn] = m_pOparationMenuObj.transform.FindChild("NoBtn").gameObject;
+    m_pButtonList[(int)TouchObject.OnBtn] = m_pOparationMenuObj.transform.FindChild("OnBtn").gameObject;
+    m_pButtonList[(int)TouchObject.UpgradeBtn] = m_pOparationMenuObj.transform.FindChild("UpgradeBtn").gameObject;
+    m_pButtonList[(int)TouchObject.ManaCollection] = m_pOparationMenuObj.transform.FindChild("ManaCollectionBtn").gameObject;
+    m_pButtonList[(int)TouchObject.GoldCollection] = m_pOparationMenuObj.transform.FindChild("GoldCollectionBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Labo] = m_pOparationMenuObj.transform.FindChild("LaboBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Employ] = m_pOparationMenuObj.transform.FindChild("EmployBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Magic] = m_pOparationMenuObj.transform.FindChild("MagicBtn").gameObject;
     // TOUCH_DEF_BG_BTN and TOUCH_DEF_NO_BTN both hold the same "NoBtn" object. Anything done to
     // one slot (activation, color) shows on the other.
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_BG_BTN] = m_pOparationMenuObj.transform.FindChild("NoBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_TURN_BTN] = m_pOparationMenuObj.transform.FindChild("TurnBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_HERO_BTN] = m_pOparationMenuObj.transform.FindChild("HeroBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_HEROINFO_BTN] = m_pOparationMenuObj.transform.FindChild("HeroUpBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_REMOVAL_BTN] = m_pOparationMenuObj.transform.FindChild("EraseBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_BOOST_BTN] = m_pOparationMenuObj.transform.FindChild("BoostBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_DOOR_BTN] = m_pOparationMenuObj.transform.FindChild("StairsBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_TRAP_BTN] = m_pOparationMenuObj.transform.FindChild("TrapBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_TRAPALL_BTN] = m_pOparationMenuObj.transform.FindChild("TrapAllBtn").gameObject;
+    m_pButtonList[(int)TouchObject.DebugErase] = m_pOparationMenuObj.transform.FindChild("NoBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Turn] = m_pOparationMenuObj.transform.FindChild("TurnBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Hero] = m_pOparationMenuObj.transform.FindChild("HeroBtn").gameObject;
+    m_pButtonList[(int)TouchObject.HeroUp] = m_pOparationMenuObj.transform.FindChild("HeroUpBtn").gameObject;
+    m_pButtonList[(int)TouchObject.Erase] = m_pOparationMenuObj.transform.FindChild("EraseBtn").gameObject;
+    m_pButtonList[(int)TouchObject.BoostBtn] = m_pOparationMenuObj.transform.FindChild("BoostBtn").gameObject;
+    m_pButtonList[(int)TouchObject.StairsBtn] = m_pOparationMenuObj.transform.FindChild("StairsBtn").gameObject;
+    m_pButtonList[(int)TouchObject.TrapBtn] = m_pOparationMenuObj.transform.FindChild("TrapBtn").gameObject;
+    m_pButtonList[(int)TouchObject.TrapAllBtn] = m_pOparationMenuObj.transform.FindChild("TrapAllBtn").gameObject;
     // This "StorageBtn" is the one under the operation menu. It is a different object from the
     // top-menu "StorageBtn" stored in TOUCH_DEF_STORAGE_BTN.
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_FCT_STORAGE_BTN] = m_pOparationMenuObj.transform.FindChild("StorageBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_REMOVE_BTN] = m_pOparationMenuObj.transform.FindChild("RemovalBtn").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_ALCHEMY_BTN] = m_pOparationMenuObj.transform.FindChild("AlchemyBtn").gameObject;
+    m_pButtonList[(int)TouchObject.StorageBtn] = m_pOparationMenuObj.transform.FindChild("StorageBtn").gameObject;
+    m_pButtonList[(int)TouchObject.RemovalBtn] = m_pOparationMenuObj.transform.FindChild("RemovalBtn").gameObject;
+    m_pButtonList[(int)TouchObject.AlchemyBtn] = m_pOparationMenuObj.transform.FindChild("AlchemyBtn").gameObject;
 
     //情報ボタン
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_CRYSTALINFO_BTN] = m_pInfomationUiObj.transform.FindChild("CrystalNumUI/Button").gameObject;
+    m_pButtonList[(int)TouchObject.AddCrystalBtn] = m_pInfomationUiObj.transform.FindChild("CrystalNumUI/Button").gameObject;
 
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_GOLDINFO_BTN] = m_pInfomationUiObj.transform.FindChild("GoldUI").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MANAINFO_BTN] = m_pInfomationUiObj.transform.FindChild("ManaNumUI").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_RESOURCEINFO_BTN] = m_pInfomationUiObj.transform.FindChild("ResourceNumUI").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_STAMINA_BTN] = m_pInfomationUiObj.transform.FindChild("StaminaUI").gameObject;
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_DLG_SKIP] = m_pInfomationUiObj.transform.FindChild("SkipBtn").gameObject;
+    m_pButtonList[(int)TouchObject.GoldDetail] = m_pInfomationUiObj.transform.FindChild("GoldUI").gameObject;
+    m_pButtonList[(int)TouchObject.ManaDetail] = m_pInfomationUiObj.transform.FindChild("ManaNumUI").gameObject;
+    m_pButtonList[(int)TouchObject.ResourceDetail] = m_pInfomationUiObj.transform.FindChild("ResourceNumUI").gameObject;
+    m_pButtonList[(int)TouchObject.AddStamina] = m_pInfomationUiObj.transform.FindChild("StaminaUI").gameObject;
+    m_pButtonList[(int)TouchObject.SkipBtn] = m_pInfomationUiObj.transform.FindChild("SkipBtn").gameObject;
 
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_PROMOTION_BTN] = m_pInfomationUiObj.transform.FindChild("PromotionBtn").gameObject;
+    m_pButtonList[(int)TouchObject.PromotionBtn] = m_pInfomationUiObj.transform.FindChild("PromotionBtn").gameObject;
 
     //メニュー全般
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_BATTLE_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_BATTLE_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_SHOP_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_SHOP_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_SINGLE_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_SINGLE_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MULTI_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_MULTI_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_STORAGE_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_STORAGE_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_RANKING_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_RANKING_NAME);
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_REPLAY_BTN].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_REPLAY_LABLE);
+    m_pButtonList[(int)TouchObject.BattleBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_BATTLE_NAME);
+    m_pButtonList[(int)TouchObject.ShopBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_SHOP_NAME);
+    m_pButtonList[(int)TouchObject.SinglePlayBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_SINGLE_NAME);
+    m_pButtonList[(int)TouchObject.MultiPlayBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_MULTI_NAME);
+    m_pButtonList[(int)TouchObject.StorageMenuBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_STORAGE_NAME);
+    m_pButtonList[(int)TouchObject.RankingBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_RANKING_NAME);
+    m_pButtonList[(int)TouchObject.ReplayBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.IFO_REPLAY_LABLE);
 
 
-    m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_DLG_SKIP].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.DLG_BTN_SKIP);
+    m_pButtonList[(int)TouchObject.SkipBtn].transform.FindChild("Label").GetComponent<UILabel>().text = m_pMsg.GetText(Msg.DLG_BTN_SKIP);
 
     //イベント用リボン
-    m_pEventRibon = m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_SINGLE_BTN].transform.FindChild("Ribon").gameObject;
+    m_pEventRibon = m_pButtonList[(int)TouchObject.SinglePlayBtn].transform.FindChild("Ribon").gameObject;
     m_pEventRibon.SetActive(false);
 
     //スタミナ時間
@@ -535,7 +535,7 @@ public partial class MapEditorProc : MonoBehaviour {
 
 
     //マルチプレイ表示ウィンドウ
-    m_pMultiGoldWindow = m_pButtonList[(int)UiMenuButtonType.TOUCH_DEF_MULTI_BTN];
+    m_pMultiGoldWindow = m_pButtonList[(int)TouchObject.MultiPlayBtn];
     m_pMultiGoldLabel = m_pMultiGoldWindow.transform.FindChild("Window/Label").GetComponent<UILabel>();
     m_pMultiGoldWindow.SetActive(false);
     m_pMultiGoldLabel.text = string.Empty;

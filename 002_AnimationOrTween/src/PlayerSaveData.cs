@@ -94,7 +94,7 @@ public class PlayerSaveData {
 		pEmployUnit			= new List<EmploymentUnitInfo>();
 		pHero				= new List<HeroInfo>();
 		pPossessHero		= new List<HeroInfo>();
-		pMagicLevel 		= new MagicLevelInfo[(int)MagicType.MAX_NUM];
+		pMagicLevel 		= new MagicLevelInfo[(int)MagicType.Max];
 		pMagic				= new List<MagicInfo>();
 		// pStorageData is set to null here and then given a list further down.
 		pFactoryData 		= null;
@@ -107,11 +107,11 @@ public class PlayerSaveData {
 		sAchieve			= new int[ACHIEVE_NUM_MAX];
 		sNpcTable			= new int[NPC_NUM_MAX];
 		// Slot 0 starts in battle state for the tutorial opponent.
-		sNpcTable[0] = (int)NpcTableState.BATTLE; // チュートリアルのプレイヤーは交戦
+		sNpcTable[0] = (int)NpcReleaseStatus.NewStage; // チュートリアルのプレイヤーは交戦
 		sTutorial			= new int[TUTORIAL_NUM_MAX];
 		// Slot 0 holds the main tutorial stage. Other slots hold sub-tutorials; see
 		// SetTutorialIndex.
-		sTutorial[0] = (int)Tutorial.Single; // デフォルト値設定
+		sTutorial[0] = (int)Tutorial.Single1; // デフォルト値設定
 		iTutorialStep		= 0;
 		sSocialID			= string.Empty;;
 		sWorker				= new NumberInfo(1,1);
@@ -163,7 +163,7 @@ public class PlayerSaveData {
 		pEmployUnit =   new List<EmploymentUnitInfo>();
 		pHero =  new List<HeroInfo>();
 		pPossessHero =  new List<HeroInfo>();
-		pMagicLevel =  new MagicLevelInfo[(int)MagicType.MAX_NUM];
+		pMagicLevel =  new MagicLevelInfo[(int)MagicType.Max];
 		pMagic =  new List<MagicInfo>();
 		pFactoryData =    new List<FacilitySaveItem>();
 		pStorageData =  new List<StorageSaveItem>();

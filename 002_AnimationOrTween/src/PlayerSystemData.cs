@@ -148,13 +148,13 @@ DebugLog.Log("LOAD GUID" );
 	public LanguageType GetLanguage()
 	{
 		// NONE is resolved lazily from langID, and the result is saved back into Language. EN maps
-		// to JP as written here. Any other langID leaves the value at NONE.
+		// to Japanese as written here. Any other langID leaves the value at NONE.
 		if( Language == (int)LanguageType.NONE ){
 			if( langID == (int)LANGUAGE_CODE.EN ){
-				Language = (int)LanguageType.JP;
+				Language = (int)LanguageType.Japanese;
 			}
 			else if( langID == (int)LANGUAGE_CODE.TH ){
-				Language = (int)LanguageType.TH;
+				Language = (int)LanguageType.Thai;
 			}
 		}
 		return( (LanguageType)Language );

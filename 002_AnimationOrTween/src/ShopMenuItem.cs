@@ -14,4 +14,5 @@ public enum ShopMenuItem
 	,Defense	//!< 護り設備
 	,Close		//!< 閉じるボタン
 	,Max
+	,Stamina = 8	//!< stamina bought with crystals; SpecialMapManager logs the same buy as 8
 }

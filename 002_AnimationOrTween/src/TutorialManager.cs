@@ -129,7 +129,7 @@ public class TutorialManager : MonoBehaviour
 	 * 初期化.
 	 * チュートリアル進行中に呼ばれる
 	 */
-	public void InitMode( Tutorial eType, MaidColor eColor, int eventID = 0, int eventKind = 0, int eventFlagID = 0 )
+	public void InitMode( Tutorial eType, MaidColor eColor = MaidColor.Yellow, int eventID = 0, int eventKind = 0, int eventFlagID = 0 )
 	{
 		m_eTutorialType = eType;
 		m_bProcess = false;
@@ -873,7 +873,7 @@ public class TutorialManager : MonoBehaviour
 			
 			// Facebook :エンディングならこの時点でチュートリアル終了.
 			if( m_eTutorialType == Tutorial.Ending ){
-				if( GlobalVariable.Instance.GetSystemData().GetLanguage() != Language.JAPANESE ){
+				if( GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japanese ){
 					FacebookManager.Instance.LogEvent("CompleteTutorial");					
 				}
 				if( m_pTutriaoUiMng.GetMapEditorProc() != null ){

@@ -183,7 +183,7 @@ public class TyphoonClass : MagicBaseClass
 			bpos.y -= 1;
 			while(true)
 			{
-				if(BlockType.BlockType_NONE != m_pMapManager.GetBlockPosToBlockType(bpos.x ,bpos.y))
+				if(FacilityType.None != m_pMapManager.GetBlockPosToBlockType(bpos.x ,bpos.y))
 				{
 					break;
 				}

@@ -32,6 +32,12 @@ public class UIButtonMessage : MonoBehaviour
 	}
 }
 
+/// <summary>NGUI's touch handling: nothing is drawn, so no widget is ever under a touch.</summary>
+public class UICamera : MonoBehaviour
+{
+	public static GameObject hoveredObject;
+}
+
 public class EventDelegate
 {
 	public delegate void Callback();

@@ -17,12 +17,23 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = Vector3.one;
 		public Vector3 center;
+		public override Bounds bounds { get { return new Bounds(transform.position + center, size); } }
+	}
+
+	/// <summary>An axis-aligned box: its centre and half size.</summary>
+	public struct Bounds
+	{
+		public Vector3 center;
+		public Vector3 extents;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		public Vector3 size { get { return extents * 2f; } }
 	}
 
 	public class Collision

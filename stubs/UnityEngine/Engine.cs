@@ -18,6 +18,9 @@ namespace UnityEngine
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested;
 
+		/// <summary>The scene's root objects.</summary>
+		public static GameObject[] Roots { get { return s_pRoots.Where(r => !r.m_bDestroyed).ToArray(); } }
+
 		internal static readonly List<GameObject> s_pRoots = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_pBehaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_pRoutines = new List<Coroutine>();
@@ -362,13 +365,40 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					// As Unity does, only the serialized fields are copied: public or [SerializeField]
+					// ones holding values, strings, engine objects, or arrays and lists of them.
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || !Serialized(f.FieldType)) continue;
 					object v = f.GetValue(from);
-					Object mapped;
-					if (v is Object o && map.TryGetValue(o, out mapped)) v = mapped;
-					f.SetValue(to, v);
+					f.SetValue(to, Map(v, map));
 				}
 			}
 			if (from is Behaviour b) ((Behaviour)to).m_bEnabled = b.m_bEnabled;
+		}
+
+		static object Map(object v, Dictionary<Object, Object> map)
+		{
+			Object mapped;
+			if (v is Object o && map.TryGetValue(o, out mapped)) return mapped;
+			if (v is Array a)
+			{
+				Array c = (Array)a.Clone();
+				for (int i = 0; i < c.Length; i++) c.SetValue(Map(c.GetValue(i), map), i);
+				return c;
+			}
+			if (v is IList list && v.GetType().IsGenericType)
+			{
+				IList c = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object e in list) c.Add(Map(e, map));
+				return c;
+			}
+			return v;
+		}
+
+		static bool Serialized(Type t)
+		{
+			if (t.IsArray) return Serialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		/// <summary>The live object of the type, or a new object holding one when the scene has none.</summary>

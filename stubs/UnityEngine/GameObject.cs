@@ -59,6 +59,7 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string type) { return AddComponent(Engine.TypeByName(type)); }
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return m_pTransform;

@@ -20,6 +20,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_bUp; }
 		public static int touchCount { get { return s_bHeld || s_bUp ? 1 : 0; } }
 		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && s_eKeyDown == key; }
+		public static Touch GetTouch(int index) { return new Touch { position = s_vPosition }; }
 
 		/// <summary>A finger at the screen point (x, y), held until Release.</summary>
 		public static void Touch(float x, float y)
@@ -44,6 +45,12 @@ namespace UnityEngine
 			s_eKeyDown = KeyCode.None;
 		}
 		internal static void Reset() { s_bHeld = false; EndFrame(); }
+	}
+
+	/// <summary>A finger on the screen: the player's one touch.</summary>
+	public struct Touch
+	{
+		public Vector2 position;
 	}
 
 	public enum TouchScreenKeyboardType

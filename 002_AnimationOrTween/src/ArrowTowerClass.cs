@@ -1,0 +1,6 @@
+/// <summary>
+/// アロータワー.
+/// </summary>
+public class ArrowTowerClass : FacilityBaseClass
+{
+}

@@ -1,0 +1,5 @@
+public enum BattleLevel
+{
+	Easy,
+	Normal,
+}

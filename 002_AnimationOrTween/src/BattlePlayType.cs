@@ -1,0 +1,8 @@
+public enum BattlePlayType
+{
+	Multiplaye,
+	Singleplay,
+	MyMap,
+	Replay,
+	Recovery,
+}

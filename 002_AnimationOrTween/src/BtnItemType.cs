@@ -1,0 +1,7 @@
+public enum BtnItemType
+{
+	Gold,
+	Mana,
+	Resource,
+	Crystal,
+}

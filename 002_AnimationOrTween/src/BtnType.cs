@@ -1,0 +1,12 @@
+public enum BtnType
+{
+	OkBtn,
+	SelectBtn,
+	CrystalBtn,
+	ShopBtn,
+	PurchaseBtn,
+	PresentBtn,
+	ErrorBtn,
+	Connecting,
+	Langage,
+}

@@ -1,0 +1,11 @@
+public enum CharaAiParam
+{
+	None,
+	ENEMY_ETC,
+	HERO_ETC,
+	FACTORY_ETC,
+	TANK_POMP_ETC,
+	ATTACK_FACTORY,
+	WALL,
+	FACTORY_AND_WALL,
+}

@@ -1,0 +1,7 @@
+public enum CharaPersonalityType
+{
+	None,
+	SearchAndKill,
+	Siege,
+	Work,
+}

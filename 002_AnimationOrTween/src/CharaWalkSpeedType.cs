@@ -1,0 +1,8 @@
+public enum CharaWalkSpeedType
+{
+	VerySlow,
+	Slow,
+	Normal,
+	Fast,
+	VeryFast,
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 当たり判定管理: the models (characters, facilities) that take part in the battle's hit
+/// checks. A model is added when it enters the battle and removed one by one or all at once;
+/// Process drops each frame the models that were destroyed or have died.
+/// </summary>
+public class CollisionManager
+{
+	private static CollisionManager	instance;
+
+	private List<ModelBase>			m_pCollisionList = new List<ModelBase>();
+
+	public static CollisionManager Instance
+	{
+		get
+		{
+			if(instance == null)
+			{
+				instance = new CollisionManager();
+			}
+			return instance;
+		}
+	}
+
+	public void AddCollision(ModelBase pModel)
+	{
+		if(!m_pCollisionList.Contains(pModel))
+		{
+			m_pCollisionList.Add(pModel);
+		}
+	}
+
+	public void RemoveCollision(ModelBase pModel)
+	{
+		m_pCollisionList.Remove(pModel);
+	}
+
+	/// <summary>
+	/// Removes every collision.
+	/// </summary>
+	public void RemoveCollision()
+	{
+		m_pCollisionList.Clear();
+	}
+
+	public void Process()
+	{
+		for(int i = m_pCollisionList.Count - 1; i >= 0; i--)
+		{
+			ModelBase pModel = m_pCollisionList[i];
+			CharaBaseClass pChara = pModel as CharaBaseClass;
+			if(!pModel || (pChara != null && pChara.IsDead()))
+			{
+				m_pCollisionList.RemoveAt(i);
+			}
+		}
+	}
+}

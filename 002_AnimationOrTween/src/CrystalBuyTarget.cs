@@ -1,0 +1,10 @@
+public enum CrystalBuyTarget
+{
+	Maid,
+	FriendBox,
+	StorageBox,
+	Shield,
+	Gold,
+	Mana,
+	Resource,
+}

@@ -1,0 +1,7 @@
+public enum CrystalKind
+{
+	Buy,
+	FacilityShort,
+	EtcShort,
+	Boost,
+}

@@ -1,0 +1,8 @@
+public enum DecoEffectType
+{
+	None,
+	HitPoint,
+	AttackPoint,
+	ManaProduct,
+	GoldProduct,
+}

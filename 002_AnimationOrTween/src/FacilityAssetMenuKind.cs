@@ -1,0 +1,11 @@
+public enum FacilityAssetMenuKind
+{
+	Treasure,
+	Factory,
+	Decoration,
+	Offense,
+	Defense,
+	Shield,
+	Crystal,
+	Alchemy,
+}

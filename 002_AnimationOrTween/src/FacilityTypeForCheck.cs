@@ -1,0 +1,22 @@
+public enum FacilityTypeForCheck
+{
+	None,
+	Fortress,
+	ManaPomp,
+	ManaTank,
+	GoldPomp,
+	GoldTank,
+	CannonTower,
+	ArrowTower,
+	SniperTrent,
+	MagicShooter,
+	Mortar,
+	Wall_L,
+	Wall_R,
+	All,
+	AllCharacter,
+	PompTankAll,
+	AttackFacility,
+	Wall,
+	Full,
+}

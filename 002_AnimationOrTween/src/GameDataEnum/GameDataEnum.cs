@@ -1,0 +1,6 @@
+/// <summary>
+/// The namespace that MapEditorProc imports. It uses nothing from it.
+/// </summary>
+namespace GameDataEnum
+{
+}

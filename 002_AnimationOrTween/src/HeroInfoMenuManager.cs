@@ -1,0 +1,84 @@
+using UnityEngine;
+
+/// <summary>
+/// 英雄情報メニュー: a hero's name and level, opened from the hero base (WAIT, REST, SET) or as plain
+/// information (INFO). Close, Back and Shop set the flags the owner polls.
+/// </summary>
+public class HeroInfoMenuManager : MonoBehaviour {
+	private GameObject			m_pCloseBtn;
+	private GameObject			m_pBackBtn;
+	private GameObject			m_pShopBtn;
+	private HeroBaseClass		m_pHeroBase;
+	private CharacterType		m_eCharaType;
+	private HeroBaseMenuType	m_eMenuType;
+	private int					m_iLevel;
+	private bool				m_bClose;
+	private bool				m_bBack;
+	private bool				m_bShop;
+
+	void Awake() {
+		m_pCloseBtn	= transform.FindChild( "Window/CloseBtn" ).gameObject;
+		m_pBackBtn	= transform.FindChild( "Window/BackBtn" ).gameObject;
+		m_pShopBtn	= transform.FindChild( "Window/ShopBtn" ).gameObject;
+	}
+
+	/// <summary>A level below 0 means the hero's current level.</summary>
+	public void Initialize( HeroBaseClass pHeroBase, CharacterType eCharaType, HeroBaseMenuType eMenuType, int iLevel = -1 ) {
+		m_pHeroBase		= pHeroBase;
+		m_eCharaType	= eCharaType;
+		m_eMenuType		= eMenuType;
+		m_iLevel		= iLevel < 0 ? CharacterManager.Instance.GetUnitLevel( eCharaType ) : iLevel;
+		m_bClose		= false;
+		m_bBack			= false;
+		m_bShop			= false;
+		gameObject.SetActive( true );
+
+		transform.FindChild( "Window/Title" ).GetComponent<UILabel>().text = CharacterManager.Instance.GetCharaInfo( m_eCharaType ).GetName();
+		transform.FindChild( "Info/Level" ).GetComponent<HeroInfoMenuItem>().SetLabelValue( m_iLevel );
+	}
+
+	public HeroBaseMenuType GetMenuType() {
+		return m_eMenuType;
+	}
+
+	public bool IsClose() {
+		return m_bClose;
+	}
+
+	public bool IsBack() {
+		return m_bBack;
+	}
+
+	public bool IsShop() {
+		return m_bShop;
+	}
+
+	public void InuOnButtonClick( GameObject obj ) {
+		if( obj == m_pCloseBtn ) {
+			m_bClose = true;
+			SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
+		}
+		else if( obj == m_pBackBtn ) {
+			m_bBack = true;
+			SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
+		}
+		else if( obj == m_pShopBtn ) {
+			// The owner reads IsShop once the menu is closed.
+			m_bShop		= true;
+			m_bClose	= true;
+			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
+		}
+	}
+
+	public void OnCloseButtonClick() {
+		InuOnButtonClick( m_pCloseBtn );
+	}
+
+	public void OnBackButtonClick() {
+		InuOnButtonClick( m_pBackBtn );
+	}
+
+	public void OnShopButtonClick() {
+		InuOnButtonClick( m_pShopBtn );
+	}
+}

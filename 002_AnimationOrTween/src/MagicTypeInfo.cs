@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// One row of the magic table: a magic type, its cost and its levels.
+/// Row layout: [0] MagicType name, [1] name text ID, [2] cost, then 4 columns per level
+/// (power, A, B, C); the number of levels is the rank max.
+/// </summary>
+public class MagicTypeInfo
+{
+	private MagicType					m_eMagicType;	// 魔法タイプ
+	private string						m_strName;		// 名前のテキストID
+	private int							m_iCost;		// コスト
+	private List<MagicTypeLevelInfo>	m_pLevelList;	// レベル毎の情報
+
+	public void Initialize( string[] data )
+	{
+		m_eMagicType	= (MagicType)Enum.Parse( typeof(MagicType), data[0] );
+		m_strName		= data[1];
+		m_iCost			= int.Parse( data[2] );
+		m_pLevelList	= new List<MagicTypeLevelInfo>();
+		for( int i = 3; i + 3 < data.Length; i += 4 ){
+			m_pLevelList.Add( new MagicTypeLevelInfo( int.Parse( data[i] ), int.Parse( data[i+1] ), int.Parse( data[i+2] ), int.Parse( data[i+3] ) ) );
+		}
+	}
+
+	public MagicType GetMagicType()
+	{
+		return m_eMagicType;
+	}
+
+	public string GetMagicName()
+	{
+		return MessageManager.Instance.GetText( m_strName );
+	}
+
+	public int GetCost()
+	{
+		return m_iCost;
+	}
+
+	public int GetRankMax()
+	{
+		return m_pLevelList.Count;
+	}
+
+	public MagicTypeLevelInfo GetMagicTypeLevelInfo( int iLevel )
+	{
+		return m_pLevelList[iLevel];
+	}
+}

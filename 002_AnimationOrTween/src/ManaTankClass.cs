@@ -1,0 +1,10 @@
+/// <summary>
+/// マナタンク.
+/// </summary>
+public class ManaTankClass : TankBaseClass
+{
+	public ManaTankClass()
+	{
+		m_eAssetKind = AssetCostKind.Mana;
+	}
+}
