@@ -175,12 +175,13 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>Runs a callback as Unity does: an exception is logged and the frame goes on.</summary>
 		static object Invoke(MethodInfo m, object target, object[] args)
 		{
 			try { return m.Invoke(target, args); }
 			catch (TargetInvocationException ex)
 			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+				Debug.LogException(ex.InnerException);
 				return null;
 			}
 		}
@@ -234,7 +235,8 @@ namespace UnityEngine
 		{
 			if (co.m_bStopped || co.m_pOwner.m_bDestroyed) { End(co); return; }
 			bool more;
-			more = co.m_pRoutine.MoveNext();
+			try { more = co.m_pRoutine.MoveNext(); }
+			catch (Exception ex) { Debug.LogException(ex); more = false; }
 			if (!more)
 			{
 				End(co);
