@@ -2,6 +2,8 @@
 // as the JSON that the caller's Result… class reads, made from what the players sent before.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using LitJson;
 
 namespace GameServer
@@ -71,8 +73,8 @@ namespace GameServer
 			return pReply;
 		}
 
-		/// <summary>The save data last synced; a player who has synced none gets save data holding
-		/// only the name from regist, which the client fills with its own starting values.</summary>
+		/// <summary>The save data last synced; a player who has synced none gets a new player's save
+		/// data (NewPlayer.json, the game's own starting values) with the name from regist.</summary>
 		private JsonData Resume( JsonData pPlayer )
 		{
 			JsonData pReply = Reply( "0000", "success" );
@@ -82,8 +84,11 @@ namespace GameServer
 			}
 			else
 			{
-				pReply[ "fielddata" ] = new JsonData();
-				pReply[ "fielddata" ][ "sNameArray" ] = pPlayer.ContainsKey( "sName" ) ? pPlayer[ "sName" ] : "";
+				JsonData pNew = JsonMapper.ToObject( File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "NewPlayer.json" ) ) );
+				string strName = pPlayer.ContainsKey( "sName" ) ? (string)pPlayer[ "sName" ] : "";
+				pNew[ "sNameArray" ] = strName;
+				pNew[ "sName" ] = Encoding.UTF8.GetString( Convert.FromBase64String( strName ) );
+				pReply[ "fielddata" ] = pNew;
 			}
 			pReply[ "notice" ] = new JsonData();
 			pReply[ "notice" ].SetJsonType( JsonType.Object );

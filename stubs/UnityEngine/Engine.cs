@@ -115,9 +115,29 @@ namespace UnityEngine
 		internal static void Register(MonoBehaviour mb)
 		{
 			s_pBehaviours.Add(mb);
+			Wire(mb);
 			mb.m_bAwoken = true;
 			Call(mb, "Awake");
 			if (!mb.m_bDestroyed && mb.m_bEnabled && mb.m_pGameObject.activeInHierarchy) Call(mb, "OnEnable");
+		}
+
+		/// <summary>The prefab's wiring, which no file holds: an empty serialized field that takes an object
+		/// or an engine or UI component gets a child named after the field, holding it.</summary>
+		static void Wire(MonoBehaviour mb)
+		{
+			for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(mb) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(GameObject)) f.SetValue(mb, mb.transform.Find(f.Name).gameObject);
+					else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly == typeof(Engine).Assembly && !ft.IsAbstract)
+					{
+						f.SetValue(mb, mb.transform.Find(f.Name).gameObject.GetComponent(ft));
+					}
+				}
+			}
 		}
 
 		internal static void ActiveChanged(GameObject go, bool nowActive)

@@ -51,7 +51,10 @@ namespace UnityEngine
 			{
 				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			}
-			if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(1, 1) { name = Path.GetFileName(path) };
+			if (typeof(Texture).IsAssignableFrom(type) || path.StartsWith("design/") || path.StartsWith("texture/"))
+			{
+				return new Texture2D(1, 1) { name = Path.GetFileName(path) };
+			}
 			if (type == typeof(TextAsset) || path.StartsWith("data/")) return null;
 			if (type == typeof(Shader) || path.StartsWith("Shader/")) return new Shader { name = Path.GetFileName(path) };
 			return new GameObject(Path.GetFileName(path), true);
