@@ -35,6 +35,12 @@ namespace UnityEngine
 		/// <summary>Drops every object, routine and pending change: a fresh start.</summary>
 		public static void Reset()
 		{
+			// The objects left from before count as destroyed, so the game's cached instances are looked up anew.
+			foreach (GameObject g in s_pRoots.ToArray().SelectMany(r => r.Walk(true)).ToArray())
+			{
+				foreach (Component c in g.m_pComponents) c.m_bDestroyed = true;
+				g.m_bDestroyed = true;
+			}
 			s_pRoots.Clear(); s_pBehaviours.Clear(); s_pRoutines.Clear(); s_pDestroy.Clear(); s_pInvokes.Clear();
 			s_strNextScene = null; s_pNextSceneOp = null; LoadedScene = null; FrameCount = 0; QuitRequested = false;
 			Time.time = 0f;

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>The game as the player starts it, against the server stand-in on a free loopback port,
+/// each in a folder of its own.</summary>
+public sealed class GameRun : IDisposable
+{
+	public readonly string Folder;
+	public readonly int Port;
+	public readonly List<string> Log = new List<string>();
+	Process m_pServer;
+
+	public GameRun() : this(Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"))) { }
+
+	/// <summary>A run on the folder of an earlier one: the same device data and server data.</summary>
+	public GameRun(string folder)
+	{
+		Folder = folder;
+		Directory.CreateDirectory(folder);
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + Port);
+		Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(folder, "userdata"));
+		Engine.Reset();
+		UnityEngine.Debug.Logged += Log.Add;
+		Player.RegisterScenes();
+	}
+
+	public void Start() { Engine.LoadScene("Load"); }
+
+	public void StartServer()
+	{
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", typeof(GameServer.Program).Assembly.Location + " " + Port)
+		{
+			RedirectStandardOutput = true,
+			UseShellExecute = false,
+		};
+		psi.Environment["GAME_SERVER_DATA"] = Path.Combine(Folder, "server.json");
+		m_pServer = Process.Start(psi);
+		// The server says so when it listens.
+		m_pServer.StandardOutput.ReadLine();
+	}
+
+	public void StopServer()
+	{
+		if (m_pServer == null) return;
+		m_pServer.Kill();
+		m_pServer.WaitForExit();
+		m_pServer = null;
+	}
+
+	/// <summary>Player commands, as typed at the start.</summary>
+	public void Do(params string[] commands)
+	{
+		foreach (string c in commands) Player.Run(c);
+	}
+
+	public string Show(string path) { return Player.Show(path); }
+
+	public int Count(string text) { return Log.Count(l => l.Contains(text)); }
+
+	/// <summary>A new player, from the title's terms to the base, with the name given.</summary>
+	public void SignUp(string name)
+	{
+		Do("frames 400",
+			"send TitleManager PolicyBtn UI/Camera/Anchor/UserPolicy/PolicyPage/YesBtn",
+			"send TitleManager PolicyBtn UI/Camera/Anchor/UserPolicy/CheckPage/SelectBtn/YesBtn",
+			"frames 200",
+			"send UI/Camera/Anchor/DialogBox(Clone) OnEnglishButtonClick",
+			"frames 30");
+		EnterName(name);
+		Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 400");
+	}
+
+	public void EnterName(string name)
+	{
+		Do("send TitleManager ClickNameWindow", "type " + name, "send TitleManager SetNameBtn", "frames 30");
+	}
+
+	public void Dispose()
+	{
+		StopServer();
+		UnityEngine.Debug.Logged -= Log.Add;
+	}
+}
