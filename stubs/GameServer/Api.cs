@@ -8,7 +8,9 @@ using LitJson;
 
 namespace GameServer
 {
-	public class Api
+	/// <summary>The answers. An API not listed in Answer is a method "Api_<name>( pPlayer, pSend )" in
+	/// one of the files Api.<area>.cs.</summary>
+	public partial class Api
 	{
 		private Store m_pStore;
 
@@ -35,6 +37,11 @@ namespace GameServer
 				// The receipt can't be checked here, so it is answered as not verified; the
 				// caller takes 0160 as handled and drops it.
 				case "payment_verify_play_signature":	return pPlayer == null ? Reply( "0011", "unknown uid" ) : Reply( "0160", "receipt not verified" );
+			}
+			System.Reflection.MethodInfo pMethod = GetType().GetMethod( "Api_" + strName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic );
+			if( pMethod != null )
+			{
+				return pPlayer == null ? Reply( "0011", "unknown uid" ) : (JsonData)pMethod.Invoke( this, new object[]{ pPlayer, pSend } );
 			}
 			return Reply( "9999", "unknown api" );
 		}
