@@ -138,6 +138,13 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 		FacilityBaseClass pBase = (FacilityBaseClass)pObj.GetComponent( tClass );
 		pBase.SetFacilityType( eType );
 		pBase.SetLevel( iLevel );
+		// The model files hold no box; the one a model has: its cells, a block's under its top and
+		// a facility's above the block it stands on.
+		FacilityItem pItem = FacilityItemManager.Instance.GetItem( eType );
+		int iSize = pItem == null ? 1 : pItem.GetBlockSize();
+		BoxCollider pBox = pObj.GetComponent<BoxCollider>();
+		pBox.center = new Vector3( ( iSize - 1 ) * BLOCK_WIDTH * 0.5f, IsBlockType( eType ) ? -1.0f : 4.5f, 0.0f );
+		pBox.size = new Vector3( iSize * BLOCK_WIDTH, IsBlockType( eType ) ? 2.0f : 9.0f, 1.0f );
 		return pObj;
 	}
 

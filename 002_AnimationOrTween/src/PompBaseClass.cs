@@ -94,11 +94,12 @@ public class PompBaseClass : FacilityBaseClass
 
 	/// <summary>
 	/// Counts the whole units made since the last count; a full pomp or one being built makes
-	/// nothing, so that time is not counted later.
+	/// nothing, so that time is not counted later. One loaded but not yet set up (no room yet)
+	/// waits.
 	/// </summary>
 	protected override void _Process()
 	{
-		if( m_bAllStop || m_eSceneType == SceneType.Infomation ){
+		if( m_bAllStop || m_eSceneType == SceneType.Infomation || m_pValue.GetMaxValue() == 0 ){
 			return;
 		}
 		DateTime tNow = GlobalVariable.Instance.GetNowTime();

@@ -107,6 +107,7 @@ namespace GameServer
 		private JsonData Sync( JsonData pPlayer, JsonData pSend )
 		{
 			if( pSend.ContainsKey( "player" ) ) pPlayer[ "player" ] = pSend[ "player" ];
+			KeepFacilities( pPlayer, pSend );
 			foreach( JsonData pItem in pSend[ "sync" ] )
 			{
 				if( (string)pItem[ "type" ] == "SHIELD" ) pPlayer[ "shield" ] = pItem[ "time" ];

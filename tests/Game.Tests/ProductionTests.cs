@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class ProductionTests
+{
+	readonly ITestOutputHelper m_pOut;
+	public ProductionTests( ITestOutputHelper pOut ) { m_pOut = pOut; }
+
+	/// <summary>A player who signed up and reached the base, with the save data the server keeps
+	/// changed as given (the tutorial done), back at the base after logging in again.</summary>
+	static GameRun AtBase( Action<JsonData> edit )
+	{
+		string folder;
+		using (GameRun first = new GameRun())
+		{
+			first.StartServer();
+			first.Start();
+			first.SignUp("Aria");
+			first.Do("send TitleManager OnStartButtonClick", "frames 300");
+			folder = first.Folder;
+		}
+		string path = Path.Combine(folder, "server.json");
+		JsonData root = LitJson.JsonMapper.ToObject(File.ReadAllText(path));
+		foreach (string uid in root["players"].Keys)
+		{
+			JsonData save = LitJson.JsonMapper.ToObject((string)root["players"][uid]["player"]);
+			for (int i = 0; i < save["sTutorial"].Count; i++) save["sTutorial"][i] = i == 0 ? (int)Tutorial.Single3 : 0;
+			edit(save);
+			root["players"][uid]["player"] = save.ToJson();
+		}
+		File.WriteAllText(path, root.ToJson());
+		GameRun run = new GameRun(folder);
+		run.StartServer();
+		run.Start();
+		run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 5", "send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 20");
+		// The camera dragged to the right as far as it goes.
+		for (int i = 0; i < 3; i++) run.Do("touch 1100 320", "frames 1", "touch 100 320", "frames 1", "release", "frames 2");
+		return run;
+	}
+
+	static void AddFacility( JsonData save, FacilityType type, int x, int level, string extra )
+	{
+		JsonData item = new JsonData();
+		item["m_iX"] = x;
+		item["m_iY"] = 0;
+		item["m_sData"] = "{\"Ver\":1,\"Hp\":0,\"Lv\":" + level + ",\"Type\":" + (int)type + ",\"Date\":\"0\",\"Make\":0" + extra + "}";
+		save["pFactoryData"].Add(item);
+	}
+
+	const string OPERATION = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+	const string INFO_MENU = "UI/Camera/Anchor/FactoryInfomationMenu";
+
+	/// <summary>A tap on the facility's model, or a block's top, where the screen shows it.</summary>
+	static void Tap( GameRun run, FacilityBaseClass f )
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint( f.GetComponent<BoxCollider>().bounds.center );
+		Assert.InRange( p.x, 0f, Screen.width );
+		run.Do( "touch " + p.x + " " + p.y, "frames 1", "release", "frames 2" );
+	}
+
+	static void Operate( GameRun run, string button )
+	{
+		run.Do( "send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 3" );
+	}
+
+	/// <summary>The save data the server keeps for the player, as the next login gets it.</summary>
+	static JsonData Kept( GameRun run )
+	{
+		JsonData root = LitJson.JsonMapper.ToObject( File.ReadAllText( Path.Combine( run.Folder, "server.json" ) ) );
+		foreach (string uid in root["players"].Keys) return LitJson.JsonMapper.ToObject( (string)root["players"][uid]["player"] );
+		return null;
+	}
+
+	static string KeptFacility( GameRun run, int x, FacilityType type )
+	{
+		foreach (JsonData item in Kept( run )["pFactoryData"])
+		{
+			if ((int)item["m_iX"] == x && ((string)item["m_sData"]).Contains( "\"Type\":" + (int)type + "," )) return (string)item["m_sData"];
+		}
+		return null;
+	}
+
+	/// <summary>The game's clock as the server's login time sets it, minutes on.</summary>
+	static void MinutesPass( GameRun run, double minutes )
+	{
+		GlobalVariable.Instance.SetServerTime( GlobalVariable.Instance.GetNowTime().AddMinutes( minutes ).ToBinary().ToString() );
+		run.Do( "frames 3" );
+	}
+
+	[Fact]
+	public void AFacilityUpgradeShowsLevelCostAndTimeThenCompletesWhenItsTimeHasPassed()
+	{
+		using (GameRun run = AtBase( s => { } ))
+		{
+			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
+			Operate( run, "UpgradeBtn" );
+			string menu = run.Show( INFO_MENU );
+			Assert.Contains( "title: \"FCT_BLOCK (Level1\"", menu );
+			Assert.Contains( "Text: \"2)\"", menu );
+			Assert.Contains( "Num: \"5m 0s\"", menu );
+			Assert.Contains( "Num: \"200\"", run.Show( INFO_MENU + "/Upgrade/UpgradeBtn00" ) );
+
+			run.Do( "send " + INFO_MENU + " InuOnButtonClick " + INFO_MENU + "/Upgrade/UpgradeBtn00", "frames 3" );
+			Assert.Equal( 300, GlobalVariable.Instance.GetManaValue().GetValue() );
+			MinutesPass( run, 4 );
+			Assert.Equal( 0, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+			MinutesPass( run, 1.1 );
+			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+
+			// The auto upload sends the finished level within its ten seconds.
+			run.Do( "frames 310" );
+			Assert.Contains( "\"Lv\":1,", KeptFacility( run, 12, FacilityType.Block ) );
+		}
+	}
+
+	/// <summary>Blocks on cells 8 to 22 with, from the left, the mana tank, the facilities given
+	/// (two cells each, from cell 10 on), the fortress and the gold tank.</summary>
+	static void Layout( JsonData save, params string[] facilities )
+	{
+		save["pFactoryData"].Clear();
+		for (int x = 8; x <= 22; x += 2) AddFacility( save, FacilityType.Block, x, 0, "" );
+		AddFacility( save, FacilityType.ManaTank, 8, 0, "" );
+		for (int i = 0; i < facilities.Length; i++) AddFacility( save, (FacilityType)Enum.Parse( typeof(FacilityType), facilities[i].Split( ',' )[0] ), 10 + 2 * i, 0, facilities[i].Substring( facilities[i].IndexOf( ',' ) ) );
+		AddFacility( save, FacilityType.Fortress, 10 + 2 * facilities.Length, 0, "" );
+		AddFacility( save, FacilityType.GoldTank, 14 + 2 * facilities.Length, 0, "" );
+	}
+
+	/// <summary>A pomp's save fields: what it holds and when it last counted, minutes ago.</summary>
+	static string Pomp( FacilityType type, int value, double minutesAgo )
+	{
+		return type + ",\"iValue\":" + value + ",\"sLastUpdateDate\":\"" + DateTime.UtcNow.AddMinutes( -minutesAgo ).ToBinary() + "\",\"sBoostEndTime\":\"0\",\"bBoost\":false";
+	}
+
+	[Fact]
+	public void PompsFillWithTimeAndAreCollectedIntoTheTanks()
+	{
+		using (GameRun run = AtBase( s => Layout( s, Pomp( FacilityType.GoldPomp, 0, 10 ), Pomp( FacilityType.ManaPomp, 0, 10 ) ) ))
+		{
+			// Ten a minute at level 1, for the ten minutes since they last counted.
+			GoldPompClass gold = (GoldPompClass)MapManager.Instance.GetFacilityData( FacilityType.GoldPomp );
+			Assert.Equal( 100, gold.GetGoldValue().GetValue() );
+			Assert.Equal( 0, GlobalVariable.Instance.GetGoldValue().GetValue() );
+			Tap( run, gold );
+			Operate( run, "GoldCollectionBtn" );
+			Assert.Equal( 0, gold.GetGoldValue().GetValue() );
+			Assert.Equal( 100, GlobalVariable.Instance.GetGoldValue().GetValue() );
+			Operate( run, "OnBtn" );
+
+			MinutesPass( run, 3 );
+			ManaPompClass mana = (ManaPompClass)MapManager.Instance.GetFacilityData( FacilityType.ManaPomp );
+			Assert.Equal( 130, mana.GetManaValue().GetValue() );
+			Tap( run, mana );
+			Operate( run, "ManaCollectionBtn" );
+			Assert.Equal( 630, GlobalVariable.Instance.GetManaValue().GetValue() );
+
+			// The collection reaches the server with the pomp's emptied store.
+			run.Do( "frames 310" );
+			Assert.Equal( 100, (int)Kept( run )["sGold"]["m_iValue"] );
+			Assert.Contains( "\"iValue\":0,", KeptFacility( run, 12, FacilityType.ManaPomp ) );
+		}
+	}
+
+	[Fact]
+	public void AFullPompMakesNoMoreAndACollectionStopsAtTheTanksRoom()
+	{
+		using (GameRun run = AtBase( s => { Layout( s, Pomp( FacilityType.GoldPomp, 490, 10 ) ); s["sGold"]["m_iValue"] = 1200; } ))
+		{
+			GoldPompClass gold = (GoldPompClass)MapManager.Instance.GetFacilityData( FacilityType.GoldPomp );
+			Assert.Equal( 500, gold.GetGoldValue().GetValue() );
+			Assert.Equal( 1500, GlobalVariable.Instance.GetGoldValue().GetMaxValue() );
+			Tap( run, gold );
+			Operate( run, "GoldCollectionBtn" );
+			Assert.Equal( 1500, GlobalVariable.Instance.GetGoldValue().GetValue() );
+			Assert.Equal( 200, gold.GetGoldValue().GetValue() );
+		}
+	}
+}
