@@ -261,22 +261,18 @@ public class FacilityBaseClass : ModelBase
 	}
 
 	/// <summary>
-	/// An upgrade raises the level. The map editor then updates the facility and remakes its model.
+	/// An upgrade raises the level. The work is over before the map editor updates the facility,
+	/// which uploads it and may remake it from this one's data.
 	/// </summary>
 	void _Complete()
 	{
-		bool bUpgrade = ( m_iMakingFlag == c_iMakingUpgrade );
-		if( bUpgrade ){
+		if( m_iMakingFlag == c_iMakingUpgrade ){
 			m_iLevel++;
 		}
+		m_iMakingFlag = 0;
 		if( MapManager.Instance.GetSceneMode() == SceneMode.MapEditor ){
 			MapEditorProc pEditor = GameObject.Find( "MapEditorProcObj" ).GetComponent<MapEditorProc>();
 			pEditor.UpdateFacility( this, true, true );
-		}
-		m_iMakingFlag = 0;
-		// UpdateFacility leaves the upload of an upgrade to the facility.
-		if( bUpgrade ){
-			FacilityAutoUpload.Instance.AddSyncData( SYNC_DATA_TYPE.UPDATE, GetBlockPos(), this );
 		}
 	}
 

@@ -178,4 +178,76 @@ public class ProductionTests
 			Assert.Equal( 200, gold.GetGoldValue().GetValue() );
 		}
 	}
+
+	[Fact]
+	public void AnUpgradeFinishesAtOnceForACrystalEachFiveMinutesLeftAndTooLittleGoldStartsNone()
+	{
+		using (GameRun run = AtBase( s => { } ))
+		{
+			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
+			Operate( run, "UpgradeBtn" );
+			run.Do( "send " + INFO_MENU + " InuOnButtonClick " + INFO_MENU + "/Upgrade/UpgradeBtn00", "frames 3" );
+			MinutesPass( run, 0.5 );
+			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
+			Operate( run, "CrystalBtn" );
+			Assert.Contains( "Finish now for 1 crystals?", run.Show( "UI/Camera/Anchor/DialogBox" ) );
+			run.Do( "send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 3" );
+			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+			Assert.Equal( 349, GlobalVariable.Instance.GetFreeCrystalValue() );
+
+			// The mana tank's next level costs 600 gold; the player has none.
+			FacilityBaseClass tank = MapManager.Instance.GetFacilityData( FacilityType.ManaTank );
+			Tap( run, tank );
+			Operate( run, "UpgradeBtn" );
+			run.Do( "send " + INFO_MENU + " InuOnButtonClick " + INFO_MENU + "/Upgrade/UpgradeBtn00", "frames 3" );
+			Assert.Contains( "Buy 600 gold for 12 crystals?", run.Show( "UI/Camera/Anchor/DialogBox" ) );
+			Assert.Equal( 0, tank.GetLevel() );
+			Assert.Equal( 0, tank.GetMakingFlag() );
+			Assert.Equal( 0, GlobalVariable.Instance.GetGoldValue().GetValue() );
+		}
+	}
+
+	[Fact]
+	public void TheViewerAndFullEditModeOpenOnTheBaseAsTheServerKeepsIt()
+	{
+		using (GameRun run = AtBase( s =>
+		{
+			JsonData item = new JsonData();
+			item["m_eFacilityType"] = (int)FacilityType.Block;
+			item["m_iLevel"] = 0;
+			item["m_sEndEffectTime"] = "0";
+			item["m_bUse"] = false;
+			item["m_eMonumentType"] = 0;
+			item["m_sTime"] = "0";
+			item["m_iNum"] = 1;
+			s["pStorageData"].Add( item );
+		} ))
+		{
+			// A block finished with crystals is sent at once.
+			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
+			Operate( run, "UpgradeBtn" );
+			run.Do( "send " + INFO_MENU + " InuOnButtonClick " + INFO_MENU + "/Upgrade/UpgradeBtn00", "frames 3" );
+			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
+			Operate( run, "CrystalBtn" );
+			run.Do( "send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10" );
+
+			// The profile's fort button shows the base in the viewer, from the server's data.
+			int resumes = run.Count( "apiendpoint/status_resume" );
+			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/InfoContainer/Information/NamePlateUI", "frames 3" );
+			run.Do( "send UI/Camera/Anchor/ProfileMenu OnFortButtonClick", "frames 120" );
+			Assert.Equal( "MapViewer", Engine.LoadedScene );
+			run.Do( "frames 300" );
+			Assert.Equal( resumes + 1, run.Count( "apiendpoint/status_resume" ) );
+			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+
+			// The storage menu's full edit button does the same in the full edit scene.
+			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/StorageBtn", "frames 3" );
+			run.Do( "send UI/Camera/Anchor/StorageMenu InuOnButtonClick UI/Camera/Anchor/StorageMenu/Window/FullEditBtn", "frames 120" );
+			Assert.Equal( "MapFullEditMode", Engine.LoadedScene );
+			run.Do( "frames 300" );
+			Assert.Equal( resumes + 2, run.Count( "apiendpoint/status_resume" ) );
+			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+			Assert.Equal( 3, MapManager.Instance.GetFacilityDataCount() );
+		}
+	}
 }
