@@ -20,7 +20,7 @@ public static class Player
 		Engine.Scenes["MapEditor"] = () => new GameObject("MapEditorProcObj").AddComponent<MapEditorProc>();
 		Engine.Scenes["MapFullEditMode"] = () => new GameObject("MapEditorProcObj").AddComponent<MapEditorProc>();
 		Engine.Scenes["MapViewer"] = () => new GameObject("MapEditorProcObj").AddComponent<MapEditorProc>();
-		Engine.Scenes["Battle"] = () => new GameObject("BattleManager").AddComponent<BattleManager>();
+		Engine.Scenes["Battle"] = () => new GameObject("BattleProcObj").AddComponent<BattleManager>();
 	}
 
 	public static int Main(string[] args)

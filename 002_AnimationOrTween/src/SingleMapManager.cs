@@ -834,7 +834,7 @@ public class SingleMapManager : MonoBehaviour
 			break;
 		case State.SpDownloadImage:
 			//ダウンロード終了してたら次へ
-			if( this.m_pSpMapManager.IsBannerLoad() == false ){
+			if( this.m_pSpMapManager.IsBannerLoad() == true ){
 				{
 					this.m_pGlobalMng.LoadingObjDispOff();
 					this.m_pSpMapObject.SetActive( true );
