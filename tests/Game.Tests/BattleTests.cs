@@ -80,4 +80,50 @@ public class BattleTests
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 		}
 	}
+
+	[Fact]
+	public void TouchesOnTheFloorPlaceTheHiredUnitsWhichWalkAndTheBattleStartsAtTheFirst()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			// Left of the map there is no floor to drop on.
+			run.Do("touch 100 242", "frames 2", "release", "frames 2");
+			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.False(Battle().IsResult());
+
+			run.Do("touch 909 242", "frames 2", "release", "frames 2",
+				"touch 800 242", "frames 2", "release", "frames 2",
+				"touch 700 242", "frames 2", "release", "frames 2",
+				"touch 600 242", "frames 2", "release", "frames 2");
+			// Three knights were hired: three are placed, the fourth touch finds none left.
+			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.Contains("Label: \"0\"", run.Show("UI/Camera/Anchor/UnitMenu"));
+			float x = CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x;
+			run.Do("frames 60");
+			Assert.NotEqual(x, CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x);
+		}
+	}
+
+	[Fact]
+	public void EscapeEndsTheBattleAsLostAndReflectsItsResult()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			run.Do("touch 909 242", "frames 2", "release", "frames 30",
+				"send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2");
+			// Cancelled, the battle goes on.
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 30");
+			Assert.True(Battle().IsBattle());
+
+			run.Do("send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 120");
+			Assert.True(Battle().IsResult());
+			Assert.Contains("\"Lose\"", run.Show(RESULT));
+			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
+			run.Do("send " + RESULT + " ExitBtn", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
 }
