@@ -1,0 +1,129 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The single map, its NPC stages and the battle, as the player reaches them from the base.
+public class BattleTests
+{
+	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string MAP = "UI/Camera/Anchor/SingleMapMenu";
+	const string RESULT = "UI/Camera/Anchor/Result";
+
+	/// <summary>A new player past the starter tutorial (the first stage open and three knights
+	/// hired, as the tutorial leaves them), at the base, opening the single map.</summary>
+	static void ToSingleMap(GameRun run)
+	{
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex(Tutorial.Start01, 0);
+		save.SetTutorialIndex((int)Tutorial.Ending);
+		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
+		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		run.Do("send TitleManager OnStartButtonClick", "frames 300",
+			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30",
+			"send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+			"send MapEditorProcObj InuOnButtonClick " + TOP + "SinglePlayBtn", "frames 60");
+	}
+
+	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
+	static void ToBattle(GameRun run)
+	{
+		ToSingleMap(run);
+		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30",
+			"send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
+	}
+
+	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
+
+	[Fact]
+	public void TheSingleMapListsTheStagesOfTheDataAndAStageShowsWhatTheServerAnswers()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToSingleMap(run);
+			string map = run.Show(MAP + "/BG_Offset/Scroll/Grid");
+			Assert.Contains("\"NPC_000\"", map);
+			Assert.Contains("\"NPC_029\"", map);
+
+			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/map_data"));
+			string info = run.Show(MAP + "/Infomation");
+			Assert.Contains("Gold: \"300\"", info);
+			Assert.Contains("Mana: \"150\"", info);
+
+			// A stage still closed is not asked for.
+			run.Do("send " + MAP + "/Infomation OnCloseButtonClick", "frames 30",
+				"send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/001", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/map_data"));
+		}
+	}
+
+	[Fact]
+	public void ABattleEndsByTimeItsResultIsReflectedToTheServerAndTheBaseIsLoadedAgain()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			Assert.Equal("Battle", Engine.LoadedScene);
+			int frames = 0;
+			while (!Battle().IsResult() && frames < 20000) { run.Do("frames 300"); frames += 300; }
+			Assert.True(Battle().IsResult());
+			run.Do("frames 60");
+			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
+			Assert.Contains("\"NPC_000\"", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Contains("\"Lose\"", run.Show(RESULT));
+
+			run.Do("send " + RESULT + " ExitBtn", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
+
+	[Fact]
+	public void TouchesOnTheFloorPlaceTheHiredUnitsWhichWalkAndTheBattleStartsAtTheFirst()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			// Left of the map there is no floor to drop on.
+			run.Do("touch 100 242", "frames 2", "release", "frames 2");
+			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.False(Battle().IsResult());
+
+			run.Do("touch 909 242", "frames 2", "release", "frames 2",
+				"touch 800 242", "frames 2", "release", "frames 2",
+				"touch 700 242", "frames 2", "release", "frames 2",
+				"touch 600 242", "frames 2", "release", "frames 2");
+			// Three knights were hired: three are placed, the fourth touch finds none left.
+			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.Contains("Label: \"0\"", run.Show("UI/Camera/Anchor/UnitMenu"));
+			float x = CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x;
+			run.Do("frames 60");
+			Assert.NotEqual(x, CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x);
+		}
+	}
+
+	[Fact]
+	public void EscapeEndsTheBattleAsLostAndReflectsItsResult()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			run.Do("touch 909 242", "frames 2", "release", "frames 30",
+				"send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2");
+			// Cancelled, the battle goes on.
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 30");
+			Assert.True(Battle().IsBattle());
+
+			run.Do("send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 120");
+			Assert.True(Battle().IsResult());
+			Assert.Contains("\"Lose\"", run.Show(RESULT));
+			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
+			run.Do("send " + RESULT + " ExitBtn", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
+}
