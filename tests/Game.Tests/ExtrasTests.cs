@@ -1,0 +1,90 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// Login reward, achievements, presents, shop, options and the outside services, as a player at the
+// base reaches them, then the rules these rest on.
+public class ExtrasTests
+{
+	const string REWARD = "UI/Camera/Anchor/LoginRewardMenu";
+	const string SUB = "UI/Camera/Anchor/Editor/SubMenu";
+	const string PRESENT = "UI/Camera/Anchor/InfomationMenu";
+	readonly ITestOutputHelper m_pOut;
+	public ExtrasTests(ITestOutputHelper o) { m_pOut = o; }
+
+	/// <summary>A new player who has done the start tutorials, at the base.</summary>
+	static GameRun AtBase(GameRun run)
+	{
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex((int)Tutorial.Ending);
+		save.sTutorial[(int)TutorialIndex.Start] = 0;
+		run.Do("send TitleManager OnStartButtonClick", "frames 300");
+		return run;
+	}
+
+	static void TakeReward(GameRun run, int day)
+	{
+		run.Do("send " + REWARD + " OnClickRewardButton " + REWARD + "/button_reward" + day, "frames 60",
+			"send " + REWARD + " OnClickCloseButton", "frames 60",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
+	}
+
+	static object State()
+	{
+		MapEditorProc p = (MapEditorProc)Object.FindObjectOfType(typeof(MapEditorProc));
+		return typeof(MapEditorProc).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
+	}
+
+	[Fact]
+	public void TheDaysLoginRewardIsTakenAsAPresentOnceACycle()
+	{
+		string folder;
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			Assert.Contains("label_day: \"Day 1\"", run.Show(REWARD + "/button_reward0"));
+			Assert.DoesNotContain("collecting (inactive)", run.Show(REWARD + "/button_reward0"));
+			Assert.Contains("collecting (inactive)", run.Show(REWARD + "/button_reward1"));
+			TakeReward(run, 0);
+			Assert.Equal(1, run.Count("apiendpoint/insert_present_data"));
+			Assert.Equal(0, GlobalVariable.Instance.GetLoginRewardInfo().lastDayIndex);
+			Assert.Matches("\"headline\"\\s*:\\s*\"Day 1\"", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Contains("SubMenu\n", run.Show(SUB) + "\n");
+			folder = run.Folder;
+		}
+		using (GameRun run = new GameRun(folder))
+		{
+			run.StartServer();
+			run.Start();
+			run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+			Assert.Contains("LoginRewardMenu (inactive)", run.Show(REWARD));
+			Assert.Equal(0, run.Count("apiendpoint/insert_present_data"));
+		}
+	}
+
+	[Fact]
+	public void APresentFromTheServersListIsReceivedIntoTheSaveDataAndLeavesTheListEmpty()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/1_Present", "frames 60");
+			Assert.Contains("Headline: \"Day 1\"", run.Show(PRESENT));
+			Assert.Contains("NoPresentLabel (inactive)", run.Show(PRESENT));
+
+			run.Do("send " + PRESENT + "/Present/ScrollPanel/Grid/item OnGetButtonClick", "frames 60");
+			Assert.Contains("Num: \"1000\"", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(1000, GlobalVariable.Instance.GetGoldValue().GetValue());
+
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 60");
+			Assert.Equal(2, run.Count("apiendpoint/present_data"));
+			Assert.Contains("NoPresentLabel: ", run.Show(PRESENT));
+			Assert.Contains("item (inactive)", run.Show(PRESENT));
+		}
+	}
+}
