@@ -87,4 +87,57 @@ public class ExtrasTests
 			Assert.Contains("item (inactive)", run.Show(PRESENT));
 		}
 	}
+
+	const string FM = "UI/Camera/Anchor/FacilityMenu";
+
+	/// <summary>The shop's treasure list, from the top menu's shop button.</summary>
+	static void OpenTreasure(GameRun run)
+	{
+		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Treasure", "frames 30");
+	}
+
+	[Fact]
+	public void TheShopListsTheCrystalPacksAndAPurchaseAnsweredUnpaidAddsNoCrystal()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			OpenTreasure(run);
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			string list = run.Show(FM + "/Button/Grid");
+			for (int i = 0; i < 5; i++) Assert.Contains("item00" + i + "\n", list);
+			Assert.DoesNotContain("item005", list);
+
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+			Assert.Equal(0, run.Count("payment_verify"));
+		}
+	}
+
+	[Fact]
+	public void AJapanesePlayerIsAskedTheAgeAndTheMonthsPaymentsAreCheckedBeforeTheCrystalList()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			GlobalVariable.Instance.GetSystemData().SetLanguage(LanguageType.Japanese);
+			OpenTreasure(run);
+
+			// Cancelling the age question checks nothing.
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
+				"send " + FM + "/MinorDialogBox(Clone) OnCanselButtonClick", "frames 30");
+			Assert.Equal(0, run.Count("apiendpoint/payment_monthly_check"));
+			Assert.DoesNotContain("item004\n", run.Show(FM + "/Button/Grid"));
+
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
+				"send " + FM + "/MinorDialogBox(Clone) OnYears19ButtonClick", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/payment_monthly_check"));
+			Assert.Contains("item004\n", run.Show(FM + "/Button/Grid"));
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+		}
+	}
 }
