@@ -1,5 +1,7 @@
 // Stand-in for the game's server (not the real one): presents, name change and the monthly payment
 // total, answered from what the player sent before.
+using System;
+using System.Text;
 using LitJson;
 
 namespace GameServer
@@ -58,10 +60,18 @@ namespace GameServer
 			return Reply( "0500", "no such present" );
 		}
 
-		/// <summary>The new name (Base64, as regist sends it) replaces the kept one.</summary>
+		/// <summary>The new name (Base64, as regist sends it) replaces the kept one, in the kept save
+		/// data too.</summary>
 		private JsonData Api_name_change( JsonData pPlayer, JsonData pSend )
 		{
 			pPlayer[ "sName" ] = pSend[ "name" ];
+			if( pPlayer.ContainsKey( "player" ) )
+			{
+				JsonData pSave = JsonMapper.ToObject( (string)pPlayer[ "player" ] );
+				pSave[ "sNameArray" ] = pSend[ "name" ];
+				pSave[ "sName" ] = Encoding.UTF8.GetString( Convert.FromBase64String( (string)pSend[ "name" ] ) );
+				pPlayer[ "player" ] = pSave.ToJson();
+			}
 			m_pStore.Save();
 			return Reply( "0000", "success" );
 		}

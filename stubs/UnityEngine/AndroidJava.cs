@@ -1,5 +1,6 @@
 // Stand-in for Unity's bridge to the Android device: java.util.Locale answers from this machine's
-// culture; any other call does nothing and gives the default value.
+// culture; the current activity and its package manager are there (no other app is installed, so
+// a launch intent is null); any other call does nothing and gives the default value.
 using System;
 using System.Globalization;
 
@@ -21,6 +22,10 @@ namespace UnityEngine
 				if (methodName == "toString") s = c.Name.Replace('-', '_');
 				if (s != null && typeof(T) == typeof(string)) return (T)(object)s;
 			}
+			if (methodName == "getPackageManager" && typeof(T) == typeof(AndroidJavaObject))
+			{
+				return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
+			}
 			return default(T);
 		}
 		public void Call(string methodName, params object[] args) { }
@@ -41,6 +46,13 @@ namespace UnityEngine
 			return default(T);
 		}
 		public void CallStatic(string methodName, params object[] args) { }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName)
+		{
+			if (m_strClass == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))
+			{
+				return (T)(object)new AndroidJavaObject("android.app.Activity");
+			}
+			return default(T);
+		}
 	}
 }

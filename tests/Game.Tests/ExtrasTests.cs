@@ -140,4 +140,70 @@ public class ExtrasTests
 			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
 		}
 	}
+
+	const string OPT = "UI/Camera/Anchor/OptionMenu";
+	const string DLG = "UI/Camera/Anchor/DialogBox(Clone)";
+
+	static void OpenOptions(GameRun run)
+	{
+		run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/3_Option", "frames 30");
+	}
+
+	[Fact]
+	public void OptionsOpenTheInfoPageAndTheLinksAndALanguageChangeRedrawsTheTexts()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			Assert.Equal("http://news.example/new_CBT.html", GameObject.Find("UI/Camera/Anchor/InfoWebViewMenu").GetComponent<UniWebView>().url);
+			OpenOptions(run);
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/2", "frames 5");
+			Assert.Equal("http://www.official-site.example/", Application.lastOpenedURL);
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/3", "frames 5");
+			Assert.Equal("https://web.lobi.co/category/199876", Application.lastOpenedURL);
+
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/1", "frames 5");
+			Assert.Contains("Label: \"English\"", run.Show(OPT + "/Menu/Language/Setting"));
+			run.Do("send " + OPT + "/Menu/Language InuOnButtonClick " + OPT + "/Menu/Language/Thai", "frames 5");
+			Assert.Contains("Title: \"ภาษา\"", run.Show(DLG));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 100");
+			Assert.Equal("Title", Engine.LoadedScene);
+			Assert.Equal(LanguageType.Thai, GlobalVariable.Instance.GetSystemData().GetLanguage());
+			run.Do("frames 300");
+			Assert.Contains("UserID: \"ไอดีผู้ใช้: 1\"", run.Show("UI/Camera/Anchor/TextContainer"));
+		}
+	}
+
+	static void EnterNewName(GameRun run, string name)
+	{
+		run.Do("send " + OPT + "/Menu/Name OnClickNameObj", "type " + name, "frames 5", "send " + OPT + "/Menu/Name OnClickOkBtnObj", "frames 5");
+	}
+
+	[Fact]
+	public void ANewNameHasTheSignUpChecksThenIsSentAndKeptAfterTheRestart()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			OpenOptions(run);
+			string refused = File.ReadAllText(Path.Combine(Application.dataPath, "Resources/data/NgWordList.txt")).Split('\n')[0].Trim();
+			foreach (string name in new[] { "Abcdefghijk", "   ", "a" + refused })
+			{
+				EnterNewName(run, name);
+				Assert.DoesNotContain("Is the name", run.Show(DLG));
+				run.Do("send " + DLG + " OnOkButtonClick", "frames 5");
+			}
+			Assert.Equal(0, run.Count("apiendpoint/name_change"));
+			Assert.Equal("Aria", GlobalVariable.Instance.GetPlayerInfo().GetPlayerName());
+
+			EnterNewName(run, "Abcdefghij");
+			Assert.Contains("Is the name \"Abcdefghij\" all right?", run.Show(DLG));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/name_change"));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 400");
+			Assert.Equal("Title", Engine.LoadedScene);
+			Assert.Equal(2, run.Count("apiendpoint/status_resume"));
+			Assert.Equal("Abcdefghij", GlobalVariable.Instance.GetPlayerInfo().GetPlayerName());
+		}
+	}
 }
