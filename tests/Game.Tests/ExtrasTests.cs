@@ -206,4 +206,38 @@ public class ExtrasTests
 			Assert.Equal("Abcdefghij", GlobalVariable.Instance.GetPlayerInfo().GetPlayerName());
 		}
 	}
+
+	[Fact]
+	public void FacebookIsNeverSignedInAndTheGameGoesOnWithoutIt()
+	{
+		string folder;
+		using (GameRun first = new GameRun())
+		{
+			first.StartServer();
+			first.Start();
+			first.SignUp("Aria");
+			Assert.Equal(1, first.Count("FacebookManager IsLoggedIn  : False"));
+			folder = first.Folder;
+		}
+		using (GameRun run = new GameRun(folder))
+		{
+			// With the server down, the error dialog's Facebook button opens the game's page.
+			run.Start();
+			run.Do("frames 1000", "send UI/Camera/Anchor/DialogBox(Clone) OnFacebookButtonClick", "frames 2");
+			Assert.Equal("https://www.facebook.com/examplegamepage", Application.lastOpenedURL);
+			run.StartServer();
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 400",
+				"send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+
+			// A login is refused (the sign-in reports a cancel): no account, play goes on.
+			FacebookManager.Instance.Login();
+			run.Do("frames 30");
+			Assert.Equal(1, run.Count("FacebookManager CB_Login Cancel"));
+			Assert.True(FacebookManager.Instance.IsFinishLogin());
+			Assert.False(FacebookManager.Instance.IsLogin());
+			Assert.Equal("", GlobalVariable.Instance.GetSystemData().accountID);
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
 }
