@@ -1,0 +1,243 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// Login reward, achievements, presents, shop, options and the outside services, as a player at the
+// base reaches them, then the rules these rest on.
+public class ExtrasTests
+{
+	const string REWARD = "UI/Camera/Anchor/LoginRewardMenu";
+	const string SUB = "UI/Camera/Anchor/Editor/SubMenu";
+	const string PRESENT = "UI/Camera/Anchor/InfomationMenu";
+	readonly ITestOutputHelper m_pOut;
+	public ExtrasTests(ITestOutputHelper o) { m_pOut = o; }
+
+	/// <summary>A new player who has done the start tutorials, at the base.</summary>
+	static GameRun AtBase(GameRun run)
+	{
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex((int)Tutorial.Ending);
+		save.sTutorial[(int)TutorialIndex.Start] = 0;
+		run.Do("send TitleManager OnStartButtonClick", "frames 300");
+		return run;
+	}
+
+	static void TakeReward(GameRun run, int day)
+	{
+		run.Do("send " + REWARD + " OnClickRewardButton " + REWARD + "/button_reward" + day, "frames 60",
+			"send " + REWARD + " OnClickCloseButton", "frames 60",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
+	}
+
+	static object State()
+	{
+		MapEditorProc p = (MapEditorProc)Object.FindObjectOfType(typeof(MapEditorProc));
+		return typeof(MapEditorProc).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
+	}
+
+	[Fact]
+	public void TheDaysLoginRewardIsTakenAsAPresentOnceACycle()
+	{
+		string folder;
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			Assert.Contains("label_day: \"Day 1\"", run.Show(REWARD + "/button_reward0"));
+			Assert.DoesNotContain("collecting (inactive)", run.Show(REWARD + "/button_reward0"));
+			Assert.Contains("collecting (inactive)", run.Show(REWARD + "/button_reward1"));
+			TakeReward(run, 0);
+			Assert.Equal(1, run.Count("apiendpoint/insert_present_data"));
+			Assert.Equal(0, GlobalVariable.Instance.GetLoginRewardInfo().lastDayIndex);
+			Assert.Matches("\"headline\"\\s*:\\s*\"Day 1\"", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Contains("SubMenu\n", run.Show(SUB) + "\n");
+			folder = run.Folder;
+		}
+		using (GameRun run = new GameRun(folder))
+		{
+			run.StartServer();
+			run.Start();
+			run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+			Assert.Contains("LoginRewardMenu (inactive)", run.Show(REWARD));
+			Assert.Equal(0, run.Count("apiendpoint/insert_present_data"));
+		}
+	}
+
+	[Fact]
+	public void APresentFromTheServersListIsReceivedIntoTheSaveDataAndLeavesTheListEmpty()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/1_Present", "frames 60");
+			Assert.Contains("Headline: \"Day 1\"", run.Show(PRESENT));
+			Assert.Contains("NoPresentLabel (inactive)", run.Show(PRESENT));
+
+			run.Do("send " + PRESENT + "/Present/ScrollPanel/Grid/item OnGetButtonClick", "frames 60");
+			Assert.Contains("Num: \"1000\"", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(1000, GlobalVariable.Instance.GetGoldValue().GetValue());
+
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 60");
+			Assert.Equal(2, run.Count("apiendpoint/present_data"));
+			Assert.Contains("NoPresentLabel: ", run.Show(PRESENT));
+			Assert.Contains("item (inactive)", run.Show(PRESENT));
+		}
+	}
+
+	const string FM = "UI/Camera/Anchor/FacilityMenu";
+
+	/// <summary>The shop's treasure list, from the top menu's shop button.</summary>
+	static void OpenTreasure(GameRun run)
+	{
+		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Treasure", "frames 30");
+	}
+
+	[Fact]
+	public void TheShopListsTheCrystalPacksAndAPurchaseAnsweredUnpaidAddsNoCrystal()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			OpenTreasure(run);
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			string list = run.Show(FM + "/Button/Grid");
+			for (int i = 0; i < 5; i++) Assert.Contains("item00" + i + "\n", list);
+			Assert.DoesNotContain("item005", list);
+
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+			Assert.Equal(0, run.Count("payment_verify"));
+		}
+	}
+
+	[Fact]
+	public void AJapanesePlayerIsAskedTheAgeAndTheMonthsPaymentsAreCheckedBeforeTheCrystalList()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			GlobalVariable.Instance.GetSystemData().SetLanguage(LanguageType.Japanese);
+			OpenTreasure(run);
+
+			// Cancelling the age question checks nothing.
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
+				"send " + FM + "/MinorDialogBox(Clone) OnCanselButtonClick", "frames 30");
+			Assert.Equal(0, run.Count("apiendpoint/payment_monthly_check"));
+			Assert.DoesNotContain("item004\n", run.Show(FM + "/Button/Grid"));
+
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
+				"send " + FM + "/MinorDialogBox(Clone) OnYears19ButtonClick", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/payment_monthly_check"));
+			Assert.Contains("item004\n", run.Show(FM + "/Button/Grid"));
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+		}
+	}
+
+	const string OPT = "UI/Camera/Anchor/OptionMenu";
+	const string DLG = "UI/Camera/Anchor/DialogBox(Clone)";
+
+	static void OpenOptions(GameRun run)
+	{
+		run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/3_Option", "frames 30");
+	}
+
+	[Fact]
+	public void OptionsOpenTheInfoPageAndTheLinksAndALanguageChangeRedrawsTheTexts()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			Assert.Equal("http://news.example/new_CBT.html", GameObject.Find("UI/Camera/Anchor/InfoWebViewMenu").GetComponent<UniWebView>().url);
+			OpenOptions(run);
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/2", "frames 5");
+			Assert.Equal("http://www.official-site.example/", Application.lastOpenedURL);
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/3", "frames 5");
+			Assert.Equal("https://web.lobi.co/category/199876", Application.lastOpenedURL);
+
+			run.Do("send " + OPT + " InuOnButtonClick " + OPT + "/Tab/1", "frames 5");
+			Assert.Contains("Label: \"English\"", run.Show(OPT + "/Menu/Language/Setting"));
+			run.Do("send " + OPT + "/Menu/Language InuOnButtonClick " + OPT + "/Menu/Language/Thai", "frames 5");
+			Assert.Contains("Title: \"ภาษา\"", run.Show(DLG));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 100");
+			Assert.Equal("Title", Engine.LoadedScene);
+			Assert.Equal(LanguageType.Thai, GlobalVariable.Instance.GetSystemData().GetLanguage());
+			run.Do("frames 300");
+			Assert.Contains("UserID: \"ไอดีผู้ใช้: 1\"", run.Show("UI/Camera/Anchor/TextContainer"));
+		}
+	}
+
+	static void EnterNewName(GameRun run, string name)
+	{
+		run.Do("send " + OPT + "/Menu/Name OnClickNameObj", "type " + name, "frames 5", "send " + OPT + "/Menu/Name OnClickOkBtnObj", "frames 5");
+	}
+
+	[Fact]
+	public void ANewNameHasTheSignUpChecksThenIsSentAndKeptAfterTheRestart()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			OpenOptions(run);
+			string refused = File.ReadAllText(Path.Combine(Application.dataPath, "Resources/data/NgWordList.txt")).Split('\n')[0].Trim();
+			foreach (string name in new[] { "Abcdefghijk", "   ", "a" + refused })
+			{
+				EnterNewName(run, name);
+				Assert.DoesNotContain("Is the name", run.Show(DLG));
+				run.Do("send " + DLG + " OnOkButtonClick", "frames 5");
+			}
+			Assert.Equal(0, run.Count("apiendpoint/name_change"));
+			Assert.Equal("Aria", GlobalVariable.Instance.GetPlayerInfo().GetPlayerName());
+
+			EnterNewName(run, "Abcdefghij");
+			Assert.Contains("Is the name \"Abcdefghij\" all right?", run.Show(DLG));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/name_change"));
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 400");
+			Assert.Equal("Title", Engine.LoadedScene);
+			Assert.Equal(2, run.Count("apiendpoint/status_resume"));
+			Assert.Equal("Abcdefghij", GlobalVariable.Instance.GetPlayerInfo().GetPlayerName());
+		}
+	}
+
+	[Fact]
+	public void FacebookIsNeverSignedInAndTheGameGoesOnWithoutIt()
+	{
+		string folder;
+		using (GameRun first = new GameRun())
+		{
+			first.StartServer();
+			first.Start();
+			first.SignUp("Aria");
+			Assert.Equal(1, first.Count("FacebookManager IsLoggedIn  : False"));
+			folder = first.Folder;
+		}
+		using (GameRun run = new GameRun(folder))
+		{
+			// With the server down, the error dialog's Facebook button opens the game's page.
+			run.Start();
+			run.Do("frames 1000", "send UI/Camera/Anchor/DialogBox(Clone) OnFacebookButtonClick", "frames 2");
+			Assert.Equal("https://www.facebook.com/examplegamepage", Application.lastOpenedURL);
+			run.StartServer();
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 400",
+				"send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+
+			// A login is refused (the sign-in reports a cancel): no account, play goes on.
+			FacebookManager.Instance.Login();
+			run.Do("frames 30");
+			Assert.Equal(1, run.Count("FacebookManager CB_Login Cancel"));
+			Assert.True(FacebookManager.Instance.IsFinishLogin());
+			Assert.False(FacebookManager.Instance.IsLogin());
+			Assert.Equal("", GlobalVariable.Instance.GetSystemData().accountID);
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
+}
