@@ -105,7 +105,7 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 		pData["y"] = pos.y;
 		pData["nx"] = pBase.GetBlockPos().x;
 		pData["ny"] = pBase.GetBlockPos().y;
-		pData["data"] = eType == SYNC_DATA_TYPE.REMOVE ? string.Empty : pBase.ToJsonString();
+		pData["data"] = pBase.ToJsonString();
 	}
 
 	public void AddRemovalObstacleData( FacilityBaseClass pBase )
@@ -124,7 +124,7 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 	public void AddStoragePop( FacilityBaseClass pBase )
 	{
 		JsonData pData = _Add( "STORAGE_POP" );
-		pData["type"] = (int)pBase.GetFacilityType();
+		pData["facility"] = (int)pBase.GetFacilityType();
 		pData["lv"] = pBase.GetLevel();
 		_AddKind( "storage" );
 	}

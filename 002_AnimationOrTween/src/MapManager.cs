@@ -138,6 +138,11 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 		FacilityBaseClass pBase = (FacilityBaseClass)pObj.GetComponent( tClass );
 		pBase.SetFacilityType( eType );
 		pBase.SetLevel( iLevel );
+		// The model's touch box over the cells it covers: a block is the ground slab under its row, a facility stands on it.
+		BoxCollider pBox = pObj.GetComponent<BoxCollider>();
+		float fHeight = IsBlockType( eType ) ? 2.0f : BLOCK_HEIGHT - 2.0f;
+		pBox.size = new Vector3( _GetBlockSize( pBase ) * BLOCK_WIDTH, fHeight, 1.0f );
+		pBox.center = new Vector3( ( _GetBlockSize( pBase ) - 1 ) * BLOCK_WIDTH * 0.5f, IsBlockType( eType ) ? -fHeight * 0.5f : fHeight * 0.5f, 0.0f );
 		return pObj;
 	}
 
@@ -727,9 +732,10 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 		return GetBlockPoint2WorldPos( pos.x, pos.y );
 	}
 
+	/// <summary>The map's middle column stands at world x 0, where the editor's camera pans around.</summary>
 	public Vector3 GetBlockPoint2WorldPos( int x, int y )
 	{
-		return new Vector3( x * BLOCK_WIDTH, y * BLOCK_HEIGHT, 0.0f );
+		return new Vector3( ( x - WORLD_BLOCK_WIDTH_NUM / 2 ) * BLOCK_WIDTH, y * BLOCK_HEIGHT, 0.0f );
 	}
 
 	public bool GetWorldPos2BlockPoint( Vector3 vPos, bool bClamp, Vector3 vOffset, out FacilityBlockPos pos )
@@ -741,7 +747,7 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 	/// <summary>The cell holding the world position; false outside the map unless bClamp.</summary>
 	public bool GetWorldPos2BlockPoint( Vector3 vPos, bool bClamp, Vector3 vOffset, out int x, out int y )
 	{
-		x = Mathf.FloorToInt( ( vPos.x + vOffset.x ) / BLOCK_WIDTH + 0.5f );
+		x = Mathf.FloorToInt( ( vPos.x + vOffset.x ) / BLOCK_WIDTH + 0.5f ) + WORLD_BLOCK_WIDTH_NUM / 2;
 		y = Mathf.FloorToInt( ( vPos.y + vOffset.y ) / BLOCK_HEIGHT );
 		bool bIn = 0 <= x && x < WORLD_BLOCK_WIDTH_NUM && 0 <= y && y < WORLD_BLOCK_HEIGHT_NUM;
 		if( bClamp ){

@@ -111,6 +111,7 @@ namespace GameServer
 			{
 				if( (string)pItem[ "type" ] == "SHIELD" ) pPlayer[ "shield" ] = pItem[ "time" ];
 			}
+			KeepFacilities( pPlayer, pSend );
 			m_pStore.Save();
 			return Reply( "0000", "success" );
 		}

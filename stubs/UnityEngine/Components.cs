@@ -110,8 +110,9 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>The first enabled collider on an active object whose box, around its position, holds
-		/// the ray's x and y: the camera looks straight along z.</summary>
+		/// <summary>The enabled collider on an active object whose box, around its position, holds the
+		/// ray's x and y, nearest the camera (lowest z): the camera looks straight along z. Of boxes at
+		/// the same depth, the last in the scene's order, drawn over the others, is hit.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.MaxValue, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
@@ -124,14 +125,14 @@ namespace UnityEngine
 				if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
 				Vector3 p = box.transform.position + box.center;
 				Vector3 s = box.size;
-				if (System.Math.Abs(ray.origin.x - p.x) <= s.x / 2f && System.Math.Abs(ray.origin.y - p.y) <= s.y / 2f)
+				if (System.Math.Abs(ray.origin.x - p.x) <= s.x / 2f && System.Math.Abs(ray.origin.y - p.y) <= s.y / 2f
+					&& (hit.collider == null || p.z <= hit.point.z))
 				{
 					hit.collider = box;
 					hit.point = new Vector3(ray.origin.x, ray.origin.y, p.z);
-					return true;
 				}
 			}
-			return false;
+			return hit.collider != null;
 		}
 	}
 }

@@ -86,6 +86,20 @@ public sealed class GameRun : IDisposable
 		Do("send TitleManager ClickNameWindow", "type " + name, "send TitleManager SetNameBtn", "frames 30");
 	}
 
+	/// <summary>From the title to the base for a player whose save data has the tutorial done (the
+	/// tutorial is a part of its own) and holds the facilities given besides; the login reward and
+	/// the first notice are closed.</summary>
+	public void EnterBase(params FacilitySaveItem[] facilities)
+	{
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex(10);
+		save.SetTutorialIndex(Tutorial.Start03, 0);
+		GlobalVariable.Instance.GetFactoryList().AddRange(facilities);
+		Do("send TitleManager OnStartButtonClick", "frames 300",
+			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
+	}
+
 	public void Dispose()
 	{
 		StopServer();

@@ -1,0 +1,146 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The base as a player uses it: the saved facilities and resources, building from the facility
+// menu, moving and storing, then the rules these rest on. The camera looks at world (0, 0), the
+// map's middle column 16; a cell is 6 wide, so at the camera's size 15 a cell's screen x is
+// 568 + (cell - 16) * 128. A facility is touched 85 px above its row, a place 146 px above it.
+public class BaseTests
+{
+	const string Proc = "MapEditorProcObj";
+	const string Oparation = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+
+	static FacilityBaseClass At(FacilityType type)
+	{
+		MapManager map = MapManager.Instance;
+		return Enumerable.Range(0, map.GetFacilityDataCount()).Select(map.GetFacilityData).FirstOrDefault(f => f.GetFacilityType() == type);
+	}
+
+	static FacilitySaveItem Saved(FacilityType type)
+	{
+		return GlobalVariable.Instance.GetFactoryList().FirstOrDefault(f => f.GetData().Contains("\"Type\":" + (int)type + ","));
+	}
+
+	static FacilitySaveItem Fountain(int x)
+	{
+		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)FacilityType.DecoFountain + ",\"Date\":\"0\",\"Make\":0}");
+	}
+
+	static GameRun NewPlayerAtTheBase(params FacilitySaveItem[] facilities)
+	{
+		GameRun run = new GameRun();
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		run.EnterBase(facilities);
+		return run;
+	}
+
+	/// <summary>The same player started again: the save data comes from the server.</summary>
+	static GameRun Restart(GameRun first)
+	{
+		first.Do("frames 330");
+		first.Dispose();
+		GameRun run = new GameRun(first.Folder);
+		run.StartServer();
+		run.Start();
+		run.Do("frames 400");
+		return run;
+	}
+
+	static void OpenFactoryMenu(GameRun run)
+	{
+		run.Do("send " + Proc + " InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 5",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Factory", "frames 5");
+	}
+
+	/// <summary>The new facility, made at the screen's middle, dragged to a place.</summary>
+	static void DragNewTo(GameRun run, int x)
+	{
+		run.Do("touch 568 320", "frames 1", "touch " + x + " 466", "frames 2", "release", "frames 2");
+	}
+
+	[Fact]
+	public void TheBaseShowsTheSavedFacilitiesAtTheirBlocksWithGoldManaAndCrystals()
+	{
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			Assert.Equal(new FacilityBlockPos(14, 0), At(FacilityType.Fortress).GetBlockPos());
+			Assert.Equal(new FacilityBlockPos(10, 0), At(FacilityType.ManaTank).GetBlockPos());
+			Assert.Equal(new FacilityBlockPos(20, 0), At(FacilityType.GoldTank).GetBlockPos());
+			Assert.Equal(6, MapManager.Instance.GetBlockNum());
+			string info = run.Show("UI/Camera/Anchor/Editor/InfoContainer/Information");
+			Assert.Contains("GoldUI\n    Label\n    Sprite\n    Slider\n      Number: \"0\"", info.Replace("\r", ""));
+			Assert.Contains("Number: \"500\"", info);
+			Assert.Contains("CrystalNumUI\n    Label: \"350\"", info.Replace("\r", ""));
+		}
+	}
+
+	[Fact]
+	public void AGoldPumpBoughtFromTheFacilityMenuTakesItsManaStandsOnAFreeBlockAndIsSaved()
+	{
+		string folder;
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			OpenFactoryMenu(run);
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item002", "frames 5");
+			DragNewTo(run, 824);
+			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
+
+			Assert.Equal(425, GlobalVariable.Instance.GetManaValue().GetValue());
+			FacilityBaseClass pump = At(FacilityType.GoldPomp);
+			Assert.Equal(new FacilityBlockPos(18, 0), pump.GetBlockPos());
+			Assert.False(pump.IsCompleteData());
+			folder = run.Folder;
+			using (GameRun again = Restart(run))
+			{
+				Assert.Equal(new FacilityBlockPos(18, 0), Saved(FacilityType.GoldPomp).GetBlockPos());
+				Assert.Equal(425, GlobalVariable.Instance.GetManaValue().GetValue());
+			}
+		}
+	}
+
+	[Fact]
+	public void AGoldTankMovedToAnotherBlockStaysThereAfterARestart()
+	{
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			run.Do("touch 1100 405", "frames 1", "release", "frames 2",
+				"touch 1100 405", "frames 1", "touch 56 466", "frames 2", "release", "frames 3");
+
+			Assert.Equal(new FacilityBlockPos(12, 0), At(FacilityType.GoldTank).GetBlockPos());
+			using (GameRun again = Restart(run))
+			{
+				Assert.Equal(new FacilityBlockPos(12, 0), Saved(FacilityType.GoldTank).GetBlockPos());
+			}
+		}
+	}
+
+	[Fact]
+	public void AFountainPutIntoStorageComesOutAgainOntoAnotherBlock()
+	{
+		using (GameRun run = NewPlayerAtTheBase(Fountain(12)))
+		{
+			run.Do("touch 141 405", "frames 1", "release", "frames 2",
+				"send " + Proc + " InuOnButtonClick " + Oparation + "StorageBtn", "frames 3");
+			Assert.Null(At(FacilityType.DecoFountain));
+			Assert.Equal(1, GlobalVariable.Instance.GetStorageItem(0).GetNum());
+
+			run.Do("send " + Proc + " InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/StorageBtn", "frames 3");
+			Assert.Contains("Num: \"1\"", run.Show("UI/Camera/Anchor/StorageMenu/List/Grid/item000"));
+			run.Do("send UI/Camera/Anchor/StorageMenu InuOnButtonClick UI/Camera/Anchor/StorageMenu/List/Grid/item000", "frames 3");
+			DragNewTo(run, 824);
+			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
+
+			Assert.Equal(new FacilityBlockPos(18, 0), At(FacilityType.DecoFountain).GetBlockPos());
+			Assert.Equal(0, GlobalVariable.Instance.GetStorageItemNum());
+			using (GameRun again = Restart(run))
+			{
+				Assert.Equal(new FacilityBlockPos(18, 0), Saved(FacilityType.DecoFountain).GetBlockPos());
+				Assert.Single(GlobalVariable.Instance.GetFactoryList(), f => f.GetData().Contains("\"Type\":" + (int)FacilityType.DecoFountain + ","));
+				Assert.Equal(0, GlobalVariable.Instance.GetStorageItemNum());
+			}
+		}
+	}
+}
