@@ -5,7 +5,8 @@ using Xunit;
 // The base as a player uses it: the saved facilities and resources, building from the facility
 // menu, moving and storing, then the rules these rest on. The camera looks at world (0, 0), the
 // map's middle column 16; a cell is 6 wide, so at the camera's size 15 a cell's screen x is
-// 568 + (cell - 16) * 128. A facility is touched 85 px above its row, a place 146 px above it.
+// 568 + (cell - 16) * 128. A facility, and the place it goes to, are touched 146 px above its row
+// (the game puts a dragged facility 40 px under the finger).
 public class BaseTests
 {
 	const string Proc = "MapEditorProcObj";
@@ -55,10 +56,11 @@ public class BaseTests
 			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Factory", "frames 5");
 	}
 
-	/// <summary>The new facility, made at the screen's middle, dragged to a place.</summary>
-	static void DragNewTo(GameRun run, int x)
+	/// <summary>A facility in edit dragged from where it is touched to a place; a new one is made at
+	/// the screen's middle.</summary>
+	static void Drag(GameRun run, int from, int to)
 	{
-		run.Do("touch 568 320", "frames 1", "touch " + x + " 466", "frames 2", "release", "frames 2");
+		run.Do("touch " + from + " 466", "frames 1", "touch " + to + " 466", "frames 2", "release", "frames 2");
 	}
 
 	[Fact]
@@ -80,19 +82,17 @@ public class BaseTests
 	[Fact]
 	public void AGoldPumpBoughtFromTheFacilityMenuTakesItsManaStandsOnAFreeBlockAndIsSaved()
 	{
-		string folder;
 		using (GameRun run = NewPlayerAtTheBase())
 		{
 			OpenFactoryMenu(run);
 			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item002", "frames 5");
-			DragNewTo(run, 824);
+			Drag(run, 600, 824);
 			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
 
 			Assert.Equal(425, GlobalVariable.Instance.GetManaValue().GetValue());
 			FacilityBaseClass pump = At(FacilityType.GoldPomp);
 			Assert.Equal(new FacilityBlockPos(18, 0), pump.GetBlockPos());
 			Assert.False(pump.IsCompleteData());
-			folder = run.Folder;
 			using (GameRun again = Restart(run))
 			{
 				Assert.Equal(new FacilityBlockPos(18, 0), Saved(FacilityType.GoldPomp).GetBlockPos());
@@ -106,8 +106,8 @@ public class BaseTests
 	{
 		using (GameRun run = NewPlayerAtTheBase())
 		{
-			run.Do("touch 1100 405", "frames 1", "release", "frames 2",
-				"touch 1100 405", "frames 1", "touch 56 466", "frames 2", "release", "frames 3");
+			run.Do("touch 1100 466", "frames 1", "release", "frames 2");
+			Drag(run, 1100, 56);
 
 			Assert.Equal(new FacilityBlockPos(12, 0), At(FacilityType.GoldTank).GetBlockPos());
 			using (GameRun again = Restart(run))
@@ -122,7 +122,7 @@ public class BaseTests
 	{
 		using (GameRun run = NewPlayerAtTheBase(Fountain(12)))
 		{
-			run.Do("touch 141 405", "frames 1", "release", "frames 2",
+			run.Do("touch 141 466", "frames 1", "release", "frames 2",
 				"send " + Proc + " InuOnButtonClick " + Oparation + "StorageBtn", "frames 3");
 			Assert.Null(At(FacilityType.DecoFountain));
 			Assert.Equal(1, GlobalVariable.Instance.GetStorageItem(0).GetNum());
@@ -130,7 +130,7 @@ public class BaseTests
 			run.Do("send " + Proc + " InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/StorageBtn", "frames 3");
 			Assert.Contains("Num: \"1\"", run.Show("UI/Camera/Anchor/StorageMenu/List/Grid/item000"));
 			run.Do("send UI/Camera/Anchor/StorageMenu InuOnButtonClick UI/Camera/Anchor/StorageMenu/List/Grid/item000", "frames 3");
-			DragNewTo(run, 824);
+			Drag(run, 600, 824);
 			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
 
 			Assert.Equal(new FacilityBlockPos(18, 0), At(FacilityType.DecoFountain).GetBlockPos());
@@ -141,6 +141,58 @@ public class BaseTests
 				Assert.Single(GlobalVariable.Instance.GetFactoryList(), f => f.GetData().Contains("\"Type\":" + (int)FacilityType.DecoFountain + ","));
 				Assert.Equal(0, GlobalVariable.Instance.GetStorageItemNum());
 			}
+		}
+	}
+
+	[Fact]
+	public void TooLittleGoldGivesTheShortageDialogAndBuildsNothingUnlessCrystalsMakeUpTheGold()
+	{
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			OpenFactoryMenu(run);
+			// The mana pump costs 75 gold; the new player has none.
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 5");
+			Assert.Contains("Buy 75 gold for 5 crystals?", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 5");
+			Assert.Null(GlobalVariable.Instance.GetDialogBoxManager());
+			Assert.Null(At(FacilityType.ManaPomp));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 5",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
+			Drag(run, 600, 824);
+			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
+			Assert.Equal(new FacilityBlockPos(18, 0), At(FacilityType.ManaPomp).GetBlockPos());
+			Assert.Equal(345, GlobalVariable.Instance.GetCrystalValue());
+			Assert.Equal(0, GlobalVariable.Instance.GetGoldValue().GetValue());
+		}
+	}
+
+	[Fact]
+	public void ANewFacilityStandsOnlyOnAFreeBlockAndACancelledOneCostsNothing()
+	{
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			OpenFactoryMenu(run);
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item002", "frames 5");
+			// Onto the fortress (cells 14 to 17), then over the gold tank (cells 20 and 21).
+			int from = 600;
+			foreach (int x in new[] { 440, 952 })
+			{
+				Drag(run, from, x);
+				from = x + 64;
+				Assert.Contains("SelectBatu(Clone)\n", run.Show("GoldPomp").Replace("\r", ""));
+				run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
+				Assert.Null(At(FacilityType.GoldPomp));
+				Assert.Equal(500, GlobalVariable.Instance.GetManaValue().GetValue());
+			}
+
+			Drag(run, from, 824);
+			Assert.Contains("SelectBatu(Clone) (inactive)", run.Show("GoldPomp"));
+			run.Do("send " + Proc + " InuOnButtonClick " + Oparation + "NoBtn", "frames 5");
+			Assert.Null(At(FacilityType.GoldPomp));
+			Assert.Equal(500, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu").Split('\n')[0]);
 		}
 	}
 }
