@@ -107,11 +107,11 @@ namespace GameServer
 		private JsonData Sync( JsonData pPlayer, JsonData pSend )
 		{
 			if( pSend.ContainsKey( "player" ) ) pPlayer[ "player" ] = pSend[ "player" ];
-			KeepFacilities( pPlayer, pSend );
 			foreach( JsonData pItem in pSend[ "sync" ] )
 			{
 				if( (string)pItem[ "type" ] == "SHIELD" ) pPlayer[ "shield" ] = pItem[ "time" ];
 			}
+			KeepFacilities( pPlayer, pSend );
 			m_pStore.Save();
 			return Reply( "0000", "success" );
 		}
