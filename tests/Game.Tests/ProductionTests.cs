@@ -37,8 +37,6 @@ public class ProductionTests
 		run.StartServer();
 		run.Start();
 		run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 5", "send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 20");
-		// The camera dragged to the right as far as it goes.
-		for (int i = 0; i < 3; i++) run.Do("touch 1100 320", "frames 1", "touch 100 320", "frames 1", "release", "frames 2");
 		return run;
 	}
 
@@ -58,6 +56,13 @@ public class ProductionTests
 	static void Tap( GameRun run, FacilityBaseClass f )
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint( f.GetComponent<BoxCollider>().bounds.center );
+		// The camera dragged until the facility is on the screen.
+		for (int i = 0; i < 6 && ( p.x < 50f || p.x > Screen.width - 50f ); i++)
+		{
+			string from = p.x < 50f ? "300" : "900", to = p.x < 50f ? "900" : "300";
+			run.Do( "touch " + from + " 320", "frames 1", "touch " + to + " 320", "frames 1", "release", "frames 2" );
+			p = Camera.main.WorldToScreenPoint( f.GetComponent<BoxCollider>().bounds.center );
+		}
 		Assert.InRange( p.x, 0f, Screen.width );
 		run.Do( "touch " + p.x + " " + p.y, "frames 1", "release", "frames 2" );
 	}
