@@ -51,7 +51,8 @@ namespace UnityEngine
 			{
 				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			}
-			if (typeof(Texture).IsAssignableFrom(type) || path.StartsWith("design/") || path.StartsWith("texture/"))
+			// Art under design/ is a texture, but its Prefabs folders hold prefabs (the effects).
+			if (typeof(Texture).IsAssignableFrom(type) || (path.StartsWith("design/") && !path.Contains("/Prefabs/")) || path.StartsWith("texture/"))
 			{
 				return new Texture2D(1, 1) { name = Path.GetFileName(path) };
 			}

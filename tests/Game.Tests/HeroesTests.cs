@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// Heroes, units, magic and recovery as a player reaches them from the base: the facility is
+// selected and its button on the operation menu opens the menu. Each test starts from a player
+// who has built a hero base, an inn, a magic labo and a labo (kept on the server as the client
+// syncs them), then the rules these rest on.
+public class HeroesTests
+{
+	const string OPERATION = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+	const string HEROES = "UI/Camera/Anchor/HeroMenu/Button/Grid/";
+
+	/// <summary>The saved form of each facility added, as its class writes it.</summary>
+	static readonly string[] FACILITIES = {
+		"8,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":8,\"Date\":\"0\",\"Make\":0}",
+		"22,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":8,\"Date\":\"0\",\"Make\":0}",
+		"12,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":14,\"Date\":\"0\",\"Make\":0,\"pUpgradeData\":{\"m_pHeroList\":[]},\"bUpgrade\":false,\"sBoostEndTime\":\"0\",\"bBoost\":false}",
+		"18,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}",
+		"8,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":13,\"Date\":\"0\",\"Make\":0,\"bTrapUse\":false}",
+		"22,0,{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":12,\"Date\":\"0\",\"Make\":0,\"iCharaType\":6,\"iMagicType\":0,\"sCharaCompleteDate\":\"0\"}",
+	};
+
+	/// <summary>A player at the base with the facilities above; the save data's fields given are
+	/// set before the login (e.g. "iFreeCrystal", 600).</summary>
+	static GameRun AtBase(params object[] fields)
+	{
+		string folder;
+		using (GameRun first = new GameRun())
+		{
+			first.StartServer();
+			first.Start();
+			first.SignUp("Aria");
+			first.Do("send TitleManager OnStartButtonClick", "frames 300");
+			folder = first.Folder;
+		}
+		string path = Path.Combine(folder, "server.json");
+		JsonData server = LitJson.JsonMapper.ToObject(File.ReadAllText(path));
+		foreach (string uid in server["players"].Keys)
+		{
+			JsonData player = server["players"][uid];
+			JsonData save = LitJson.JsonMapper.ToObject((string)player["player"]);
+			foreach (string f in FACILITIES)
+			{
+				string[] p = f.Split(',', 3);
+				JsonData item = new JsonData();
+				item["m_iX"] = int.Parse(p[0]);
+				item["m_iY"] = int.Parse(p[1]);
+				item["m_sData"] = p[2];
+				save["pFactoryData"].Add(item);
+			}
+			for (int i = 0; i < fields.Length; i += 2)
+			{
+				save[(string)fields[i]] = fields[i + 1] is int n ? new JsonData(n) : LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(fields[i + 1]));
+			}
+			player["player"] = save.ToJson();
+		}
+		File.WriteAllText(path, server.ToJson());
+
+		GameRun run = new GameRun(folder);
+		run.StartServer();
+		run.Start();
+		run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
+		Assert.Equal("MapEditor", Engine.LoadedScene);
+		return run;
+	}
+
+	static NumberInfo Amount(int value, int max) { return new NumberInfo { m_iValue = value, m_iMaxValue = max }; }
+
+	/// <summary>Selects the facility on the map and taps the operation menu's button.</summary>
+	static void Open(GameRun run, string facility, string button)
+	{
+		run.Do("send MapEditorProcObj TouchSelectObject MapManager/" + facility, "frames 5",
+			"send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 10");
+	}
+
+	/// <summary>Moves the game's clock on, as the server's time does.</summary>
+	static void Later(GameRun run, TimeSpan span)
+	{
+		GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().Add(span).ToBinary().ToString());
+		run.Do("frames 10");
+	}
+
+	[Fact]
+	public void TheHeroListShowsLevelsAndLocksAHeroIsUnlockedForCrystalsAndTheBaseUpgradeEndsWithTime()
+	{
+		using (GameRun run = AtBase("iFreeCrystal", 600, "sMana", Amount(5000, 10000)))
+		{
+			Open(run, "HeroBase", "HeroBtn");
+			string list = run.Show("UI/Camera/Anchor/HeroMenu");
+			Assert.Contains("Title: \"Summon\"", list);
+			Assert.Contains("HeroStatus: \"Waiting\"", run.Show(HEROES + "item000"));
+			Assert.Contains("Num: \"1\"", run.Show(HEROES + "item000/RankUI"));
+			Assert.Contains("label_requiredRank: \"Rank : 2\"", run.Show(HEROES + "item002"));
+			Assert.Contains("label_requiredResourceAmount: \"500\"", run.Show(HEROES + "item011"));
+
+			run.Do("send UI/Camera/Anchor/HeroMenu InuOnButtonClick " + HEROES + "item011", "frames 5");
+			Assert.Contains("500 crystals", run.Show("UI/Camera/Anchor/DialogBox"));
+			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 5");
+			Assert.Equal(100, GlobalVariable.Instance.GetCrystalValue());
+			Assert.NotNull(GlobalVariable.Instance.GetPossessHeroData(CharacterType.HERO_WEDDINGKNIGHT));
+			Assert.Contains("HeroStatus: \"Waiting\"", run.Show(HEROES + "item011"));
+
+			run.Do("send UI/Camera/Anchor/HeroMenu OnCloseButtonClick", "frames 10");
+			Open(run, "HeroBase", "UpgradeBtn");
+			Assert.Contains("Num: \"5m 0s\"", run.Show("UI/Camera/Anchor/HeroBaseInfoMenu/Upgrade/Time"));
+			run.Do("send UI/Camera/Anchor/HeroBaseInfoMenu InuOnButtonClick UI/Camera/Anchor/HeroBaseInfoMenu/Upgrade/UpgradeBtn00", "frames 10");
+			HeroBaseClass heroBase = (HeroBaseClass)MapManager.Instance.GetFacilityData(FacilityType.HeroBase);
+			Assert.Equal(1000, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.False(heroBase.IsCompleteData());
+
+			Later(run, TimeSpan.FromMinutes(4));
+			Assert.False(heroBase.IsCompleteData());
+			Later(run, TimeSpan.FromMinutes(2));
+			heroBase = (HeroBaseClass)MapManager.Instance.GetFacilityData(FacilityType.HeroBase);
+			Assert.True(heroBase.IsCompleteData());
+			Assert.Equal(1, heroBase.GetLevel());
+		}
+	}
+
+	[Fact]
+	public void AHeroShortOfCrystalsStaysLockedAndTheBaseUpgradeShortOfManaIsDisabled()
+	{
+		using (GameRun run = AtBase())
+		{
+			Open(run, "HeroBase", "HeroBtn");
+			run.Do("send UI/Camera/Anchor/HeroMenu InuOnButtonClick " + HEROES + "item011", "frames 5");
+			Assert.Contains("You need 150 more crystals.", run.Show("UI/Camera/Anchor/DialogBox"));
+			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 5");
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+			Assert.Null(GlobalVariable.Instance.GetPossessHeroData(CharacterType.HERO_WEDDINGKNIGHT));
+			// A hero under the base's rank can't be chosen at all.
+			run.Do("send UI/Camera/Anchor/HeroMenu InuOnButtonClick " + HEROES + "item002", "frames 5");
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
+
+			run.Do("send UI/Camera/Anchor/HeroMenu OnCloseButtonClick", "frames 10");
+			Open(run, "HeroBase", "UpgradeBtn");
+			string upgrade = run.Show("UI/Camera/Anchor/HeroBaseInfoMenu/Upgrade");
+			Assert.Contains("UpgradeBtn00 (inactive)", upgrade);
+			Assert.DoesNotContain("UpgradeDisable00 (inactive)", upgrade);
+			run.Do("send UI/Camera/Anchor/HeroBaseInfoMenu InuOnButtonClick UI/Camera/Anchor/HeroBaseInfoMenu/Upgrade/UpgradeDisable00", "frames 10");
+			Assert.Equal(500, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.Contains("mana for 29 crystals?", run.Show("UI/Camera/Anchor/DialogBox"));
+		}
+	}
+}
