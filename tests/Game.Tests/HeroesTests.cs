@@ -145,4 +145,50 @@ public class HeroesTests
 			Assert.Contains("mana for 29 crystals?", run.Show("UI/Camera/Anchor/DialogBox"));
 		}
 	}
+
+	const string INN = "UI/Camera/Anchor/UnitProductionMenu";
+
+	[Fact]
+	public void AUnitIsQueuedAtTheInnForItsManaAndJoinsTheArmyWhenItsTimeHasPassed()
+	{
+		using (GameRun run = AtBase())
+		{
+			Open(run, "Inn", "EmployBtn");
+			Assert.Contains("Name: \"CHR_PC_KNIGHT\"", run.Show(INN + "/Units/Grid/unit000"));
+			Assert.Contains("Cost: \"50\"", run.Show(INN + "/Units/Grid/unit000"));
+
+			run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit000", "frames 1",
+				"send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit000", "frames 5");
+			Assert.Equal(400, GlobalVariable.Instance.GetManaValue().GetValue());
+			string queue = run.Show(INN + "/List/Grid/item000");
+			Assert.Contains("Name: \"CHR_PC_KNIGHT\"", queue);
+			Assert.Contains("Num: \"2\"", queue);
+			Assert.Equal(0, GlobalVariable.Instance.GetEmployUnitData(CharacterType.PC_KNIGHT).GetCapacityNum());
+
+			// A knight takes 20 s.
+			Later(run, TimeSpan.FromSeconds(25));
+			Assert.Equal(1, GlobalVariable.Instance.GetEmployUnitData(CharacterType.PC_KNIGHT).GetCapacityNum());
+			Later(run, TimeSpan.FromSeconds(20));
+			Assert.Equal(2, GlobalVariable.Instance.GetEmployUnitData(CharacterType.PC_KNIGHT).GetCapacityNum());
+			run.Do("send " + INN + " OnCloseButtonClick", "frames 10");
+			Assert.Equal(0, ((InnClass)MapManager.Instance.GetFacilityData(FacilityType.Inn)).GetUnitData().GetProductionUnitNum());
+		}
+	}
+
+	[Fact]
+	public void AnInnOffersOnlyTheUnitsItsLevelUnlocksAndQueuesNoneShortOfMana()
+	{
+		using (GameRun run = AtBase("sMana", Amount(60, 1500)))
+		{
+			Open(run, "Inn", "EmployBtn");
+			string units = run.Show(INN + "/Units");
+			Assert.Contains("CHR_PC_ARCHER", units);
+			Assert.DoesNotContain("CHR_PC_SUCCUBUS", units);
+
+			run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit001", "frames 5");
+			Assert.Contains("Message: \"Not enough resources.\"", run.Show(INN + "/Window"));
+			Assert.Equal(60, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.DoesNotContain("item000", run.Show(INN + "/List"));
+		}
+	}
 }
