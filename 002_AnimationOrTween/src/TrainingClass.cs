@@ -108,6 +108,16 @@ public class TrainingClass : FacilityBaseClass
 	}
 
 	/// <summary>
+	/// 研究開始: the unit (or, for CharacterType.MAGIC, the magic) gains a level at tComplete.
+	/// </summary>
+	public void StartResearch( CharacterType eChara, MagicType eMagic, DateTime tComplete )
+	{
+		m_eCharaType = eChara;
+		m_eMagicType = eMagic;
+		m_tCharaCompleteDate = tComplete;
+	}
+
+	/// <summary>
 	/// 研究中止: nothing is researched any more.
 	/// </summary>
 	public void CanselResearch()

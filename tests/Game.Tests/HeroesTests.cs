@@ -191,4 +191,73 @@ public class HeroesTests
 			Assert.DoesNotContain("item000", run.Show(INN + "/List"));
 		}
 	}
+
+	const string LABO = "UI/Camera/Anchor/LaboMenu/Offense/ScrollOffset/ScrollPanel/Grid/";
+	const string RESEARCH = "UI/Camera/Anchor/LaboAdvancedMenu";
+
+	/// <summary>Opens the labo and the research of the unit at that place of its list.</summary>
+	static void OpenResearch(GameRun run, string item)
+	{
+		Open(run, "Training", "LaboBtn");
+		run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick " + LABO + item, "frames 10");
+	}
+
+	static TrainingClass Labo() { return (TrainingClass)MapManager.Instance.GetFacilityData(FacilityType.Training); }
+
+	[Fact]
+	public void LaboResearchRaisesTheKnightsLevelForItsGoldWhenItsTimeHasPassed()
+	{
+		using (GameRun run = AtBase("sGold", Amount(12000, 20000)))
+		{
+			OpenResearch(run, "item000");
+			string research = run.Show(RESEARCH);
+			Assert.Contains("Title: \"CHR_PC_KNIGHT\"", research);
+			Assert.Contains("Cost: \"10000\"", research);
+			Assert.Contains("Time: \"4h\"", research);
+
+			run.Do("send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
+			Assert.Equal(2000, GlobalVariable.Instance.GetGoldValue().GetValue());
+			Assert.Equal(CharacterType.PC_KNIGHT, Labo().GetCharacterType());
+
+			Later(run, TimeSpan.FromHours(3));
+			Assert.Equal(0, CharacterManager.Instance.GetUnitLevel(CharacterType.PC_KNIGHT));
+			Later(run, TimeSpan.FromHours(1.1));
+			Assert.Equal(1, CharacterManager.Instance.GetUnitLevel(CharacterType.PC_KNIGHT));
+			Assert.Equal(CharacterType.CHR_NONE, Labo().GetCharacterType());
+		}
+	}
+
+	[Fact]
+	public void AStoppedResearchRaisesNothing()
+	{
+		using (GameRun run = AtBase("sGold", Amount(12000, 20000)))
+		{
+			OpenResearch(run, "item000");
+			run.Do("send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
+			Open(run, "Training", "NoBtn");
+			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			Assert.Equal(CharacterType.CHR_NONE, Labo().GetCharacterType());
+
+			Later(run, TimeSpan.FromHours(5));
+			Assert.Equal(0, CharacterManager.Instance.GetUnitLevel(CharacterType.PC_KNIGHT));
+			Assert.Equal(2000, GlobalVariable.Instance.GetGoldValue().GetValue());
+		}
+	}
+
+	[Fact]
+	public void AUnitTheInnCannotMakeIsNotResearchedAndResearchShortOfGoldTakesNothing()
+	{
+		using (GameRun run = AtBase())
+		{
+			OpenResearch(run, "item002");
+			Assert.StartsWith("LaboAdvancedMenu (inactive)", run.Show(RESEARCH));
+
+			run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick " + LABO + "item000", "frames 10");
+			run.Do("send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
+			Assert.Contains("Message: \"Not enough resources.\"", run.Show(RESEARCH + "/Research"));
+			Assert.Equal(0, GlobalVariable.Instance.GetGoldValue().GetValue());
+			run.Do("send " + RESEARCH + " OnCloseButtonClick", "frames 10");
+			Assert.Equal(CharacterType.CHR_NONE, Labo().GetCharacterType());
+		}
+	}
 }
