@@ -34,6 +34,9 @@ namespace GameServer
 
 		public JsonData Config	{ get { return m_pRoot[ "gameconfig" ]; } }
 
+		/// <summary>Every player, under its uid.</summary>
+		public JsonData Players	{ get { return m_pRoot[ "players" ]; } }
+
 		/// <summary>The player of the uid, or null when none is kept.</summary>
 		public JsonData Player( string strUid )
 		{

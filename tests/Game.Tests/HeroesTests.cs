@@ -25,7 +25,11 @@ public class HeroesTests
 
 	/// <summary>A player at the base with the facilities above; the save data's fields given are
 	/// set before the login (e.g. "iFreeCrystal", 600).</summary>
-	static GameRun AtBase(params object[] fields)
+	static GameRun AtBase(params object[] fields) { return AtBase(null, fields); }
+
+	/// <summary>The same, with a second player kept on the server whose synced units hold the hero
+	/// given (type, level), when lender is set.</summary>
+	static GameRun AtBase(int[] lender, params object[] fields)
 	{
 		string folder;
 		using (GameRun first = new GameRun())
@@ -56,6 +60,22 @@ public class HeroesTests
 				save[(string)fields[i]] = fields[i + 1] is int n ? new JsonData(n) : LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(fields[i + 1]));
 			}
 			player["player"] = save.ToJson();
+		}
+		if (lender != null)
+		{
+			JsonData other = LitJson.JsonMapper.ToObject(server["players"][0].ToJson());
+			JsonData save = LitJson.JsonMapper.ToObject((string)other["player"]);
+			save["sNameArray"] = "QmVh";
+			JsonData hero = new JsonData();
+			hero["m_eCharaType"] = lender[0];
+			hero["m_iNum"] = 1;
+			hero["m_iLevel"] = lender[1];
+			hero["m_bRental"] = false;
+			save["pUnit"].Add(hero);
+			other["player"] = save.ToJson();
+			other["uid"] = "lender";
+			other["pid"] = "2";
+			server["players"]["lender"] = other;
 		}
 		File.WriteAllText(path, server.ToJson());
 
@@ -258,6 +278,47 @@ public class HeroesTests
 			Assert.Equal(0, GlobalVariable.Instance.GetGoldValue().GetValue());
 			run.Do("send " + RESEARCH + " OnCloseButtonClick", "frames 10");
 			Assert.Equal(CharacterType.CHR_NONE, Labo().GetCharacterType());
+		}
+	}
+
+	const string RECOVERY = "UI/Camera/Anchor/RecoveryMenu";
+
+	/// <summary>The recovery menu as MapEditorProc opens it from a battle log's Recovery button (the
+	/// code builds no battle log items yet, so the test opens it the same way directly).</summary>
+	static RecoveryMenuManager OpenRecovery(GameRun run)
+	{
+		GameObject menu = GameObject.Find(RECOVERY);
+		menu.SetActive(true);
+		RecoveryMenuManager manager = menu.GetComponent<RecoveryMenuManager>();
+		manager.Initialize();
+		run.Do("frames 30");
+		return manager;
+	}
+
+	[Fact]
+	public void RentalHeroesComeFromTheServerAndTheOneChosenWithASpellGoesToTheNextBattle()
+	{
+		using (GameRun run = AtBase(new[] { (int)CharacterType.HERO_BARUKYURIA, 2 }))
+		{
+			RecoveryMenuManager menu = OpenRecovery(run);
+			Assert.Equal(1, run.Count("apiendpoint/hero_rental_data"));
+			string hero = run.Show(RECOVERY + "/Hero/List/Grid/item000");
+			Assert.Contains("Name: \"Bea\"", hero);
+			Assert.Contains("Rank: \"2\"", hero);
+			Assert.Contains("Cost: \"6\"", hero);
+
+			run.Do("send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Window/Hero", "frames 5",
+				"send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Hero/List/Grid/item000", "frames 5",
+				"send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Window/Magic", "frames 5",
+				"send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Magic/List/Grid/item000", "frames 5");
+			Assert.Contains("Num: \"7\"", run.Show(RECOVERY + "/SetList/Cost"));
+
+			run.Do("send " + RECOVERY + " OnOkButtonClick", "frames 5");
+			Assert.True(menu.IsSelected());
+			RecoveryItemManager items = GlobalVariable.Instance.GetRecoveryItemManager();
+			Assert.Equal(2, items.GetRecoveryItemNum());
+			Assert.Equal(CharacterType.HERO_BARUKYURIA, items.GetRecoveryItem(0).GetHeroType());
+			Assert.Equal(1, items.GetRecoveryItem(MagicType.Explosion).GetCapacityNum());
 		}
 	}
 }

@@ -1,0 +1,52 @@
+// Stand-in for the game's server (not the real one): the heroes area's APIs.
+using LitJson;
+
+namespace GameServer
+{
+	public partial class Api
+	{
+		/// <summary>The heroes other players lend (ResultRentalHeroDownload): each other player whose
+		/// synced units hold a hero (a type of the save's hero list), with the player's name and level
+		/// and the hero's level; 0150 when there is none.</summary>
+		private JsonData Api_hero_rental_data( JsonData pPlayer, JsonData pSend )
+		{
+			JsonData pList = new JsonData();
+			pList.SetJsonType( JsonType.Array );
+			foreach( string strUid in m_pStore.Players.Keys )
+			{
+				JsonData pOther = m_pStore.Players[ strUid ];
+				if( strUid == (string)pPlayer[ "uid" ] || !pOther.ContainsKey( "player" ) ) continue;
+				JsonData pSave = JsonMapper.ToObject( (string)pOther[ "player" ] );
+				JsonData pHero = _LentHero( pSave );
+				if( pHero == null ) continue;
+				JsonData pItem = new JsonData();
+				pItem[ "pid" ] = pOther[ "pid" ];
+				pItem[ "lv" ] = pSave[ "sLevel" ][ "m_iValue" ].ToString();
+				pItem[ "name" ] = pSave[ "sNameArray" ];
+				pItem[ "borrownum" ] = "0";
+				pItem[ "unitid" ] = pHero[ "m_eCharaType" ].ToString();
+				pItem[ "unitrank" ] = pHero[ "m_iLevel" ].ToString();
+				pItem[ "friendflg" ] = "0";
+				pList.Add( pItem );
+			}
+			if( pList.Count == 0 ) return Reply( "0150", "no data" );
+			JsonData pReply = Reply( "0000", "success" );
+			pReply[ "list" ] = pList;
+			return pReply;
+		}
+
+		/// <summary>The first hero among the save's units, or null.</summary>
+		private static JsonData _LentHero( JsonData pSave )
+		{
+			foreach( JsonData pUnit in pSave[ "pUnit" ] )
+			{
+				if( (int)pUnit[ "m_iNum" ] <= 0 ) continue;
+				foreach( JsonData pHero in pSave[ "pHero" ] )
+				{
+					if( (int)pHero[ "m_eCharaType" ] == (int)pUnit[ "m_eCharaType" ] ) return pUnit;
+				}
+			}
+			return null;
+		}
+	}
+}
