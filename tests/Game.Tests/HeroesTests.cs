@@ -321,4 +321,25 @@ public class HeroesTests
 			Assert.Equal(1, items.GetRecoveryItem(MagicType.Explosion).GetCapacityNum());
 		}
 	}
+
+	[Fact]
+	public void WithNoHeroLentNoneIsOfferedALockedSpellIsNotTakenAndTheSetListKeepsToItsCost()
+	{
+		using (GameRun run = AtBase())
+		{
+			OpenRecovery(run);
+			Assert.Contains("Label: \"Not available\"", run.Show(RECOVERY + "/Hero"));
+			Assert.DoesNotContain("item000", run.Show(RECOVERY + "/Hero/List"));
+
+			// Rolling is locked at a first-level magic labo; Explosion costs 1 of the 10 the set list holds.
+			run.Do("send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Magic/List/Grid/item001", "frames 5");
+			Assert.Contains("Num: \"0\"", run.Show(RECOVERY + "/SetList/Cost"));
+			for (int i = 0; i < 11; i++)
+			{
+				run.Do("send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Magic/List/Grid/item000", "frames 3");
+			}
+			Assert.Contains("Num: \"10\"", run.Show(RECOVERY + "/SetList/Cost"));
+			Assert.Contains("Num: \"10\"", run.Show(RECOVERY + "/SetList/List/Grid/item000"));
+		}
+	}
 }
