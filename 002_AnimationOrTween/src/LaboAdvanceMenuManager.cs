@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// 発展研究所 (強化情報) メニュー: the name and level of a unit or a magic, opened from the labo list
