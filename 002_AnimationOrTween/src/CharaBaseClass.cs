@@ -53,6 +53,12 @@ public class CharaBaseClass : ModelBase
 	protected FacilityBlockPos	m_sFallBlockPos;
 	protected int				m_iFlyingDamage;
 
+	/// <summary>
+	/// The facility being hit (the walk waits meanwhile) and the frames to the next blow.
+	/// </summary>
+	protected FacilityBaseClass	m_pHitTarget;
+	protected int				m_iAttackCount;
+
 	//--------------------------------------------------------
 	// 初期化
 	//--------------------------------------------------------
@@ -236,6 +242,11 @@ public class CharaBaseClass : ModelBase
 			}
 		}
 
+		if(m_pHitTarget != null)
+		{
+			return;
+		}
+
 		if(m_eThinkState == CharaThinkState.Fall)
 		{
 			_UpdateFall();
@@ -349,6 +360,29 @@ public class CharaBaseClass : ModelBase
 		m_fFlySpeed		= 0f;
 		m_fGravity		= FALL_GRAVITY;
 		m_bFly			= true;
+	}
+
+	/// <summary>
+	/// Hits the facility within reach: the level's attack point once every attack interval
+	/// (seconds of 30 frames). Once it falls the AI plans anew.
+	/// </summary>
+	public void Attack(FacilityBaseClass pTarget)
+	{
+		m_pHitTarget = pTarget;
+		if(pTarget == null || 0 < m_iAttackCount--)
+		{
+			return;
+		}
+		CharaLevelInfo pLevelInfo = CharacterManager.Instance.GetCharaLevelInfo(m_eCharaType);
+		CharaLevelItem pItem = pLevelInfo.GetItem(Mathf.Min(m_iLevel, pLevelInfo.GetItemNum() - 1));
+		m_iAttackCount = (int)(pItem.GetAttackInterval() * 30f);
+		pTarget.AddDamage(pItem.GetAttackPoint());
+		if(pTarget.IsDead())
+		{
+			m_pHitTarget	= null;
+			m_iAttackCount	= 0;
+			inuOnAiRenewal();
+		}
 	}
 
 	public void AddDamage(int iDamage, bool bCritical, ModelBase pAttacker, bool bForce)

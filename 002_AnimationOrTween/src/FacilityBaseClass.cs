@@ -433,6 +433,11 @@ public class FacilityBaseClass : ModelBase
 		m_iHitPoint.InitValue( iHitPoint );
 	}
 
+	public void AddDamage( int iDamage )
+	{
+		m_iHitPoint.SubValue( iDamage );
+	}
+
 	public void SetHitPoint( int iHitPoint )
 	{
 		m_iHitPoint.m_iValue = iHitPoint;

@@ -82,7 +82,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TouchesOnTheFloorPlaceTheHiredUnitsWhichWalkAndTheBattleStartsAtTheFirst()
+	public void TouchesPlaceTheHiredUnitsWhichWalkToTheFacilitiesTheirAiPicksAndDestroyThemToAPerfectResult()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -90,7 +90,6 @@ public class BattleTests
 			// Left of the map there is no floor to drop on.
 			run.Do("touch 100 242", "frames 2", "release", "frames 2");
 			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
-			Assert.False(Battle().IsResult());
 
 			run.Do("touch 909 242", "frames 2", "release", "frames 2",
 				"touch 800 242", "frames 2", "release", "frames 2",
@@ -99,9 +98,25 @@ public class BattleTests
 			// Three knights were hired: three are placed, the fourth touch finds none left.
 			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 			Assert.Contains("Label: \"0\"", run.Show("UI/Camera/Anchor/UnitMenu"));
-			float x = CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x;
+
+			// The nearest facility first: the mana tank falls, then the fortress is hit.
+			run.Do("frames 600");
+			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.ManaTank).IsDead());
+			run.Do("frames 600");
+			Assert.True(MapManager.Instance.GetFacilityData(FacilityType.ManaTank).IsDead());
+			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.Fortress).IsDead());
+			Assert.True(CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x > 120);
+
+			while (!Battle().IsResult()) run.Do("frames 300");
 			run.Do("frames 60");
-			Assert.NotEqual(x, CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x);
+			// Everything fell: the perfect result, reflected, and the next stage opened at the base.
+			Assert.Contains("ResultLabel: \"Prefect\"", run.Show(RESULT));
+			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
+			Assert.Contains("\"percent\" : 100", server);
+			Assert.Contains("\"basebreak\" : 1", server);
+			Assert.Equal((int)NpcReleaseStatus.NewStage, GlobalVariable.Instance.GetNpcTable(1));
+			run.Do("send " + RESULT + " ExitBtn", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
 		}
 	}
 
