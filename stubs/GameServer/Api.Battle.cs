@@ -17,6 +17,26 @@ namespace GameServer
 			return pReply;
 		}
 
+		/// <summary>An event's stages (ResultSpecialMapList): NPC/Event_<eventid>.json.</summary>
+		private JsonData Api_map_special_list( JsonData pPlayer, JsonData pSend )
+		{
+			string strPath = Path.Combine( AppContext.BaseDirectory, "NPC", "Event_" + (int)pSend[ "eventid" ] + ".json" );
+			if( !File.Exists( strPath ) ) return Reply( "0525", "no such event" );
+			JsonData pReply = JsonMapper.ToObject( File.ReadAllText( strPath ) );
+			pReply[ "code" ] = "0000";
+			pReply[ "result" ] = "success";
+			return pReply;
+		}
+
+		/// <summary>An event stage (ResultSpecialMapData): its NPC map with the event's ids.</summary>
+		private JsonData Api_map_special_data( JsonData pPlayer, JsonData pSend )
+		{
+			JsonData pReply = Api_map_data( pPlayer, pSend );
+			pReply[ "eventid" ] = ( (int)pSend[ "eventid" ] ).ToString();
+			pReply[ "eventkind" ] = ( (int)pSend[ "eventkind" ] ).ToString();
+			return pReply;
+		}
+
 		/// <summary>The NPC stage of the map ID sent (ResultNpcMapData).</summary>
 		private JsonData Api_map_data( JsonData pPlayer, JsonData pSend )
 		{

@@ -36,6 +36,15 @@ public class BattleTests
 			"send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
 	}
 
+	const string SP = MAP + "/SpMapInfo";
+
+	/// <summary>The event's stage list, opened from its entry on the special map.</summary>
+	static void ToEventStages(GameRun run)
+	{
+		ToSingleMap(run);
+		run.Do("send " + SP + " InuOnButtonClick " + SP + "/EventList/Grid/eventItem000", "frames 30");
+	}
+
 	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
 	[Fact]
@@ -139,6 +148,56 @@ public class BattleTests
 			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
 			run.Do("send " + RESULT + " ExitBtn", "frames 300");
 			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
+
+	[Fact]
+	public void AnEventStageFromTheSpecialMapStartsABattle()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToEventStages(run);
+			Assert.Contains("Name: \"Slime Caves\"", run.Show(SP + "/EventList"));
+			string stages = run.Show(SP + "/List");
+			Assert.Contains("Name: \"Cave 1\"", stages);
+			Assert.Contains("Name: \"Cave 2\"", stages);
+
+			run.Do("send " + SP + " InuOnButtonClick " + SP + "/List/Grid/item001", "frames 30");
+			Assert.Contains("Stamina: \"1\"", run.Show(MAP + "/Infomation"));
+			run.Do("send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Equal("NPC_200", GlobalVariable.Instance.GetBattleNpcMapData().GetMapID());
+			Assert.True(GlobalVariable.Instance.IsSpStageSelect());
+			// The client takes no stamina for the stage: it only checks it is there.
+			Assert.Equal(3, GlobalVariable.Instance.GetPlayerInfo().GetStaminaNum());
+		}
+	}
+
+	[Fact]
+	public void TooLittleStaminaAsksForCrystalsWhichBuyTheMissingStaminaAndStartTheStage()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToEventStages(run);
+			// A player with one stamina left picks the stage that needs two.
+			GlobalVariable.Instance.GetPlayerInfo().AddStaminaNum(-2);
+			int crystals = GlobalVariable.Instance.GetPlayerInfo().iFreeCrystal;
+			run.Do("send " + SP + " InuOnButtonClick " + SP + "/List/Grid/item000", "frames 30",
+				"send " + MAP + "/Infomation OnOkButtonClick", "frames 5");
+			string dialog = run.Show("UI/Camera/Anchor/DialogBox(Clone)");
+			int cost = FacilityItemManager.Instance.GetStaminaData(0);
+			Assert.Contains(cost.ToString(), dialog);
+
+			// Closed, the stage is not started and nothing is spent.
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 30");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+			Assert.Equal(crystals, GlobalVariable.Instance.GetPlayerInfo().iFreeCrystal);
+
+			run.Do("send " + MAP + "/Infomation OnOkButtonClick", "frames 5",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 300");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Equal(2, GlobalVariable.Instance.GetPlayerInfo().GetStaminaNum());
+			Assert.Equal(crystals - cost, GlobalVariable.Instance.GetPlayerInfo().iFreeCrystal);
 		}
 	}
 }
