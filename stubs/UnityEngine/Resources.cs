@@ -51,7 +51,7 @@ namespace UnityEngine
 			{
 				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			}
-			if (typeof(Texture).IsAssignableFrom(type) || path.StartsWith("design/") || path.StartsWith("texture/"))
+			if (typeof(Texture).IsAssignableFrom(type) || ((path.StartsWith("design/") || path.StartsWith("texture/")) && !path.Contains("/Prefabs/")))
 			{
 				return new Texture2D(1, 1) { name = Path.GetFileName(path) };
 			}

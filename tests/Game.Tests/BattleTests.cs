@@ -10,8 +10,9 @@ public class BattleTests
 	const string RESULT = "UI/Camera/Anchor/Result";
 
 	/// <summary>A new player past the starter tutorial (the first stage open and three knights
-	/// hired, as the tutorial leaves them), at the base, opening the single map.</summary>
-	static void ToSingleMap(GameRun run)
+	/// hired, as the tutorial leaves them, and one of each magic given), at the base, opening the
+	/// single map.</summary>
+	static void ToSingleMap(GameRun run, params MagicType[] magics)
 	{
 		run.StartServer();
 		run.Start();
@@ -21,6 +22,7 @@ public class BattleTests
 		save.SetTutorialIndex((int)Tutorial.Ending);
 		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		foreach (MagicType magic in magics) GlobalVariable.Instance.GetMagicData(magic).AddCapacityNum(1);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30",
@@ -29,9 +31,9 @@ public class BattleTests
 	}
 
 	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
-	static void ToBattle(GameRun run)
+	static void ToBattle(GameRun run, params MagicType[] magics)
 	{
-		ToSingleMap(run);
+		ToSingleMap(run, magics);
 		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30",
 			"send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
 	}
@@ -198,6 +200,33 @@ public class BattleTests
 			Assert.Equal("Battle", Engine.LoadedScene);
 			Assert.Equal(2, GlobalVariable.Instance.GetPlayerInfo().GetStaminaNum());
 			Assert.Equal(crystals - cost, GlobalVariable.Instance.GetPlayerInfo().iFreeCrystal);
+		}
+	}
+
+	[Fact]
+	public void MagicChosenInTheBattleMenuIsCastWhereTouchedAndSpentFromTheStock()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run, MagicType.Rolling, MagicType.Typhoon);
+			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
+			run.Do("touch 909 242", "frames 2", "release", "frames 2",
+				"send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
+				"touch 1000 242", "frames 2", "release", "frames 2");
+			Assert.Equal(1, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Rolling).GetCapacityNum());
+			Assert.Contains("Label: \"0\"", run.Show(GRID + "001"));
+
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "002", "frames 2",
+				"touch 1000 242", "frames 2", "release", "frames 2");
+			Assert.Equal(2, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Typhoon).GetCapacityNum());
+			// None left: a touch casts nothing more.
+			run.Do("touch 1000 242", "frames 2", "release", "frames 2");
+			Assert.Equal(2, MagicManager.Instance.GetMagicExecDataNum());
+			// The typhoon blows for its time and is gone.
+			run.Do("frames 300");
+			Assert.Equal(1, MagicManager.Instance.GetMagicExecDataNum());
 		}
 	}
 }
