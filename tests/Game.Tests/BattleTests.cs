@@ -210,23 +210,24 @@ public class BattleTests
 		{
 			ToBattle(run, MagicType.Rolling, MagicType.Typhoon);
 			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
+			int cast = MagicManager.Instance.GetMagicExecDataNum();
 			run.Do("touch 909 242", "frames 2", "release", "frames 2",
 				"send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
 				"touch 1000 242", "frames 2", "release", "frames 2");
-			Assert.Equal(1, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
 			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Rolling).GetCapacityNum());
 			Assert.Contains("Label: \"0\"", run.Show(GRID + "001"));
 
 			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "002", "frames 2",
 				"touch 1000 242", "frames 2", "release", "frames 2");
-			Assert.Equal(2, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(cast + 2, MagicManager.Instance.GetMagicExecDataNum());
 			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Typhoon).GetCapacityNum());
 			// None left: a touch casts nothing more.
 			run.Do("touch 1000 242", "frames 2", "release", "frames 2");
-			Assert.Equal(2, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(cast + 2, MagicManager.Instance.GetMagicExecDataNum());
 			// The typhoon blows for its time and is gone.
 			run.Do("frames 300");
-			Assert.Equal(1, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
 		}
 	}
 }
