@@ -375,7 +375,7 @@ public class CharaBaseClass : ModelBase
 		}
 		CharaLevelInfo pLevelInfo = CharacterManager.Instance.GetCharaLevelInfo(m_eCharaType);
 		CharaLevelItem pItem = pLevelInfo.GetItem(Mathf.Min(m_iLevel, pLevelInfo.GetItemNum() - 1));
-		m_iAttackCount = (int)(pItem.GetAttackInterval() * 30f);
+		m_iAttackCount = (int)(pItem.GetAttackInterval() * 30f) - 1;
 		pTarget.AddDamage(pItem.GetAttackPoint());
 		if(pTarget.IsDead())
 		{

@@ -230,4 +230,35 @@ public class BattleTests
 			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
 		}
 	}
+
+	static int Hp(FacilityType type)
+	{
+		return (int)LitJson.JsonMapper.ToObject(MapManager.Instance.GetFacilityData(type).ToJsonString())["Hp"];
+	}
+
+	[Fact]
+	public void AKnightHitsForItsLevelsAttackPointEachIntervalAndAThirdDestroyedIsNoVictory()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToBattle(run);
+			CharaLevelItem knight = CharacterManager.Instance.GetCharaLevelInfo(CharacterType.PC_KNIGHT).GetItem(0);
+			int interval = (int)(knight.GetAttackInterval() * 30f);
+			int max = MapManager.Instance.GetFacilityData(FacilityType.ManaTank).GetMaxHitPoint();
+			run.Do("touch 909 242", "frames 2", "release");
+			while (Hp(FacilityType.ManaTank) == max) run.Do("frames 1");
+			Assert.Equal(max - knight.GetAttackPoint(), Hp(FacilityType.ManaTank));
+			run.Do("frames " + (interval - 1));
+			Assert.Equal(max - knight.GetAttackPoint(), Hp(FacilityType.ManaTank));
+			run.Do("frames 1");
+			Assert.Equal(max - 2 * knight.GetAttackPoint(), Hp(FacilityType.ManaTank));
+
+			// The mana tank falls, the fortress stands when time runs out: one facility in three.
+			while (!Battle().IsResult()) run.Do("frames 300");
+			Assert.True(MapManager.Instance.GetFacilityData(FacilityType.ManaTank).IsDead());
+			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.Fortress).IsDead());
+			Assert.Contains("ResultLabel: \"Lose\"", run.Show(RESULT));
+			Assert.Equal((int)NpcReleaseStatus.None, GlobalVariable.Instance.GetNpcTable(1));
+		}
+	}
 }
