@@ -10,9 +10,9 @@ public class BattleTests
 	const string RESULT = "UI/Camera/Anchor/Result";
 
 	/// <summary>A new player past the starter tutorial (the first stage open and three knights
-	/// hired, as the tutorial leaves them, and one of each magic given), at the base, opening the
+	/// hired, as the tutorial leaves them, and what else the test gives), at the base, opening the
 	/// single map.</summary>
-	static void ToSingleMap(GameRun run, params MagicType[] magics)
+	static void ToSingleMap(GameRun run, System.Action<GlobalVariable> give = null)
 	{
 		run.StartServer();
 		run.Start();
@@ -22,7 +22,7 @@ public class BattleTests
 		save.SetTutorialIndex((int)Tutorial.Ending);
 		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-		foreach (MagicType magic in magics) GlobalVariable.Instance.GetMagicData(magic).AddCapacityNum(1);
+		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30",
@@ -31,9 +31,9 @@ public class BattleTests
 	}
 
 	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
-	static void ToBattle(GameRun run, params MagicType[] magics)
+	static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null)
 	{
-		ToSingleMap(run, magics);
+		ToSingleMap(run, give);
 		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30",
 			"send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
 	}
@@ -208,7 +208,7 @@ public class BattleTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			ToBattle(run, MagicType.Rolling, MagicType.Typhoon);
+			ToBattle(run, g => { g.GetMagicData(MagicType.Rolling).AddCapacityNum(1); g.GetMagicData(MagicType.Typhoon).AddCapacityNum(1); });
 			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 			int cast = MagicManager.Instance.GetMagicExecDataNum();
 			run.Do("touch 909 242", "frames 2", "release", "frames 2",
@@ -228,6 +228,27 @@ public class BattleTests
 			// The typhoon blows for its time and is gone.
 			run.Do("frames 300");
 			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
+		}
+	}
+
+	[Fact]
+	public void AHeroChosenInTheBattleMenuIsPlacedByATouchAndHitsForItsOwnAttackPoint()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The hero, employed as the inn employs units.
+			ToBattle(run, g => g.AddEmployUnit(CharacterType.HERO_MASTERKNIGHT, 1));
+			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
+				"touch 909 242", "frames 2", "release", "frames 2");
+			Assert.Equal(1, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.Equal(CharacterType.HERO_MASTERKNIGHT, CharacterManager.Instance.GetChara(CharacterType.All, 0).GetCharaType());
+			Assert.Contains("Label: \"0\"", run.Show(GRID + "001"));
+			Assert.Contains("Label: \"3\"", run.Show(GRID + "000"));
+
+			int max = MapManager.Instance.GetFacilityData(FacilityType.ManaTank).GetMaxHitPoint();
+			while (Hp(FacilityType.ManaTank) == max) run.Do("frames 1");
+			Assert.Equal(max - CharacterManager.Instance.GetCharaLevelInfo(CharacterType.HERO_MASTERKNIGHT).GetItem(0).GetAttackPoint(), Hp(FacilityType.ManaTank));
 		}
 	}
 
