@@ -66,6 +66,20 @@ public class BattleResultManager : MonoBehaviour
 		m_pResultData.m_iCrystal	= pGet.GetCrystal();
 		m_pResultData.m_fRecoveryRatio = GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent();
 
+		// Against an NPC the player takes the stage's stock in the share conquered, as the battle
+		// information shows it, into the base's own.
+		NpcMapData pNpc = pGlobal.GetBattleNpcMapData();
+		if(pGlobal.GetBattlePlayType() == BattlePlayType.Singleplay && pNpc != null)
+		{
+			float fRate = m_pResultData.m_fRecoveryRatio / 100.0f;
+			m_pResultData.m_iGold		= (int)(pNpc.GetGold() * fRate);
+			m_pResultData.m_iMana		= (int)(pNpc.GetMana() * fRate);
+			m_pResultData.m_iResource	= (int)(pNpc.GetResource() * fRate);
+			pGlobal.GetGoldValue().AddValue(m_pResultData.m_iGold);
+			pGlobal.GetManaValue().AddValue(m_pResultData.m_iMana);
+			pGlobal.GetResourceInfoValue().AddValue(m_pResultData.m_iResource);
+		}
+
 		transform.FindChild("Window/ResultLabel").GetComponent<UILabel>().text = m_eResultMode.ToString();
 		transform.FindChild("Window/Gold/Label").GetComponent<UILabel>().text = m_pResultData.m_iGold.ToString();
 		transform.FindChild("Window/Mana/Label").GetComponent<UILabel>().text = m_pResultData.m_iMana.ToString();

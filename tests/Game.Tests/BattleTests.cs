@@ -110,6 +110,7 @@ public class BattleTests
 			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 			Assert.Contains("Label: \"0\"", run.Show("UI/Camera/Anchor/UnitMenu"));
 
+			int gold = GlobalVariable.Instance.GetGoldValue().GetValue();
 			// The nearest facility first: the mana tank falls, then the fortress is hit.
 			run.Do("frames 600");
 			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.ManaTank).IsDead());
@@ -120,11 +121,16 @@ public class BattleTests
 
 			while (!Battle().IsResult()) run.Do("frames 300");
 			run.Do("frames 60");
-			// Everything fell: the perfect result, reflected, and the next stage opened at the base.
-			Assert.Contains("ResultLabel: \"Prefect\"", run.Show(RESULT));
+			// Everything fell: the perfect result with the stage's whole stock, reflected, and the
+			// next stage opened at the base.
+			string result = run.Show(RESULT);
+			Assert.Contains("ResultLabel: \"Prefect\"", result);
+			Assert.Contains("Gold\n      Label: \"300\"", result);
+			Assert.Equal(gold + 300, GlobalVariable.Instance.GetGoldValue().GetValue());
 			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
 			Assert.Contains("\"percent\" : 100", server);
 			Assert.Contains("\"basebreak\" : 1", server);
+			Assert.Contains("\"gold\"      : 300", server);
 			Assert.Equal((int)NpcReleaseStatus.NewStage, GlobalVariable.Instance.GetNpcTable(1));
 			run.Do("send " + RESULT + " ExitBtn", "frames 300");
 			Assert.Equal("MapEditor", Engine.LoadedScene);
@@ -258,7 +264,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AKnightHitsForItsLevelsAttackPointEachIntervalAndAThirdDestroyedIsNoVictory()
+	public void AKnightHitsForItsLevelsAttackPointEachIntervalAndAThirdDestroyedIsNoVictoryButPaysItsShare()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -280,6 +286,10 @@ public class BattleTests
 			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.Fortress).IsDead());
 			Assert.Contains("ResultLabel: \"Lose\"", run.Show(RESULT));
 			Assert.Equal((int)NpcReleaseStatus.None, GlobalVariable.Instance.GetNpcTable(1));
+			// Lost, the share conquered of the stage's stock is still taken.
+			int percent = GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent();
+			Assert.InRange(percent, 1, 49);
+			Assert.Contains("Gold\n      Label: \"" + (int)(300 * (percent / 100f)) + "\"", run.Show(RESULT));
 		}
 	}
 }
