@@ -119,7 +119,10 @@ public class BattleTests
 			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.Fortress).IsDead());
 			Assert.True(CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x > 120);
 
-			while (!Battle().IsResult()) run.Do("frames 300");
+			int frames = 1200;
+			while (!Battle().IsResult()) { run.Do("frames 30"); frames += 30; }
+			// Ended by the destruction, before the time.
+			Assert.True(frames < GlobalVariable.Instance.GetBattleTime());
 			run.Do("frames 60");
 			// Everything fell: the perfect result with the stage's whole stock, reflected, and the
 			// next stage opened at the base.
