@@ -240,4 +240,71 @@ public class ExtrasTests
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 		}
 	}
+
+	const string RANK = "UI/Camera/Anchor/RankingAnnounce(Clone)";
+
+	static void OpenDecorations(GameRun run)
+	{
+		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Decoration", "frames 30");
+	}
+
+	[Fact]
+	public void ARankingChangeIsAnnouncedAndAHeldSpecialDecorationIsOfferedForItsTime()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			save.SetTutorialIndex((int)Tutorial.Ending);
+			save.sTutorial[(int)TutorialIndex.Start] = 0;
+			// The ranks as the login's reply gives them when they moved (the server stand-in keeps no ranking).
+			GlobalVariable.Instance.SetRankingAnnounceItem(new RankingAnnounceItem { countdate = "20261213", totalRankNow = 3, totalRankOld = 5, periodRankNow = 1, periodRankOld = 2 });
+			run.Do("send TitleManager OnStartButtonClick", "frames 300");
+			TakeReward(run, 0);
+			string rank = run.Show(RANK);
+			Assert.Contains("Date: \"20261213\"", rank);
+			Assert.Contains("Total\n      Now: \"3\"\n      Old: \"5\"", rank);
+			Assert.Contains("Period\n      Now: \"1\"\n      Old: \"2\"", rank);
+			run.Do("send " + RANK + " OnCloseButtonClick", "frames 10");
+			Assert.False(GlobalVariable.Instance.IsRankingAnnounce());
+
+			// A special decoration held in the save data is offered while its time runs, not after.
+			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
+			GlobalVariable.Instance.GetSpDecoSaveInfo(deco).SetNum(1);
+			OpenDecorations(run);
+			Assert.Contains("Label: \"SPD_HEROTIMEUP_DESC\"", run.Show(FM + "/Button/Grid"));
+			run.Do("send " + FM + " OnCloseButtonClick", "frames 30");
+			System.DateTime now = GlobalVariable.Instance.GetNowTime();
+			SpecialDecoManager.Instance.SetSpDecoLimitTime(deco, now.AddDays(-2), now.AddDays(-1));
+			OpenDecorations(run);
+			Assert.DoesNotContain("SPD_HEROTIMEUP_DESC", run.Show(FM + "/Button/Grid"));
+		}
+	}
+
+	[Fact]
+	public void AMonumentWorksForItsKindsTimeAndSpecialDecorationsAddTheirEffectPerPiece()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			Assert.Equal(System.TimeSpan.FromDays(1), MonumentManager.Instance.GetMonumentInfo(MonumentType.BattleTime).GetTime());
+			MonumentClass monument = new GameObject("Monument").AddComponent<MonumentClass>();
+			monument.SetMonumentType(MonumentType.HeroDown);
+			monument.SetEndTime();
+			Assert.False(monument.IsEndTime());
+			Assert.Equal(GlobalVariable.Instance.GetNowTime().AddDays(1).Date, monument.GetEndEffectTime().Date);
+			monument.SetEndTime(GlobalVariable.Instance.GetNowTime().AddSeconds(-1));
+			Assert.True(monument.IsEndTime());
+
+			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
+			SpecialDecoManager.Instance.UpdateSpdDecoList();
+			Assert.Equal(0, SpecialDecoManager.Instance.GetSpDecoEffectValue(SpecialDecoType.HeroTimeUp));
+			// Two placed, as the map's count gives them.
+			GlobalVariable.Instance.SetSpDecoNumList(deco, 2);
+			// Two pieces of value 5, counted in half-minutes: 2 * 5 * 30.
+			Assert.Equal(300, SpecialDecoManager.Instance.GetSpDecoEffectValue(SpecialDecoType.HeroTimeUp));
+		}
+	}
 }
