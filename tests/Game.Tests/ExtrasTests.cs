@@ -1,8 +1,6 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // Login reward, achievements, presents, shop, options and the outside services, as a player at the
 // base reaches them, then the rules these rest on.
@@ -11,11 +9,9 @@ public class ExtrasTests
 	const string REWARD = "UI/Camera/Anchor/LoginRewardMenu";
 	const string SUB = "UI/Camera/Anchor/Editor/SubMenu";
 	const string PRESENT = "UI/Camera/Anchor/InfomationMenu";
-	readonly ITestOutputHelper m_pOut;
-	public ExtrasTests(ITestOutputHelper o) { m_pOut = o; }
 
 	/// <summary>A new player who has done the start tutorials, at the base.</summary>
-	static GameRun AtBase(GameRun run)
+	static GameRun AtBase(GameRun run, System.Action before = null)
 	{
 		run.StartServer();
 		run.Start();
@@ -23,6 +19,7 @@ public class ExtrasTests
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex((int)Tutorial.Ending);
 		save.sTutorial[(int)TutorialIndex.Start] = 0;
+		if (before != null) before();
 		run.Do("send TitleManager OnStartButtonClick", "frames 300");
 		return run;
 	}
@@ -32,12 +29,6 @@ public class ExtrasTests
 		run.Do("send " + REWARD + " OnClickRewardButton " + REWARD + "/button_reward" + day, "frames 60",
 			"send " + REWARD + " OnClickCloseButton", "frames 60",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
-	}
-
-	static object State()
-	{
-		MapEditorProc p = (MapEditorProc)Object.FindObjectOfType(typeof(MapEditorProc));
-		return typeof(MapEditorProc).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
 	}
 
 	[Fact]
@@ -64,6 +55,28 @@ public class ExtrasTests
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 			Assert.Contains("LoginRewardMenu (inactive)", run.Show(REWARD));
 			Assert.Equal(0, run.Count("apiendpoint/insert_present_data"));
+		}
+	}
+
+	[Theory]
+	[InlineData(0, 0, 25, "Day 2", 1)]	// the next day of the week
+	[InlineData(3, 6, 25, "Day 1", 0)]	// after the last week's Saturday, the first week again
+	[InlineData(0, 0, 23, null, 0)]		// within the day's cycle: nothing
+	public void TheNextRewardIsOfferedOnlyAfterACycle(int week, int day, int hoursAgo, string offered, int index)
+	{
+		using (GameRun run = AtBase(new GameRun(), () => GlobalVariable.Instance.SetLoginRewardInfo(week, day, System.DateTime.Now.AddHours(-hoursAgo))))
+		{
+			if (offered == null)
+			{
+				Assert.Contains("LoginRewardMenu (inactive)", run.Show(REWARD));
+				return;
+			}
+			string button = run.Show(REWARD + "/button_reward" + index);
+			Assert.Contains("label_day: \"" + offered + "\"", button);
+			Assert.Contains("  collecting\n", button);
+			Assert.Equal(index > 0, run.Show(REWARD + "/button_reward0").Contains("  sprite_collect\n"));
+			TakeReward(run, index);
+			Assert.Equal(index, GlobalVariable.Instance.GetLoginRewardInfo().lastDayIndex);
 		}
 	}
 
@@ -305,6 +318,75 @@ public class ExtrasTests
 			GlobalVariable.Instance.SetSpDecoNumList(deco, 2);
 			// Two pieces of value 5, counted in half-minutes: 2 * 5 * 30.
 			Assert.Equal(300, SpecialDecoManager.Instance.GetSpDecoEffectValue(SpecialDecoType.HeroTimeUp));
+		}
+	}
+
+	[Fact]
+	public void TheBaseSetsTheAchievementProgressFromTheMapAndSyncsIt()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			TakeReward(run, 0);
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			// One gold tank, one mana tank, no sniper turret, hero points 100 of a new player.
+			Assert.Equal(1, save.GetAchievementProgress((int)Achieve.ACH_GOLDTANK_NUM_2));
+			Assert.Equal(1, save.GetAchievementProgress((int)Achieve.ACH_MANATANK_NUM_2));
+			Assert.Equal(0, save.GetAchievementProgress((int)Achieve.ACH_SNIPERTRANT_NUM_1));
+			Assert.Equal(100, save.GetAchievementProgress((int)Achieve.ACH_HEROPOINT_1));
+			AchievementManager.Instance.ProgressCheck();
+			Assert.Equal(0, AchievementManager.Instance.GetReleaseCount());
+			Assert.Matches("\"sAchieve\\\\\":\\[(0,){12}1,1,1,1,1,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
+	public void AnAchievementIsReachedAtItsThresholdAndCountsUnreleasedUntilOpened()
+	{
+		using (GameRun run = AtBase(new GameRun()))
+		{
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			AchievementManager am = AchievementManager.Instance;
+			int goldTank = (int)Achieve.ACH_GOLDTANK_NUM_2;
+			save.SetAchievementProgress(goldTank, 1);
+			am.ProgressCheck();
+			Assert.Equal(0, am.GetReleaseCount());
+			save.SetAchievementProgress(goldTank, 2);
+			am.ProgressCheck();
+			Assert.Equal(1, am.GetReleaseCount());
+			Assert.Equal(1, am.IsNotReleaseCount());
+			save.SetAchievementOpenState(goldTank);
+			am.ProgressCheck();
+			Assert.Equal(1, am.GetReleaseCount());
+			Assert.Equal(0, am.IsNotReleaseCount());
+
+			// Its reward as the data gives it.
+			AchievementItem item = am.GetAchievementItem(Achieve.ACH_GOLDTANK_NUM_2);
+			Assert.Equal("Crystal", item.GetRemunerationType(0));
+			Assert.Equal(5, item.GetRemunerationNum(0));
+			Assert.Equal(69, am.GetAchievementNum());
+		}
+	}
+
+	[Fact]
+	public void APresentForAFullStoreAsksFirstAndDecliningKeepsIt()
+	{
+		// Day 5 is 3000 gold; a new player's gold store holds 1500.
+		using (GameRun run = AtBase(new GameRun(), () => GlobalVariable.Instance.SetLoginRewardInfo(0, 3, System.DateTime.Now.AddHours(-25))))
+		{
+			TakeReward(run, 4);
+			run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/1_Present", "frames 60");
+			run.Do("send " + PRESENT + "/Present/ScrollPanel/Grid/item OnGetButtonClick", "frames 10");
+			Assert.Contains("  PurchaseBtn\n", run.Show(DLG));
+			run.Do("send " + DLG + " OnCloseButtonClick", "frames 10");
+			Assert.Equal(0, run.Count("apiendpoint/present_get"));
+			Assert.Equal(0, GlobalVariable.Instance.GetGoldValue().GetValue());
+			Assert.Contains("Headline: \"Day 5\"", run.Show(PRESENT));
+
+			run.Do("send " + PRESENT + "/Present/ScrollPanel/Grid/item OnGetButtonClick", "frames 10",
+				"send " + DLG + " OnOkButtonClick", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/present_get"));
+			// Taken, the gold fills the store to its cap.
+			Assert.Equal(1500, GlobalVariable.Instance.GetGoldValue().GetValue());
 		}
 	}
 }
