@@ -59,6 +59,7 @@ public class FacilityBaseClass : ModelBase
 	protected int				m_iGroupMask;
 	protected CharacterMode		m_eCharaMode;
 	protected bool				m_bTrapUse;
+	bool						m_bSetUp;						// InitFacility済み
 
 	protected float				m_fCollisionSize;				// 当たり判定の大きさ
 	GameObject					m_pPlateObj;
@@ -96,6 +97,7 @@ public class FacilityBaseClass : ModelBase
 	public void InitFacility()
 	{
 		_Initialize();
+		m_bSetUp = true;
 	}
 
 	public void InitEditMode()
@@ -194,10 +196,14 @@ public class FacilityBaseClass : ModelBase
 	// 毎フレーム処理
 
 	/// <summary>
-	/// Finishes a build or upgrade whose time has come, then runs the facility's own work.
+	/// Finishes a build or upgrade whose time has come, then runs the facility's own work; one
+	/// loaded but not yet set up waits.
 	/// </summary>
 	public void Process()
 	{
+		if( !m_bSetUp ){
+			return;
+		}
 		if( m_eSceneType == SceneType.Main && m_iMakingFlag != 0 && IsCompleteData() ){
 			_Complete();
 		}

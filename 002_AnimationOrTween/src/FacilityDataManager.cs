@@ -44,6 +44,9 @@ public class FacilityDataManager
 		if( eMode == SceneMode.Battle ){
 			pBase.SetCharacterMode( CharacterMode.Enemy );
 		}else{
+			// Set up, the player's facility takes its saved state again, as a remade one does
+			// (an inn its production queue).
+			pBase.LoadFromJsonString( pSaveItem.GetData() );
 			pBase.InitEditMode();
 			pBase.SetGroupMask( 1 );
 		}

@@ -94,12 +94,11 @@ public class PompBaseClass : FacilityBaseClass
 
 	/// <summary>
 	/// Counts the whole units made since the last count; a full pomp or one being built makes
-	/// nothing, so that time is not counted later. One loaded but not yet set up (no room yet)
-	/// waits.
+	/// nothing, so that time is not counted later.
 	/// </summary>
 	protected override void _Process()
 	{
-		if( m_bAllStop || m_eSceneType == SceneType.Infomation || m_pValue.GetMaxValue() == 0 ){
+		if( m_bAllStop || m_eSceneType == SceneType.Infomation ){
 			return;
 		}
 		DateTime tNow = GlobalVariable.Instance.GetNowTime();

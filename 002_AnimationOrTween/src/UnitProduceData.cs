@@ -13,9 +13,10 @@ public class UnitProduceData
 		return m_pUnitList.Count;
 	}
 
+	/// <summary>The order at index, or null past the queue's end (an emptied queue has no head).</summary>
 	public ProductionUnitInfo GetProductionUnit( int index )
 	{
-		return m_pUnitList[index];
+		return index < m_pUnitList.Count ? m_pUnitList[index] : null;
 	}
 
 	/// <summary>

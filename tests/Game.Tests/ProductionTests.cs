@@ -250,4 +250,35 @@ public class ProductionTests
 			Assert.Equal( 3, MapManager.Instance.GetFacilityDataCount() );
 		}
 	}
+
+	static int Employed( CharacterType type )
+	{
+		int n = 0;
+		foreach (EmploymentUnitInfo u in GlobalVariable.Instance.GetPlayerInfo().pEmployUnit) if (u.GetCharacterType() == type) n++;
+		return n;
+	}
+
+	[Fact]
+	public void TheInnTrainsItsQueuedUnitsOneEachCreateTime()
+	{
+		// Three knights (20 seconds each at level 1) queued 50 seconds ago.
+		string inn = "Inn,\"unitData\":{\"m_pUnitList\":[{\"m_eCharaType\":" + (int)CharacterType.PC_KNIGHT + ",\"m_iNum\":3,\"m_sLastUpdateTime\":\"" + DateTime.UtcNow.AddSeconds( -50 ).ToBinary()
+			+ "\",\"m_sCompleteTime\":\"" + DateTime.UtcNow.AddSeconds( -30 ).ToBinary() + "\"}]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":10},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false";
+		using (GameRun run = AtBase( s => Layout( s, inn ) ))
+		{
+			InnClass pInn = (InnClass)MapManager.Instance.GetFacilityData( FacilityType.Inn );
+			Assert.Equal( 2, Employed( CharacterType.PC_KNIGHT ) );
+			Tap( run, pInn );
+			Operate( run, "EmployBtn" );
+			Assert.Contains( "Num: \"1\"", run.Show( "UI/Camera/Anchor/UnitProductionMenu/List/Grid/item000" ) );
+			run.Do( "send UI/Camera/Anchor/UnitProductionMenu OnCloseButtonClick", "frames 3" );
+
+			// Ten seconds were carried over: six more are not enough, twelve finish the last one.
+			MinutesPass( run, 0.1 );
+			Assert.Equal( 2, Employed( CharacterType.PC_KNIGHT ) );
+			MinutesPass( run, 0.1 );
+			Assert.Equal( 3, Employed( CharacterType.PC_KNIGHT ) );
+			Assert.Equal( 0, ((InnClass)MapManager.Instance.GetFacilityData( FacilityType.Inn )).GetUnitData().GetProductionUnitNum() );
+		}
+	}
 }
