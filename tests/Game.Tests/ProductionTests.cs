@@ -281,4 +281,27 @@ public class ProductionTests
 			Assert.Equal( 0, ((InnClass)MapManager.Instance.GetFacilityData( FacilityType.Inn )).GetUnitData().GetProductionUnitNum() );
 		}
 	}
+
+	[Fact]
+	public void AlchemyTakesItsGoldAndManaAndMakesItsBraveCoinsWhenItsTimeHasPassed()
+	{
+		using (GameRun run = AtBase( s => { Layout( s, "AlchemyLab,\"iValue\":0,\"iAlchemyValue\":0,\"iReturnCost\":0,\"sEndTime\":\"0\"" ); s["sGold"]["m_iValue"] = 500; } ))
+		{
+			Tap( run, MapManager.Instance.GetFacilityData( FacilityType.AlchemyLab ) );
+			Operate( run, "AlchemyBtn" );
+			Assert.Contains( "Timer: \"1h\"", run.Show( "UI/Camera/Anchor/FacilityMenu/Button/Grid/item000" ) );
+			run.Do( "send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 3" );
+			Assert.Contains( "Convert 256 and 256 into 40?", run.Show( "UI/Camera/Anchor/DialogBox(Clone)" ) );
+			run.Do( "send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 5" );
+			Assert.Equal( 244, GlobalVariable.Instance.GetGoldValue().GetValue() );
+			Assert.Equal( 244, GlobalVariable.Instance.GetManaValue().GetValue() );
+
+			MinutesPass( run, 59 );
+			AlchemyClass lab = (AlchemyClass)MapManager.Instance.GetFacilityData( FacilityType.AlchemyLab );
+			Assert.Equal( 0, lab.GetRecourceValue() );
+			MinutesPass( run, 1.1 );
+			Assert.Equal( 40, lab.GetRecourceValue() );
+			Assert.Equal( 0, lab.GetAlchemyValue() );
+		}
+	}
 }
