@@ -3,15 +3,14 @@ using System.IO;
 using LitJson;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The base's upgrades, production and scene changes as a player makes them, then the rules these
+// rest on.
 public class ProductionTests
 {
-	readonly ITestOutputHelper m_pOut;
-	public ProductionTests( ITestOutputHelper pOut ) { m_pOut = pOut; }
-
 	/// <summary>A player who signed up and reached the base, with the save data the server keeps
-	/// changed as given (the tutorial done), back at the base after logging in again.</summary>
+	/// changed as given (past the tutorials that open menus at the base), back at the base after
+	/// logging in again, with the camera over the cells 9 to 17.</summary>
 	static GameRun AtBase( Action<JsonData> edit )
 	{
 		string folder;
