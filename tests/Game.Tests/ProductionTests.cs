@@ -3,15 +3,14 @@ using System.IO;
 using LitJson;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The base's upgrades, production and scene changes as a player makes them, then the rules these
+// rest on.
 public class ProductionTests
 {
-	readonly ITestOutputHelper m_pOut;
-	public ProductionTests( ITestOutputHelper pOut ) { m_pOut = pOut; }
-
 	/// <summary>A player who signed up and reached the base, with the save data the server keeps
-	/// changed as given (the tutorial done), back at the base after logging in again.</summary>
+	/// changed as given (past the tutorials that open menus at the base), back at the base after
+	/// logging in again, with the camera over the cells 9 to 17.</summary>
 	static GameRun AtBase( Action<JsonData> edit )
 	{
 		string folder;
@@ -253,6 +252,60 @@ public class ProductionTests
 			Assert.Equal( resumes + 2, run.Count( "apiendpoint/status_resume" ) );
 			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
 			Assert.Equal( 3, MapManager.Instance.GetFacilityDataCount() );
+		}
+	}
+
+	static int Employed( CharacterType type )
+	{
+		int n = 0;
+		foreach (EmploymentUnitInfo u in GlobalVariable.Instance.GetPlayerInfo().pEmployUnit) if (u.GetCharacterType() == type) n++;
+		return n;
+	}
+
+	[Fact]
+	public void TheInnTrainsItsQueuedUnitsOneEachCreateTime()
+	{
+		// Three knights (20 seconds each at level 1) queued 50 seconds ago.
+		string inn = "Inn,\"unitData\":{\"m_pUnitList\":[{\"m_eCharaType\":" + (int)CharacterType.PC_KNIGHT + ",\"m_iNum\":3,\"m_sLastUpdateTime\":\"" + DateTime.UtcNow.AddSeconds( -50 ).ToBinary()
+			+ "\",\"m_sCompleteTime\":\"" + DateTime.UtcNow.AddSeconds( -30 ).ToBinary() + "\"}]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":10},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false";
+		using (GameRun run = AtBase( s => Layout( s, inn ) ))
+		{
+			InnClass pInn = (InnClass)MapManager.Instance.GetFacilityData( FacilityType.Inn );
+			Assert.Equal( 2, Employed( CharacterType.PC_KNIGHT ) );
+			Tap( run, pInn );
+			Operate( run, "EmployBtn" );
+			Assert.Contains( "Num: \"1\"", run.Show( "UI/Camera/Anchor/UnitProductionMenu/List/Grid/item000" ) );
+			run.Do( "send UI/Camera/Anchor/UnitProductionMenu OnCloseButtonClick", "frames 3" );
+
+			// Ten seconds were carried over: six more are not enough, twelve finish the last one.
+			MinutesPass( run, 0.1 );
+			Assert.Equal( 2, Employed( CharacterType.PC_KNIGHT ) );
+			MinutesPass( run, 0.1 );
+			Assert.Equal( 3, Employed( CharacterType.PC_KNIGHT ) );
+			Assert.Equal( 0, ((InnClass)MapManager.Instance.GetFacilityData( FacilityType.Inn )).GetUnitData().GetProductionUnitNum() );
+		}
+	}
+
+	[Fact]
+	public void AlchemyTakesItsGoldAndManaAndMakesItsBraveCoinsWhenItsTimeHasPassed()
+	{
+		using (GameRun run = AtBase( s => { Layout( s, "AlchemyLab,\"iValue\":0,\"iAlchemyValue\":0,\"iReturnCost\":0,\"sEndTime\":\"0\"" ); s["sGold"]["m_iValue"] = 500; } ))
+		{
+			Tap( run, MapManager.Instance.GetFacilityData( FacilityType.AlchemyLab ) );
+			Operate( run, "AlchemyBtn" );
+			Assert.Contains( "Timer: \"1h\"", run.Show( "UI/Camera/Anchor/FacilityMenu/Button/Grid/item000" ) );
+			run.Do( "send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 3" );
+			Assert.Contains( "Convert 256 and 256 into 40?", run.Show( "UI/Camera/Anchor/DialogBox(Clone)" ) );
+			run.Do( "send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 5" );
+			Assert.Equal( 244, GlobalVariable.Instance.GetGoldValue().GetValue() );
+			Assert.Equal( 244, GlobalVariable.Instance.GetManaValue().GetValue() );
+
+			MinutesPass( run, 59 );
+			AlchemyClass lab = (AlchemyClass)MapManager.Instance.GetFacilityData( FacilityType.AlchemyLab );
+			Assert.Equal( 0, lab.GetRecourceValue() );
+			MinutesPass( run, 1.1 );
+			Assert.Equal( 40, lab.GetRecourceValue() );
+			Assert.Equal( 0, lab.GetAlchemyValue() );
 		}
 	}
 }
