@@ -40,17 +40,22 @@ public class StartTests
 		}
 	}
 
-	[Fact]
-	public void AKnownPlayerLogsInWithTheStoredIdAndReachesTheBase()
+	/// <summary>The folder of a run in which Aria signed up.</summary>
+	static string SignedUp()
 	{
-		string folder;
 		using (GameRun first = new GameRun())
 		{
 			first.StartServer();
 			first.Start();
 			first.SignUp("Aria");
-			folder = first.Folder;
+			return first.Folder;
 		}
+	}
+
+	[Fact]
+	public void AKnownPlayerLogsInWithTheStoredIdAndReachesTheBase()
+	{
+		string folder = SignedUp();
 		using (GameRun run = new GameRun(folder))
 		{
 			run.StartServer();
@@ -69,14 +74,7 @@ public class StartTests
 	[Fact]
 	public void WithTheServerDownTheLoginRetriesThriceThenShowsTheErrorAndSucceedsOnceItIsBack()
 	{
-		string folder;
-		using (GameRun first = new GameRun())
-		{
-			first.StartServer();
-			first.Start();
-			first.SignUp("Aria");
-			folder = first.Folder;
-		}
+		string folder = SignedUp();
 		using (GameRun run = new GameRun(folder))
 		{
 			run.Start();
