@@ -37,7 +37,8 @@ public class HeroesTests
 			first.StartServer();
 			first.Start();
 			first.SignUp("Aria");
-			first.Do("send TitleManager OnStartButtonClick", "frames 300");
+			first.EnterBase();
+			first.Do("frames 330");
 			folder = first.Folder;
 		}
 		string path = Path.Combine(folder, "server.json");

@@ -1,0 +1,25 @@
+// Stand-in for the game's server (not the real one): the tutorial skip, answered from and written to
+// the player's stored save data.
+using LitJson;
+
+namespace GameServer
+{
+	public partial class Api
+	{
+		/// <summary>Marks the tutorial of the stored save data done, as the game's own end of the
+		/// tutorial leaves it (main index 10, no start tutorial, step 0), so the base that reloads
+		/// is free; answers the shield the player last synced (ResultTutorialSkip).</summary>
+		private JsonData Api_tutorial_skip( JsonData pPlayer, JsonData pSend )
+		{
+			JsonData pSave = Resume( pPlayer )[ "fielddata" ];
+			pSave[ "sTutorial" ][ 0 ] = 10;
+			pSave[ "sTutorial" ][ 5 ] = 0;
+			pSave[ "iTutorialStep" ] = 0;
+			pPlayer[ "player" ] = pSave.ToJson();
+			m_pStore.Save();
+			JsonData pReply = Reply( "0000", "success" );
+			if( pPlayer.ContainsKey( "shield" ) ) pReply[ "shield_expected" ] = pPlayer[ "shield" ];
+			return pReply;
+		}
+	}
+}

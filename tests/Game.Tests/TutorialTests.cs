@@ -1,0 +1,109 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The tutorial as a new player meets it: the start tutorial on the single map after sign-up, with
+// its saved step, and the skip offered by the base's tutorial; then the rules these rest on.
+public class TutorialTests
+{
+	const string Map = "UI/Camera/Anchor/SingleMapMenu";
+	const string Stage998 = Map + "/BG_Offset/Scroll/Grid/BG002/998";
+
+	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
+	static void Tap(GameRun run)
+	{
+		run.Do("touch 500 300", "frames 2", "release", "frames 60");
+	}
+
+	/// <summary>A new player at the base, with the save data as the start tutorial's end leaves it:
+	/// the base's first tutorial (Edit) is next.</summary>
+	static GameRun NewPlayerAtTheEditTutorial()
+	{
+		GameRun run = new GameRun();
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex(Tutorial.Start03, 0);
+		save.SetTutorialIndex((int)Tutorial.Edit);
+		run.Do("send TitleManager OnStartButtonClick", "frames 300",
+			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
+		Tap(run);
+		return run;
+	}
+
+	[Fact]
+	public void TheStartTutorialTalksPointsAtTheStageWaitsAndResumesThereAfterARestart()
+	{
+		string folder;
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			run.Do("send TitleManager OnStartButtonClick", "frames 300");
+
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Start01));
+			Assert.Contains("Let us start with a practice battle", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+			Assert.DoesNotContain("Arrow", run.Show(Stage998));
+			// A stage not pointed at is refused while the tutorial waits.
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/999", "frames 5");
+			Assert.False(GameObject.Find(Map).GetComponent<SingleMapManager>().IsEnd());
+
+			Tap(run);
+			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
+			Assert.Contains("Arrow", run.Show(Stage998));
+			Assert.Equal(7, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
+			run.Do("frames 330");
+			Assert.Contains("\\\"iTutorialStep\\\":7", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			folder = run.Folder;
+		}
+		using (GameRun run = new GameRun(folder))
+		{
+			run.StartServer();
+			run.Start();
+			run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Equal(0, run.Count("MAID_FRAME_IN"));
+			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
+			Assert.Contains("Arrow", run.Show(Stage998));
+		}
+	}
+
+	[Fact]
+	public void SkippingTheTutorialAsksTheServerAndTheBaseReloadsWithTheTutorialDone()
+	{
+		using (GameRun run = NewPlayerAtTheEditTutorial())
+		{
+			Tap(run);
+			Assert.Contains("Skip the tutorial?", run.Show("UI/Camera/Anchor/DialogBox"));
+
+			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 200");
+
+			Assert.Equal(1, run.Count("apiendpoint/tutorial_skip"));
+			Assert.Equal(2, run.Count("MapEditor Initialize End"));
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			Assert.Equal(10, save.GetTutorialIndex());
+			Assert.Equal(0, save.GetTutorialIndex(TutorialIndex.Start));
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Contains("\\\"sTutorial\\\":[10,0,0,0,0,0", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
+	public void DecliningTheSkipGoesOnWithTheTutorialAndAsksNothing()
+	{
+		using (GameRun run = NewPlayerAtTheEditTutorial())
+		{
+			Tap(run);
+			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
+
+			Assert.Equal(0, run.Count("apiendpoint/tutorial_skip"));
+			Assert.StartsWith("SkipBtn\n", run.Show("UI/Camera/Anchor/Editor/InfoContainer/Information/SkipBtn"));
+			// The Edit tutorial ended: the next one (Single1) is saved, from its first step.
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.Equal(0, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
+		}
+	}
+}
