@@ -71,6 +71,53 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void TheTutorialBattleTalksAndEndsTheFirstStartTutorial()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			run.Do("send TitleManager OnStartButtonClick", "frames 300");
+			Tap(run);
+			run.Do("send " + Map + " InuOnButtonClick " + Stage998, "frames 400");
+
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Contains("Tap the field to send out your troops", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+			Tap(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Start02, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[0,0,0,0,0,15,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
+	public void TheLastStartTutorialEndsOnTheMapAndTheBaseReloadsAtItsFirstTutorial()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			// As the second tutorial battle's end leaves it.
+			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex(Tutorial.Start03, (int)Tutorial.Start03);
+			run.Do("send TitleManager OnStartButtonClick", "frames 300");
+			Assert.Contains("Let us go to your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+			Tap(run);
+			run.Do("frames 400");
+
+			Assert.Equal(2, run.Count("MapEditor Initialize End"));
+			Assert.Equal((int)Tutorial.Edit, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.Equal(0, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
+			run.Do("send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+				"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Edit));
+			Assert.Contains("This is your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+		}
+	}
+
+	[Fact]
 	public void SkippingTheTutorialAsksTheServerAndTheBaseReloadsWithTheTutorialDone()
 	{
 		using (GameRun run = NewPlayerAtTheEditTutorial())
