@@ -47,13 +47,14 @@ public class TutorialTests
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Start01));
 			Assert.Contains("Let us start with a practice battle", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
 			Assert.DoesNotContain("Arrow", run.Show(Stage998));
-			// A stage not pointed at is refused while the tutorial waits.
-			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/999", "frames 5");
-			Assert.False(GameObject.Find(Map).GetComponent<SingleMapManager>().IsEnd());
 
 			Tap(run);
 			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
 			Assert.Contains("Arrow", run.Show(Stage998));
+			// A stage not pointed at is refused while the tutorial waits.
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/999", "frames 5");
+			Assert.False(GameObject.Find(Map).GetComponent<SingleMapManager>().IsEnd());
+			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
 			Assert.Equal(7, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
 			run.Do("frames 330");
 			Assert.Contains("\\\"iTutorialStep\\\":7", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
