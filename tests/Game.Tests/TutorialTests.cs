@@ -154,4 +154,67 @@ public class TutorialTests
 			Assert.Equal(0, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
 		}
 	}
+
+	/// <summary>The screen point over the cell of the map that (x, y) was over when the map's first
+	/// column stood at world x 0 (as in the battle tests).</summary>
+	static string At(float x, float y)
+	{
+		Vector3 w = Camera.main.ScreenToWorldPoint(new Vector3(x, y, 0f));
+		w.x -= MapManager.Instance.GetWorldBlockWidthNum() / 2 * MapManager.Instance.GetBlockWidth();
+		Vector3 p = Camera.main.WorldToScreenPoint(w);
+		return p.x + " " + p.y;
+	}
+
+	/// <summary>A tutorial stage chosen on the map, its talk tapped away, the army the battle hands
+	/// out sent in by touches until the enemy base falls (the timer is pinned), and the result left.</summary>
+	static string WinTutorialBattle(GameRun run, string stage)
+	{
+		run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/" + stage, "frames 400");
+		Assert.Equal("Battle", Engine.LoadedScene);
+		Tap(run);
+		run.Do("touch " + At(909, 242), "frames 2", "release", "frames 2",
+			"touch " + At(800, 242), "frames 2", "release", "frames 2",
+			"touch " + At(700, 242), "frames 2", "release", "frames 2");
+		BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+		for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+		run.Do("frames 60");
+		string result = run.Show("UI/Camera/Anchor/Result");
+		run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 400");
+		return result;
+	}
+
+	[Fact]
+	public void TheTutorialBattlesAreWonByTouchesAndTheStartTutorialsEndAtTheBaseWithTheNextTutorialSaved()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			run.Do("send TitleManager OnStartButtonClick", "frames 300");
+			Tap(run);
+
+			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "998"));
+			Assert.Equal((int)Tutorial.Start02, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
+			Assert.Contains("Now tap Training 3", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+			Tap(run);
+			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "999"));
+			Assert.Equal((int)Tutorial.Start03, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
+			Assert.Contains("Let us go to your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
+
+			Tap(run);
+			run.Do("frames 400", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+				"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Edit));
+			Tap(run);
+			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
+
+			// The start tutorials are over and the base is free; the next tutorial is saved.
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[2,0,0,0,0,0,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
 }
