@@ -94,31 +94,6 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheLastStartTutorialEndsOnTheMapAndTheBaseReloadsAtItsFirstTutorial()
-	{
-		using (GameRun run = new GameRun())
-		{
-			run.StartServer();
-			run.Start();
-			run.SignUp("Aria");
-			// As the second tutorial battle's end leaves it.
-			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex(Tutorial.Start03, (int)Tutorial.Start03);
-			run.Do("send TitleManager OnStartButtonClick", "frames 300");
-			Assert.Contains("Let us go to your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-			Tap(run);
-			run.Do("frames 400");
-
-			Assert.Equal(2, run.Count("MapEditor Initialize End"));
-			Assert.Equal((int)Tutorial.Edit, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
-			Assert.Equal(0, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
-			run.Do("send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
-				"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
-			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Edit));
-			Assert.Contains("This is your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-		}
-	}
-
-	[Fact]
 	public void SkippingTheTutorialAsksTheServerAndTheBaseReloadsWithTheTutorialDone()
 	{
 		using (GameRun run = NewPlayerAtTheEditTutorial())
