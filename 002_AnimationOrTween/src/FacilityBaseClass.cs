@@ -297,12 +297,7 @@ public class FacilityBaseClass : ModelBase
 	public virtual string ToJsonString()
 	{
 		FacilitySaveData pData = new FacilitySaveData();
-		pData.Ver = 1;
-		pData.Hp = m_iHitPoint.GetValue();
-		pData.Lv = m_iLevel;
-		pData.Type = (int)m_eFacilityType;
-		pData.Date = m_completeDate.ToBinary().ToString();
-		pData.Make = m_iMakingFlag;
+		_SaveBase( pData );
 		pData.bTrapUse = m_bTrapUse;
 		return JsonMapper.ToJson( pData );
 	}
@@ -310,15 +305,38 @@ public class FacilityBaseClass : ModelBase
 	public virtual void LoadFromJsonString( string data )
 	{
 		FacilitySaveData pData = JsonMapper.ToObject<FacilitySaveData>( data );
-		// Only version 1 is read.
-		if( pData.Ver == 1 ){
-			SetLevel( pData.Lv );
-			SetHitPoint( pData.Hp );
-			SetFacilityType( (FacilityType)pData.Type );
-			m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
-			m_iMakingFlag = pData.Make;
+		if( _LoadBase( pData ) ){
 			m_bTrapUse = pData.bTrapUse;
 		}
+	}
+
+	/// <summary>
+	/// Writes the fields that every facility saves.
+	/// </summary>
+	protected void _SaveBase( FacilityBaseSaveData pData )
+	{
+		pData.Ver = 1;
+		pData.Hp = m_iHitPoint.GetValue();
+		pData.Lv = m_iLevel;
+		pData.Type = (int)m_eFacilityType;
+		pData.Date = m_completeDate.ToBinary().ToString();
+		pData.Make = m_iMakingFlag;
+	}
+
+	/// <summary>
+	/// Reads them back; only version 1 is read, and false tells the caller to read nothing more.
+	/// </summary>
+	protected bool _LoadBase( FacilityBaseSaveData pData )
+	{
+		if( pData.Ver != 1 ){
+			return false;
+		}
+		SetLevel( pData.Lv );
+		SetHitPoint( pData.Hp );
+		SetFacilityType( (FacilityType)pData.Type );
+		m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
+		m_iMakingFlag = pData.Make;
+		return true;
 	}
 
 	//---------------------------------------------------------------

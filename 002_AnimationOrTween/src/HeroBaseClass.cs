@@ -20,12 +20,7 @@ public class HeroBaseClass : FacilityBaseClass
 	public override string ToJsonString()
 	{
 		HeroBaseSaveData pData = new HeroBaseSaveData();
-		pData.Ver = 1;
-		pData.Hp = m_iHitPoint.GetValue();
-		pData.Lv = m_iLevel;
-		pData.Type = (int)m_eFacilityType;
-		pData.Date = m_completeDate.ToBinary().ToString();
-		pData.Make = m_iMakingFlag;
+		_SaveBase( pData );
 		pData.pUpgradeData = m_pUpgradeData;
 		pData.bUpgrade = m_bUpgrade;
 		pData.sBoostEndTime = m_tBoostEndTime.ToBinary().ToString();
@@ -36,12 +31,7 @@ public class HeroBaseClass : FacilityBaseClass
 	public override void LoadFromJsonString( string data )
 	{
 		HeroBaseSaveData pData = JsonMapper.ToObject<HeroBaseSaveData>( data );
-		if( pData.Ver == 1 ){
-			SetLevel( pData.Lv );
-			SetHitPoint( pData.Hp );
-			SetFacilityType( (FacilityType)pData.Type );
-			m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
-			m_iMakingFlag = pData.Make;
+		if( _LoadBase( pData ) ){
 			m_pUpgradeData = pData.pUpgradeData;
 			m_bUpgrade = pData.bUpgrade;
 			m_tBoostEndTime = DateTime.FromBinary( long.Parse( pData.sBoostEndTime ) );

@@ -18,12 +18,7 @@ public class MonumentClass : FacilityBaseClass
 	public override string ToJsonString()
 	{
 		MonumentSaveData pData = new MonumentSaveData();
-		pData.Ver = 1;
-		pData.Hp = m_iHitPoint.GetValue();
-		pData.Lv = m_iLevel;
-		pData.Type = (int)m_eFacilityType;
-		pData.Date = m_completeDate.ToBinary().ToString();
-		pData.Make = m_iMakingFlag;
+		_SaveBase( pData );
 		pData.iMonumentType = (int)m_eMonumentType;
 		pData.sEndTime = m_tEndTime.ToBinary().ToString();
 		return JsonMapper.ToJson( pData );
@@ -32,12 +27,7 @@ public class MonumentClass : FacilityBaseClass
 	public override void LoadFromJsonString( string data )
 	{
 		MonumentSaveData pData = JsonMapper.ToObject<MonumentSaveData>( data );
-		if( pData.Ver == 1 ){
-			SetLevel( pData.Lv );
-			SetHitPoint( pData.Hp );
-			SetFacilityType( (FacilityType)pData.Type );
-			m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
-			m_iMakingFlag = pData.Make;
+		if( _LoadBase( pData ) ){
 			m_eMonumentType = (MonumentType)pData.iMonumentType;
 			m_tEndTime = DateTime.FromBinary( long.Parse( pData.sEndTime ) );
 			SetMonumentBall();

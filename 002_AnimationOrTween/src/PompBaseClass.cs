@@ -23,12 +23,7 @@ public class PompBaseClass : FacilityBaseClass
 	public override string ToJsonString()
 	{
 		PompSaveData pData = new PompSaveData();
-		pData.Ver = 1;
-		pData.Hp = m_iHitPoint.GetValue();
-		pData.Lv = m_iLevel;
-		pData.Type = (int)m_eFacilityType;
-		pData.Date = m_completeDate.ToBinary().ToString();
-		pData.Make = m_iMakingFlag;
+		_SaveBase( pData );
 		pData.iValue = m_pValue.GetValue();
 		pData.sLastUpdateDate = m_tLastUpdateDate.ToBinary().ToString();
 		pData.sBoostEndTime = m_tBoostEndTime.ToBinary().ToString();
@@ -39,12 +34,7 @@ public class PompBaseClass : FacilityBaseClass
 	public override void LoadFromJsonString( string data )
 	{
 		PompSaveData pData = JsonMapper.ToObject<PompSaveData>( data );
-		if( pData.Ver == 1 ){
-			SetLevel( pData.Lv );
-			SetHitPoint( pData.Hp );
-			SetFacilityType( (FacilityType)pData.Type );
-			m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
-			m_iMakingFlag = pData.Make;
+		if( _LoadBase( pData ) ){
 			m_pValue.m_iValue = pData.iValue;
 			m_tLastUpdateDate = DateTime.FromBinary( long.Parse( pData.sLastUpdateDate ) );
 			m_tBoostEndTime = DateTime.FromBinary( long.Parse( pData.sBoostEndTime ) );

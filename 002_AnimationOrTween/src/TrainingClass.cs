@@ -21,12 +21,7 @@ public class TrainingClass : FacilityBaseClass
 	public override string ToJsonString()
 	{
 		TrainingSaveData pData = new TrainingSaveData();
-		pData.Ver = 1;
-		pData.Hp = m_iHitPoint.GetValue();
-		pData.Lv = m_iLevel;
-		pData.Type = (int)m_eFacilityType;
-		pData.Date = m_completeDate.ToBinary().ToString();
-		pData.Make = m_iMakingFlag;
+		_SaveBase( pData );
 		pData.iCharaType = (int)m_eCharaType;
 		pData.iMagicType = (int)m_eMagicType;
 		pData.sCharaCompleteDate = m_tCharaCompleteDate.ToBinary().ToString();
@@ -36,12 +31,7 @@ public class TrainingClass : FacilityBaseClass
 	public override void LoadFromJsonString( string data )
 	{
 		TrainingSaveData pData = JsonMapper.ToObject<TrainingSaveData>( data );
-		if( pData.Ver == 1 ){
-			SetLevel( pData.Lv );
-			SetHitPoint( pData.Hp );
-			SetFacilityType( (FacilityType)pData.Type );
-			m_completeDate = DateTime.FromBinary( long.Parse( pData.Date ) );
-			m_iMakingFlag = pData.Make;
+		if( _LoadBase( pData ) ){
 			m_eCharaType = (CharacterType)pData.iCharaType;
 			m_eMagicType = (MagicType)pData.iMagicType;
 			m_tCharaCompleteDate = DateTime.FromBinary( long.Parse( pData.sCharaCompleteDate ) );
