@@ -31,16 +31,6 @@ public class BattleTests
 	}
 
 	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
-	/// <summary>The screen point over the same cell of the map as (x, y) was when the map's first
-	/// column stood at world x 0: the map's middle column stands there now.</summary>
-	static string At(float x, float y)
-	{
-		Vector3 w = Camera.main.ScreenToWorldPoint(new Vector3(x, y, 0f));
-		w.x -= MapManager.Instance.GetWorldBlockWidthNum() / 2 * MapManager.Instance.GetBlockWidth();
-		Vector3 p = Camera.main.WorldToScreenPoint(w);
-		return p.x + " " + p.y;
-	}
-
 	static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null)
 	{
 		ToSingleMap(run, give);
@@ -109,13 +99,13 @@ public class BattleTests
 		{
 			ToBattle(run);
 			// Left of the map there is no floor to drop on.
-			run.Do("touch " + At(100, 242), "frames 2", "release", "frames 2");
+			run.Do("touch " + GameRun.At(100, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 
-			run.Do("touch " + At(909, 242), "frames 2", "release", "frames 2",
-				"touch " + At(800, 242), "frames 2", "release", "frames 2",
-				"touch " + At(700, 242), "frames 2", "release", "frames 2",
-				"touch " + At(600, 242), "frames 2", "release", "frames 2");
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
+				"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
+				"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2",
+				"touch " + GameRun.At(600, 242), "frames 2", "release", "frames 2");
 			// Three knights were hired: three are placed, the fourth touch finds none left.
 			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 			Assert.Contains("Label: \"0\"", run.Show("UI/Camera/Anchor/UnitMenu"));
@@ -156,7 +146,7 @@ public class BattleTests
 		using (GameRun run = new GameRun())
 		{
 			ToBattle(run);
-			run.Do("touch " + At(909, 242), "frames 2", "release", "frames 30",
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 30",
 				"send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2");
 			// Cancelled, the battle goes on.
 			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 30");
@@ -230,19 +220,19 @@ public class BattleTests
 			ToBattle(run, g => { g.GetMagicData(MagicType.Rolling).AddCapacityNum(1); g.GetMagicData(MagicType.Typhoon).AddCapacityNum(1); });
 			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 			int cast = MagicManager.Instance.GetMagicExecDataNum();
-			run.Do("touch " + At(909, 242), "frames 2", "release", "frames 2",
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
 				"send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
-				"touch " + At(1000, 242), "frames 2", "release", "frames 2");
+				"touch " + GameRun.At(1000, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
 			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Rolling).GetCapacityNum());
 			Assert.Contains("Label: \"0\"", run.Show(GRID + "001"));
 
 			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "002", "frames 2",
-				"touch " + At(1000, 242), "frames 2", "release", "frames 2");
+				"touch " + GameRun.At(1000, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(cast + 2, MagicManager.Instance.GetMagicExecDataNum());
 			Assert.Equal(0, GlobalVariable.Instance.GetMagicData(MagicType.Typhoon).GetCapacityNum());
 			// None left: a touch casts nothing more.
-			run.Do("touch " + At(1000, 242), "frames 2", "release", "frames 2");
+			run.Do("touch " + GameRun.At(1000, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(cast + 2, MagicManager.Instance.GetMagicExecDataNum());
 			// The typhoon blows for its time and is gone.
 			run.Do("frames 300");
@@ -259,7 +249,7 @@ public class BattleTests
 			ToBattle(run, g => g.AddEmployUnit(CharacterType.HERO_MASTERKNIGHT, 1));
 			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
-				"touch " + At(909, 242), "frames 2", "release", "frames 2");
+				"touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(1, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 			Assert.Equal(CharacterType.HERO_MASTERKNIGHT, CharacterManager.Instance.GetChara(CharacterType.All, 0).GetCharaType());
 			Assert.Contains("Label: \"0\"", run.Show(GRID + "001"));
@@ -285,7 +275,7 @@ public class BattleTests
 			CharaLevelItem knight = CharacterManager.Instance.GetCharaLevelInfo(CharacterType.PC_KNIGHT).GetItem(0);
 			int interval = (int)(knight.GetAttackInterval() * 30f);
 			int max = MapManager.Instance.GetFacilityData(FacilityType.ManaTank).GetMaxHitPoint();
-			run.Do("touch " + At(909, 242), "frames 2", "release");
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release");
 			for (int f = 0; Hp(FacilityType.ManaTank) == max && f < 3000; f++) run.Do("frames 1");
 			Assert.Equal(max - knight.GetAttackPoint(), Hp(FacilityType.ManaTank));
 			run.Do("frames " + (interval - 1));

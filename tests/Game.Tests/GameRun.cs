@@ -100,6 +100,16 @@ public sealed class GameRun : IDisposable
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
 	}
 
+	/// <summary>The screen point over the same cell of the map as (x, y) was when the map's first
+	/// column stood at world x 0: the map's middle column stands there now.</summary>
+	public static string At(float x, float y)
+	{
+		Vector3 w = Camera.main.ScreenToWorldPoint(new Vector3(x, y, 0f));
+		w.x -= MapManager.Instance.GetWorldBlockWidthNum() / 2 * MapManager.Instance.GetBlockWidth();
+		Vector3 p = Camera.main.WorldToScreenPoint(w);
+		return p.x + " " + p.y;
+	}
+
 	public void Dispose()
 	{
 		StopServer();

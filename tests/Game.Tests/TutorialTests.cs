@@ -130,16 +130,6 @@ public class TutorialTests
 		}
 	}
 
-	/// <summary>The screen point over the cell of the map that (x, y) was over when the map's first
-	/// column stood at world x 0 (as in the battle tests).</summary>
-	static string At(float x, float y)
-	{
-		Vector3 w = Camera.main.ScreenToWorldPoint(new Vector3(x, y, 0f));
-		w.x -= MapManager.Instance.GetWorldBlockWidthNum() / 2 * MapManager.Instance.GetBlockWidth();
-		Vector3 p = Camera.main.WorldToScreenPoint(w);
-		return p.x + " " + p.y;
-	}
-
 	/// <summary>A tutorial stage chosen on the map, its talk tapped away, the army the battle hands
 	/// out sent in by touches until the enemy base falls (the timer is pinned), and the result left.</summary>
 	static string WinTutorialBattle(GameRun run, string stage)
@@ -147,9 +137,9 @@ public class TutorialTests
 		run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/" + stage, "frames 400");
 		Assert.Equal("Battle", Engine.LoadedScene);
 		Tap(run);
-		run.Do("touch " + At(909, 242), "frames 2", "release", "frames 2",
-			"touch " + At(800, 242), "frames 2", "release", "frames 2",
-			"touch " + At(700, 242), "frames 2", "release", "frames 2");
+		run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
+			"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
+			"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2");
 		BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
 		for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
 		run.Do("frames 60");
