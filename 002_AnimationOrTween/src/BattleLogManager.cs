@@ -77,7 +77,9 @@ public class BattleLogManager
 	}
 
 	/// <summary>
-	/// The frame the battle ended at: the end marker's, else the last entry's.
+	/// The battle time of a replay: up to the frame the battle ended at (the end marker's, else the
+	/// last entry's) and that frame's own update, which the battle timer runs out before when the
+	/// time is the frame itself.
 	/// </summary>
 	public int GetEndTime()
 	{
@@ -90,6 +92,6 @@ public class BattleLogManager
 				break;
 			}
 		}
-		return iFrame;
+		return iFrame + 1;
 	}
 }

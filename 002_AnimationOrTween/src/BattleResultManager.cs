@@ -67,14 +67,22 @@ public class BattleResultManager : MonoBehaviour
 		m_pResultData.m_fRecoveryRatio = GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent();
 
 		// Against an NPC the player takes the stage's stock in the share conquered, as the battle
-		// information shows it, into the base's own.
+		// information shows it, into the base's own; against a player (and in a recovery, which
+		// the server reflects) that share of what the battle information shows the base can lose.
 		NpcMapData pNpc = pGlobal.GetBattleNpcMapData();
-		if(pGlobal.GetBattlePlayType() == BattlePlayType.Singleplay && pNpc != null)
+		BattlePlayType eType = pGlobal.GetBattlePlayType();
+		float fRate = m_pResultData.m_fRecoveryRatio / 100.0f;
+		if(eType == BattlePlayType.Singleplay && pNpc != null)
 		{
-			float fRate = m_pResultData.m_fRecoveryRatio / 100.0f;
-			m_pResultData.m_iGold		= (int)(pNpc.GetGold() * fRate);
-			m_pResultData.m_iMana		= (int)(pNpc.GetMana() * fRate);
-			m_pResultData.m_iResource	= (int)(pNpc.GetResource() * fRate);
+			_SetShare(pNpc.GetGold(), pNpc.GetMana(), pNpc.GetResource(), fRate);
+		}
+		else if(eType == BattlePlayType.Multiplaye || eType == BattlePlayType.Recovery)
+		{
+			BattleGetMaterial pMax = pGlobal.GetBattleMaterialMax();
+			_SetShare(pMax.GetGold(), pMax.GetMana(), pMax.GetResource(), fRate);
+		}
+		if((eType == BattlePlayType.Singleplay && pNpc != null) || eType == BattlePlayType.Multiplaye)
+		{
 			pGlobal.GetGoldValue().AddValue(m_pResultData.m_iGold);
 			pGlobal.GetManaValue().AddValue(m_pResultData.m_iMana);
 			pGlobal.GetResourceInfoValue().AddValue(m_pResultData.m_iResource);
@@ -85,6 +93,13 @@ public class BattleResultManager : MonoBehaviour
 		transform.FindChild("Window/Mana/Label").GetComponent<UILabel>().text = m_pResultData.m_iMana.ToString();
 		transform.FindChild("Window/Resource/Label").GetComponent<UILabel>().text = m_pResultData.m_iResource.ToString();
 		transform.FindChild("Window/Crystal/Label").GetComponent<UILabel>().text = m_pResultData.m_iCrystal.ToString();
+	}
+
+	private void _SetShare(float fGold, float fMana, float fResource, float fRate)
+	{
+		m_pResultData.m_iGold		= (int)(fGold * fRate);
+		m_pResultData.m_iMana		= (int)(fMana * fRate);
+		m_pResultData.m_iResource	= (int)(fResource * fRate);
 	}
 
 	public BattleResultDataClass GetBattleResultData()

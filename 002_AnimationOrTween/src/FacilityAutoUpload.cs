@@ -244,7 +244,10 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 		pSend["sync"].SetJsonType( JsonType.Array );
 		foreach( JsonData pData in m_pSyncList ) pSend["sync"].Add( pData );
 		pSend["kind"] = LitJson.JsonMapper.ToObject( JsonMapper.ToJson( m_pKindList ) );
-		if( m_pKindList.Count > 0 ){
+		// In a replay or a recovery the player's data is the attacker's, not this player's to send.
+		BattlePlayType eType = GlobalVariable.Instance.GetBattlePlayType();
+		bool bOther = m_eSceneMode == SceneMode.Battle && ( eType == BattlePlayType.Replay || eType == BattlePlayType.Recovery );
+		if( m_pKindList.Count > 0 && !bOther ){
 			pSend["player"] = JsonMapper.ToJson( GlobalVariable.Instance.GetPlayerInfo() );
 		}
 		ClearData();

@@ -77,6 +77,9 @@ namespace GameServer
 			pReply[ "shield" ] = bShield ? "1" : "0";
 			if( bShield ) pReply[ "shield_expected" ] = pPlayer[ "shield" ];
 			pReply[ "gameconfig" ] = m_pStore.Config;
+			JsonData pDefense = _DefenseReport( pPlayer );
+			if( pDefense != null ) pReply[ "defense" ] = pDefense;
+			m_pStore.Save();
 			return pReply;
 		}
 

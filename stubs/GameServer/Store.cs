@@ -37,6 +37,20 @@ namespace GameServer
 		/// <summary>Every player, under its uid.</summary>
 		public JsonData Players	{ get { return m_pRoot[ "players" ]; } }
 
+		/// <summary>Every battle between players, in the order fought.</summary>
+		public JsonData Battles
+		{
+			get
+			{
+				if( !m_pRoot.ContainsKey( "battles" ) )
+				{
+					m_pRoot[ "battles" ] = new JsonData();
+					m_pRoot[ "battles" ].SetJsonType( JsonType.Array );
+				}
+				return m_pRoot[ "battles" ];
+			}
+		}
+
 		/// <summary>The player of the uid, or null when none is kept.</summary>
 		public JsonData Player( string strUid )
 		{

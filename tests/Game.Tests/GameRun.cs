@@ -37,6 +37,15 @@ public sealed class GameRun : IDisposable
 
 	public void Start() { Engine.LoadScene("Load"); }
 
+	/// <summary>Another device on the same server ("userdata" is the first): the game is closed and
+	/// starts again with that device's data.</summary>
+	public void Device(string name)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA", Path.Combine(Folder, name));
+		Engine.Reset();
+		Start();
+	}
+
 	public void StartServer()
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", typeof(GameServer.Program).Assembly.Location + " " + Port)
@@ -95,6 +104,12 @@ public sealed class GameRun : IDisposable
 		save.SetTutorialIndex(10);
 		save.SetTutorialIndex(Tutorial.Start03, 0);
 		GlobalVariable.Instance.GetFactoryList().AddRange(facilities);
+		ToBase();
+	}
+
+	/// <summary>From the title to the base, the login reward and the first notice closed.</summary>
+	public void ToBase()
+	{
 		Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");

@@ -284,8 +284,8 @@ public class HeroesTests
 
 	const string RECOVERY = "UI/Camera/Anchor/RecoveryMenu";
 
-	/// <summary>The recovery menu as MapEditorProc opens it from a battle log's Recovery button (the
-	/// code builds no battle log items yet, so the test opens it the same way directly).</summary>
+	/// <summary>The recovery menu as MapEditorProc opens it from a battle log item's Recovery button,
+	/// opened the same way directly (PvpTests reaches it through a battle's log).</summary>
 	static RecoveryMenuManager OpenRecovery(GameRun run)
 	{
 		GameObject menu = GameObject.Find(RECOVERY);
