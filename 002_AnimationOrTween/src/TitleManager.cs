@@ -2505,6 +2505,8 @@ public class TitleManager : MonoBehaviour
 		if ( GlobalVariable.Instance.IsServerNotConnect() == false )
 		{
 			PlayerSaveDataDownloadProc.ResumeNotice playerResume = this.m_pPlayerSaveDataDownloadProc.GetResumeNoticeData();
+			GlobalVariable.Instance.GetNoticeValue().SetValue(playerResume.battle, playerResume.present, playerResume.capture);
+			GlobalVariable.Instance.GetNoticeValue().SetValue(playerResume.friend);
 			
 			GlobalVariable.Instance.SetServerRentalCount( this.m_pPlayerSaveDataDownloadProc.GetServerRentalCount() );
 			GlobalVariable.Instance.SetPlayerInfo( this.m_pPlayerSaveDataDownloadProc.GetPlayerSaveData() );

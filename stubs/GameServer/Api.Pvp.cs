@@ -117,10 +117,27 @@ namespace GameServer
 			for( int i = m_pStore.Battles.Count - 1; i >= 0; i-- )
 			{
 				JsonData pBattle = m_pStore.Battles[ i ];
-				if( (string)pBattle[ "deffpid" ] == strPid ) pReply[ "defenselist" ].Add( _LogItem( pBattle, true ) );
+				if( (string)pBattle[ "deffpid" ] == strPid )
+				{
+					pReply[ "defenselist" ].Add( _LogItem( pBattle, true ) );
+					pBattle[ "listed" ] = true;
+				}
 				else if( (string)pBattle[ "offpid" ] == strPid ) pReply[ "offenselist" ].Add( _LogItem( pBattle, false ) );
 			}
+			m_pStore.Save();
 			return pReply;
+		}
+
+		/// <summary>The battles against the player that the battle log has not listed yet, which the
+		/// log button's badge counts.</summary>
+		private int _NewDefenseCount( JsonData pPlayer )
+		{
+			int iCount = 0;
+			foreach( JsonData pBattle in m_pStore.Battles )
+			{
+				if( (string)pBattle[ "deffpid" ] == (string)pPlayer[ "pid" ] && !pBattle.ContainsKey( "listed" ) ) iCount++;
+			}
+			return iCount;
 		}
 
 		/// <summary>The defence report that login hands out (ServerDefenseInfo): the battles against

@@ -101,7 +101,7 @@ namespace GameServer
 				pReply[ "fielddata" ] = pNew;
 			}
 			pReply[ "notice" ] = new JsonData();
-			pReply[ "notice" ].SetJsonType( JsonType.Object );
+			pReply[ "notice" ][ "battle" ] = _NewDefenseCount( pPlayer );
 			pReply[ "rentalcount" ] = new JsonData();
 			pReply[ "rentalcount" ].SetJsonType( JsonType.Array );
 			return pReply;

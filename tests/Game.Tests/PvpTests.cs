@@ -142,8 +142,9 @@ public class PvpTests
 			string report = run.Show("UI/Camera/Anchor/Defense(Clone)");
 			Assert.Contains("Name: \"Brin\"", report);
 			Assert.Contains("Label: \"100 > 100\"", report);
-			// Her base came from the server with what the battle took.
+			// Her base came from the server with what the battle took; the log's badge counts it.
 			Assert.Equal(225, GlobalVariable.Instance.GetGoldValue().GetValue());
+			Assert.Equal(1, GlobalVariable.Instance.GetNoticeValue().GetBattleValue());
 
 			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
 			OpenLog(run);
@@ -155,11 +156,13 @@ public class PvpTests
 			Assert.True(GameObject.Find(ITEM + "/Result/Sprite/Lose").GetComponent<UISprite>().enabled);
 			Assert.True(GameObject.Find(ITEM + "/Recovery").GetComponent<Collider>().enabled);
 
-			// The report is given once: the next start shows none.
+			// The report is given once, and the badge counts only battles the log has not listed:
+			// the next start shows neither.
 			run.Device("userdata");
 			run.Do("frames 400");
 			run.ToBase();
 			Assert.False(GlobalVariable.Instance.IsDefenseInfo());
+			Assert.Equal(0, GlobalVariable.Instance.GetNoticeValue().GetBattleValue());
 
 			// The attacker's log lists it as his win, with nothing to recover.
 			run.Device("brin");
