@@ -148,6 +148,28 @@ public class FacilityBaseClass : ModelBase
 	}
 
 	/// <summary>
+	/// The set-up of a facility whose model stands under "offset/chr_skin" (the pomps and tanks):
+	/// its renderer, collider and animation, and its size, ZOC and hit points from its item.
+	/// </summary>
+	protected void _InitModel()
+	{
+		FacilityItem pItem = FacilityItemManager.Instance.GetItem( m_eFacilityType );
+
+		m_pRootObj = transform.FindChild( "offset" ).gameObject;
+		GameObject pModel = m_pRootObj.transform.FindChild( "chr_skin" ).gameObject;
+		m_pRenderer = new List<Renderer>();
+		m_pRenderer.Add( pModel.GetComponent<MeshRenderer>() );
+		m_pCollider = GetComponent<BoxCollider>();
+		m_vCenterPos = m_pCollider.bounds.center;
+		m_vSize = m_pCollider.bounds.extents;
+		m_pAnimation = pModel.GetComponent<Animation>();
+
+		m_iBlockSize = pItem.GetBlockSize();
+		m_iZocSize = pItem.GetZocSize();
+		InitHitPoint( pItem.GetHP( m_iLevel ) );
+	}
+
+	/// <summary>
 	/// The part of the set-up every facility shares; the subclasses call it from _Initialize.
 	/// </summary>
 	protected void _initFacilityBase()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections.Generic;
 
 /// <summary>
 /// ポンプ施設の共通処理. Produces its resource each minute by the level's PramA (times the
@@ -44,20 +43,7 @@ public class PompBaseClass : FacilityBaseClass
 
 	protected override void _Initialize()
 	{
-		FacilityItem pItem = FacilityItemManager.Instance.GetItem( m_eFacilityType );
-
-		m_pRootObj = transform.FindChild( "offset" ).gameObject;
-		GameObject pModel = m_pRootObj.transform.FindChild( "chr_skin" ).gameObject;
-		m_pRenderer = new List<Renderer>();
-		m_pRenderer.Add( pModel.GetComponent<MeshRenderer>() );
-		m_pCollider = GetComponent<BoxCollider>();
-		m_vCenterPos = m_pCollider.bounds.center;
-		m_vSize = m_pCollider.bounds.extents;
-		m_pAnimation = pModel.GetComponent<Animation>();
-
-		m_iBlockSize = pItem.GetBlockSize();
-		m_iZocSize = pItem.GetZocSize();
-		InitHitPoint( pItem.GetHP( m_iLevel ) );
+		_InitModel();
 		m_pValue.SetMaxValue( _GetLevelItem().GetPramB() );
 		// A pomp not read from save data starts counting now.
 		if( m_tLastUpdateDate == DateTime.MinValue ){

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// タンク施設の共通処理. Holds its share of the player's resource, and its wait animation shows
@@ -12,20 +11,7 @@ public class TankBaseClass : FacilityBaseClass
 
 	protected override void _Initialize()
 	{
-		FacilityItem pItem = FacilityItemManager.Instance.GetItem( m_eFacilityType );
-
-		m_pRootObj = transform.FindChild( "offset" ).gameObject;
-		GameObject pModel = m_pRootObj.transform.FindChild( "chr_skin" ).gameObject;
-		m_pRenderer = new List<Renderer>();
-		m_pRenderer.Add( pModel.GetComponent<MeshRenderer>() );
-		m_pCollider = GetComponent<BoxCollider>();
-		m_vCenterPos = m_pCollider.bounds.center;
-		m_vSize = m_pCollider.bounds.extents;
-		m_pAnimation = pModel.GetComponent<Animation>();
-
-		m_iBlockSize = pItem.GetBlockSize();
-		m_iZocSize = pItem.GetZocSize();
-		InitHitPoint( pItem.GetHP( m_iLevel ) );
+		_InitModel();
 		m_eMenuMode = OperationMenuMode.Default;
 		_initFacilityBase();
 		SetGroupMask( 2 );
