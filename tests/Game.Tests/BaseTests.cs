@@ -23,11 +23,6 @@ public class BaseTests
 		return GlobalVariable.Instance.GetFactoryList().FirstOrDefault(f => f.GetData().Contains("\"Type\":" + (int)type + ","));
 	}
 
-	static FacilitySaveItem Fountain(int x)
-	{
-		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)FacilityType.DecoFountain + ",\"Date\":\"0\",\"Make\":0}");
-	}
-
 	static GameRun NewPlayerAtTheBase(params FacilitySaveItem[] facilities)
 	{
 		GameRun run = new GameRun();
@@ -120,7 +115,7 @@ public class BaseTests
 	[Fact]
 	public void AFountainPutIntoStorageComesOutAgainOntoAnotherBlock()
 	{
-		using (GameRun run = NewPlayerAtTheBase(Fountain(12)))
+		using (GameRun run = NewPlayerAtTheBase(GameRun.Facility(12, FacilityType.DecoFountain)))
 		{
 			run.Do("touch 141 466", "frames 1", "release", "frames 2",
 				"send " + Proc + " InuOnButtonClick " + Oparation + "StorageBtn", "frames 3");

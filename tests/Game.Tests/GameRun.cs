@@ -107,6 +107,12 @@ public sealed class GameRun : IDisposable
 		ToBase();
 	}
 
+	/// <summary>A new facility of the type on the ground at column x, as save data holds it.</summary>
+	public static FacilitySaveItem Facility(int x, FacilityType type)
+	{
+		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)type + ",\"Date\":\"0\",\"Make\":0}");
+	}
+
 	/// <summary>From the title to the base, the login reward and the first notice closed.</summary>
 	public void ToBase()
 	{

@@ -23,14 +23,9 @@ public class PvpTests
 		run.SignUp(name);
 		GlobalVariable.Instance.GetGoldValue().SetValue(300);
 		for (int i = 0; i < knights; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-		run.EnterBase(Saved(22, FacilityType.Block), Saved(24, FacilityType.Block), Saved(26, FacilityType.Block), Saved(17, FacilityType.MagicLabo));
+		run.EnterBase(GameRun.Facility(22, FacilityType.Block), GameRun.Facility(24, FacilityType.Block), GameRun.Facility(26, FacilityType.Block), GameRun.Facility(17, FacilityType.MagicLabo));
 		// The base reaches the server with the next upload.
 		run.Do("frames 330");
-	}
-
-	static FacilitySaveItem Saved(int x, FacilityType type)
-	{
-		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)type + ",\"Date\":\"0\",\"Make\":0}");
 	}
 
 	static void Matching(GameRun run)
