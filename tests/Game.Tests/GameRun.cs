@@ -37,6 +37,32 @@ public sealed class GameRun : IDisposable
 
 	public void Start() { Engine.LoadScene("Load"); }
 
+	/// <summary>Aria, signed up and at the base once (past the tutorial, her base synced); then the
+	/// server's data is changed as given and the game started again on her device: the run at the
+	/// title.</summary>
+	public static GameRun WithServerData(Action<LitJson.JsonData> edit)
+	{
+		string folder;
+		using (GameRun first = new GameRun())
+		{
+			first.StartServer();
+			first.Start();
+			first.SignUp("Aria");
+			first.EnterBase();
+			first.Do("frames 330");
+			folder = first.Folder;
+		}
+		string path = Path.Combine(folder, "server.json");
+		LitJson.JsonData root = LitJson.JsonMapper.ToObject(File.ReadAllText(path));
+		edit(root);
+		File.WriteAllText(path, root.ToJson());
+		GameRun run = new GameRun(folder);
+		run.StartServer();
+		run.Start();
+		run.Do("frames 400");
+		return run;
+	}
+
 	/// <summary>Another device on the same server ("userdata" is the first): the game is closed and
 	/// starts again with that device's data.</summary>
 	public void Device(string name)

@@ -31,59 +31,45 @@ public class HeroesTests
 	/// given (type, level), when lender is set.</summary>
 	static GameRun AtBase(int[] lender, params object[] fields)
 	{
-		string folder;
-		using (GameRun first = new GameRun())
+		GameRun run = GameRun.WithServerData(server =>
 		{
-			first.StartServer();
-			first.Start();
-			first.SignUp("Aria");
-			first.EnterBase();
-			first.Do("frames 330");
-			folder = first.Folder;
-		}
-		string path = Path.Combine(folder, "server.json");
-		JsonData server = LitJson.JsonMapper.ToObject(File.ReadAllText(path));
-		foreach (string uid in server["players"].Keys)
-		{
-			JsonData player = server["players"][uid];
-			JsonData save = LitJson.JsonMapper.ToObject((string)player["player"]);
-			foreach (string f in FACILITIES)
+			foreach (string uid in server["players"].Keys)
 			{
-				string[] p = f.Split(',', 3);
-				JsonData item = new JsonData();
-				item["m_iX"] = int.Parse(p[0]);
-				item["m_iY"] = int.Parse(p[1]);
-				item["m_sData"] = p[2];
-				save["pFactoryData"].Add(item);
+				JsonData player = server["players"][uid];
+				JsonData save = LitJson.JsonMapper.ToObject((string)player["player"]);
+				foreach (string f in FACILITIES)
+				{
+					string[] p = f.Split(',', 3);
+					JsonData item = new JsonData();
+					item["m_iX"] = int.Parse(p[0]);
+					item["m_iY"] = int.Parse(p[1]);
+					item["m_sData"] = p[2];
+					save["pFactoryData"].Add(item);
+				}
+				for (int i = 0; i < fields.Length; i += 2)
+				{
+					save[(string)fields[i]] = fields[i + 1] is int n ? new JsonData(n) : LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(fields[i + 1]));
+				}
+				player["player"] = save.ToJson();
 			}
-			for (int i = 0; i < fields.Length; i += 2)
+			if (lender != null)
 			{
-				save[(string)fields[i]] = fields[i + 1] is int n ? new JsonData(n) : LitJson.JsonMapper.ToObject(LitJson.JsonMapper.ToJson(fields[i + 1]));
+				JsonData other = LitJson.JsonMapper.ToObject(server["players"][0].ToJson());
+				JsonData save = LitJson.JsonMapper.ToObject((string)other["player"]);
+				save["sNameArray"] = "QmVh";
+				JsonData hero = new JsonData();
+				hero["m_eCharaType"] = lender[0];
+				hero["m_iNum"] = 1;
+				hero["m_iLevel"] = lender[1];
+				hero["m_bRental"] = false;
+				save["pUnit"].Add(hero);
+				other["player"] = save.ToJson();
+				other["uid"] = "lender";
+				other["pid"] = "2";
+				server["players"]["lender"] = other;
 			}
-			player["player"] = save.ToJson();
-		}
-		if (lender != null)
-		{
-			JsonData other = LitJson.JsonMapper.ToObject(server["players"][0].ToJson());
-			JsonData save = LitJson.JsonMapper.ToObject((string)other["player"]);
-			save["sNameArray"] = "QmVh";
-			JsonData hero = new JsonData();
-			hero["m_eCharaType"] = lender[0];
-			hero["m_iNum"] = 1;
-			hero["m_iLevel"] = lender[1];
-			hero["m_bRental"] = false;
-			save["pUnit"].Add(hero);
-			other["player"] = save.ToJson();
-			other["uid"] = "lender";
-			other["pid"] = "2";
-			server["players"]["lender"] = other;
-		}
-		File.WriteAllText(path, server.ToJson());
-
-		GameRun run = new GameRun(folder);
-		run.StartServer();
-		run.Start();
-		run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
+		});
+		run.Do("send TitleManager OnStartButtonClick", "frames 300");
 		Assert.Equal("MapEditor", Engine.LoadedScene);
 		return run;
 	}

@@ -13,30 +13,17 @@ public class ProductionTests
 	/// logging in again, with the camera over the cells 9 to 17.</summary>
 	static GameRun AtBase( Action<JsonData> edit )
 	{
-		string folder;
-		using (GameRun first = new GameRun())
+		GameRun run = GameRun.WithServerData(root =>
 		{
-			first.StartServer();
-			first.Start();
-			first.SignUp("Aria");
-			first.EnterBase();
-			first.Do("frames 330");
-			folder = first.Folder;
-		}
-		string path = Path.Combine(folder, "server.json");
-		JsonData root = LitJson.JsonMapper.ToObject(File.ReadAllText(path));
-		foreach (string uid in root["players"].Keys)
-		{
-			JsonData save = LitJson.JsonMapper.ToObject((string)root["players"][uid]["player"]);
-			for (int i = 0; i < save["sTutorial"].Count; i++) save["sTutorial"][i] = i == 0 ? (int)Tutorial.Single3 : 0;
-			edit(save);
-			root["players"][uid]["player"] = save.ToJson();
-		}
-		File.WriteAllText(path, root.ToJson());
-		GameRun run = new GameRun(folder);
-		run.StartServer();
-		run.Start();
-		run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 5", "send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 20");
+			foreach (string uid in root["players"].Keys)
+			{
+				JsonData save = LitJson.JsonMapper.ToObject((string)root["players"][uid]["player"]);
+				for (int i = 0; i < save["sTutorial"].Count; i++) save["sTutorial"][i] = i == 0 ? (int)Tutorial.Single3 : 0;
+				edit(save);
+				root["players"][uid]["player"] = save.ToJson();
+			}
+		});
+		run.Do("send TitleManager OnStartButtonClick", "frames 300", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 5", "send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 20");
 		return run;
 	}
 
