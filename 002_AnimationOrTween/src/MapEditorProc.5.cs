@@ -120,6 +120,7 @@ public partial class MapEditorProc : MonoBehaviour
 			pManaClass.GetMana();
 			//最大数の更新
 			GlobalVariable.Instance.UpdateMaxManaValue();
+			m_pInfomationMenuMng.Reflesh();
 		}
 		else if( m_eSelectButton == TouchObject.GoldCollection ){
 			m_eSelectButton = TouchObject.None;
@@ -134,6 +135,7 @@ public partial class MapEditorProc : MonoBehaviour
 			pGoldClass.GetGold();
 			//最大数の更新
 			GlobalVariable.Instance.UpdateMaxGoldValue();
+			m_pInfomationMenuMng.Reflesh();
 		}
 		else if( m_eSelectButton == TouchObject.Employ ){
 			m_eSelectButton = TouchObject.None;
@@ -1043,6 +1045,7 @@ public partial class MapEditorProc : MonoBehaviour
 					}
 				}
 				m_pFacilityMenuMng.ClearCostList();
+				m_pInfomationMenuMng.Reflesh();
 				//作成日時
 				ComplateDate = GlobalVariable.Instance.GetNowTime().Add( m_eNewItemID.CreateTimeSpan( m_pNewObjectBaseClass.GetLevel() ) );
 				if( pNewBaseClass.SetUpgradeTime( ComplateDate, true ) == true ){	//ムービー再生は最初のみ
@@ -1053,7 +1056,6 @@ public partial class MapEditorProc : MonoBehaviour
 					{
 						pFreeWorker.InitWorkerState(pNewBaseClass);
 					}
-					m_pInfomationMenuMng.Reflesh();
 
 				}
 				//新規オブジェレベルをゼロに戻す
