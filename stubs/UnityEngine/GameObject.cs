@@ -85,6 +85,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
+			// A prefab's collider is a box: the one that touches hit.
+			if (c == null && type == typeof(Collider)) c = AddComponent(typeof(BoxCollider));
 			if (c == null && Makeable(type)) c = AddComponent(type);
 			return c;
 		}
