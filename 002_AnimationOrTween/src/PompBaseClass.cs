@@ -82,8 +82,9 @@ public class PompBaseClass : FacilityBaseClass
 			m_tLastUpdateDate = tNow;
 			return;
 		}
-		// Seconds per unit: PramA units a minute, e.g. 20 a minute boosted x2 gives 1.5 s.
-		double dUnitSec = 60.0 / ( _GetLevelItem().GetPramA() * GetBoostValue() );
+		// Seconds per unit: PramA units a minute, e.g. 20 a minute boosted x2 gives 1.5 s; a
+		// decoration's 10% makes it 22 a minute.
+		double dUnitSec = 60.0 / ( _GetLevelItem().GetPramA() * GetBoostValue() * ( 100 + _GetDecoBonusPer() ) / 100.0 );
 		int iNum = (int)( tNow.Subtract( m_tLastUpdateDate ).TotalSeconds / dUnitSec );
 		if( 0 < iNum ){
 			m_pValue.AddValue( iNum );
@@ -126,6 +127,27 @@ public class PompBaseClass : FacilityBaseClass
 
 		FacilityAutoUpload.Instance.AddSyncData( SYNC_DATA_TYPE.UPDATE, GetBlockPos(), this );
 		FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
+	}
+
+	/// <summary>
+	/// 装飾効果の生産補正(%): the first effect of each active decoration, as the facility's info
+	/// menu adds it.
+	/// </summary>
+	int _GetDecoBonusPer()
+	{
+		DecoEffectType eEffect = ( m_eAssetKind == AssetCostKind.Mana ) ? DecoEffectType.ManaProduct : DecoEffectType.GoldProduct;
+		int iPer = 0;
+		for( int i = 0; i < MapManager.Instance.GetFacilityDataCount(); i++ ){
+			FacilityBaseClass pDeco = MapManager.Instance.GetFacilityData( i );
+			if( pDeco == null || !MapManager.Instance.IsFacilityDecoType( pDeco.GetFacilityType() ) || !pDeco.IsDecoEffect() ){
+				continue;
+			}
+			DecoEffectItem pItem = FacilityItemManager.Instance.GetDecoEffectInfo( pDeco.GetFacilityType() ).GetLevelItem( pDeco.GetLevel() );
+			if( pItem != null && pItem.GetEffectType()[0] == eEffect ){
+				iPer += getBonusProduction( pItem );
+			}
+		}
+		return iPer;
 	}
 
 	FacilityLevelItem _GetLevelItem()
