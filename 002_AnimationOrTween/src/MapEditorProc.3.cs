@@ -1804,6 +1804,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         }
                         else if (m_pStorageMenuMng.IsFullEditMode()) {
                             m_bFullEditMode = true;
+                            m_pAutoUploadProc.SendAllData();
 
                             m_eState = MapEditorProc.MapEditorState.Fade;
                             _StartTransitionIn();
@@ -4306,6 +4307,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                     if (m_pProfileMenuMng.IsFort())
                     {
                         m_bShowMapViewer = true;
+                        m_pAutoUploadProc.SendAllData();
                         m_eState = MapEditorProc.MapEditorState.Fade;
                         _StartTransitionIn();
                     }
