@@ -294,6 +294,59 @@ public class ProductionTests
 			MinutesPass( run, 1.1 );
 			Assert.Equal( 40, lab.GetRecourceValue() );
 			Assert.Equal( 0, lab.GetAlchemyValue() );
+
+			// The lab's collect button, touched, moves the coins to the player.
+			int before = GlobalVariable.Instance.GetResourceInfoValue().GetValue();
+			Vector3 p = Camera.main.WorldToScreenPoint( lab.transform.FindChild( "ResCollectButton" ).position );
+			run.Do( "touch " + p.x + " " + p.y, "frames 1", "release", "frames 2" );
+			Assert.Equal( before + 40, GlobalVariable.Instance.GetResourceInfoValue().GetValue() );
+		}
+	}
+	const string INFO_BAR = "UI/Camera/Anchor/Editor/InfoContainer/Information/GoldUI";
+
+	[Fact]
+	public void TheInfoBarShowsTheGoldAfterADecorationIsBoughtAndAPompCollected()
+	{
+		using (GameRun run = AtBase( s => { Layout( s, Pomp( FacilityType.GoldPomp, 0, 10 ) ); s["sGold"]["m_iValue"] = 500; } ))
+		{
+			// A fountain for 500 gold, built at once, dragged from the middle onto cell 18.
+			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 5",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Decoration", "frames 5",
+				"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item001", "frames 5",
+				"touch 632 416", "frames 1", "touch 888 416", "frames 2", "release", "frames 2" );
+			Operate( run, "OnBtn" );
+			Assert.NotNull( MapManager.Instance.GetFacilityData( FacilityType.DecoFountain ) );
+			Assert.Contains( "Number: \"0\"", run.Show( INFO_BAR ) );
+
+			Tap( run, MapManager.Instance.GetFacilityData( FacilityType.GoldPomp ) );
+			Operate( run, "GoldCollectionBtn" );
+			Assert.Contains( "Number: \"100\"", run.Show( INFO_BAR ) );
+		}
+	}
+
+	[Fact]
+	public void AnActiveWindmillAddsItsTenPercentToTheManaPompsProduction()
+	{
+		string windmill = "DecoWindmill,\"sEndEffectTime\":\"" + DateTime.UtcNow.AddHours( 1 ).ToBinary() + "\"";
+		using (GameRun run = AtBase( s => Layout( s, Pomp( FacilityType.ManaPomp, 0, 10 ), windmill ) ))
+		{
+			// Ten a minute and 10% for the ten minutes since the pomp last counted.
+			Assert.Equal( 110, ((ManaPompClass)MapManager.Instance.GetFacilityData( FacilityType.ManaPomp )).GetManaValue().GetValue() );
+		}
+	}
+
+	[Fact]
+	public void AFountainStoredJustBeforeFullEditOpensIsInStorageThere()
+	{
+		using (GameRun run = AtBase( s => Layout( s, "DecoFountain,\"sEndEffectTime\":\"0\"" ) ))
+		{
+			Tap( run, MapManager.Instance.GetFacilityData( FacilityType.DecoFountain ) );
+			Operate( run, "StorageBtn" );
+			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/StorageBtn", "frames 3",
+				"send UI/Camera/Anchor/StorageMenu InuOnButtonClick UI/Camera/Anchor/StorageMenu/Window/FullEditBtn", "frames 420" );
+			Assert.Equal( "MapFullEditMode", Engine.LoadedScene );
+			Assert.Null( MapManager.Instance.GetFacilityData( FacilityType.DecoFountain ) );
+			Assert.Equal( 1, GlobalVariable.Instance.GetStorageItemNum() );
 		}
 	}
 }
