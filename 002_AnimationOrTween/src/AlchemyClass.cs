@@ -417,6 +417,8 @@ public class AlchemyClass : FacilityBaseClass
 		// Deducted here before the player's value grows, so the two totals stay in step.
 		SubResourceValue(iAdd);
 		GlobalVariable.Instance.GetResourceInfoValue().AddValue( iAdd);
+		// The info bar shows what was collected.
+		GlobalVariable.Instance.UpdateMaxResourceValue();
 		
 		//エフェクト
 		Vector3 pos = new Vector3();

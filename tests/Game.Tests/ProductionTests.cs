@@ -295,11 +295,11 @@ public class ProductionTests
 			Assert.Equal( 40, lab.GetRecourceValue() );
 			Assert.Equal( 0, lab.GetAlchemyValue() );
 
-			// The lab's collect button, touched, moves the coins to the player.
-			int before = GlobalVariable.Instance.GetResourceInfoValue().GetValue();
+			// The lab's collect button, touched, moves the coins to the player, as the info bar shows.
+			int after = GlobalVariable.Instance.GetResourceInfoValue().GetValue() + 40;
 			Vector3 p = Camera.main.WorldToScreenPoint( lab.transform.FindChild( "ResCollectButton" ).position );
 			run.Do( "touch " + p.x + " " + p.y, "frames 1", "release", "frames 2" );
-			Assert.Equal( before + 40, GlobalVariable.Instance.GetResourceInfoValue().GetValue() );
+			Assert.Contains( "Number: \"" + after + "\"", run.Show( "UI/Camera/Anchor/Editor/InfoContainer/Information/ResourceNumUI" ) );
 		}
 	}
 	const string INFO_BAR = "UI/Camera/Anchor/Editor/InfoContainer/Information/GoldUI";
