@@ -444,7 +444,10 @@ namespace UnityEngine
 		internal static GameObject FindPath(string path)
 		{
 			string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
-			GameObject root = s_pRoots.FirstOrDefault(r => r.name == parts[0] && !r.m_bDestroyed);
+			GameObject root = null;
+			// A name alone finds an active object of that name anywhere in the scene, as Unity does.
+			if (parts.Length == 1) root = s_pRoots.ToArray().SelectMany(r => r.Walk(false)).FirstOrDefault(g => g.name == parts[0] && !g.m_bDestroyed);
+			if (root == null) root = s_pRoots.FirstOrDefault(r => r.name == parts[0] && !r.m_bDestroyed);
 			if (root == null) root = new GameObject(parts[0]);
 			return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
 		}
