@@ -31,8 +31,9 @@ public static class Player
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#")) continue;
+			// Only the start is trimmed: what follows "type " is kept as typed, spaces too.
+			line = line.TrimStart();
+			if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
 			try
 			{

@@ -17,12 +17,18 @@ public class DdmrManager : MonoBehaviour
 	/// <summary>The touched object is one of the workers.</summary>
 	public bool CheckTouchObject( GameObject pObj )
 	{
-		return m_pWorkerList.Exists( p => p.gameObject == pObj );
+		foreach( maid p in m_pWorkerList ){
+			if( p.gameObject == pObj ) return true;
+		}
+		return false;
 	}
 
 	/// <summary>The touched object is a worker with no facility to work on.</summary>
 	public bool GetFreeWalkMaid( GameObject pObj )
 	{
-		return m_pWorkerList.Exists( p => p.gameObject == pObj && p.GetAttackObj() == null );
+		foreach( maid p in m_pWorkerList ){
+			if( p.gameObject == pObj && p.GetAttackObj() == null ) return true;
+		}
+		return false;
 	}
 }

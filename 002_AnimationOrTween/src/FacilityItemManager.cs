@@ -87,7 +87,11 @@ public class FacilityItemManager
 			m_pUnlockList[ eType ].Initialize( eType, pText.text.Split( new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries ) );
 		}
 		foreach( string[] data in _ReadRows( "data/FacilityParamList" ) ){
-			m_pParamList[ data[0] ] = Array.ConvertAll( data, s => { int i; int.TryParse( s, out i ); return i; } );
+			int[] pValue = new int[ data.Length ];
+			for( int i = 0; i < data.Length; i++ ){
+				int.TryParse( data[ i ], out pValue[ i ] );
+			}
+			m_pParamList[ data[0] ] = pValue;
 		}
 	}
 
@@ -129,27 +133,44 @@ public class FacilityItemManager
 	#region 施設アイテム
 	public FacilityItem GetItem( FacilityType eType )
 	{
-		return m_pItemList.Find( p => p.GetFacilityType() == eType );
+		foreach( FacilityItem pItem in m_pItemList ){
+			if( pItem.GetFacilityType() == eType ) return pItem;
+		}
+		return null;
 	}
 
 	public FacilityItem GetItem( FacilityAssetMenuKind eKind, int iIndex )
 	{
-		return m_pItemList.FindAll( p => p.GetMenuKind() == eKind )[ iIndex ];
+		List<FacilityItem> pKindList = new List<FacilityItem>();
+		foreach( FacilityItem pItem in m_pItemList ){
+			if( pItem.GetMenuKind() == eKind ) pKindList.Add( pItem );
+		}
+		return pKindList[ iIndex ];
 	}
 
 	public FacilityItem GetItem( FacilityAssetMenuKind eKind, string strItemID )
 	{
-		return m_pItemList.Find( p => p.GetMenuKind() == eKind && p.GetItemID() == strItemID );
+		foreach( FacilityItem pItem in m_pItemList ){
+			if( pItem.GetMenuKind() == eKind && pItem.GetItemID() == strItemID ) return pItem;
+		}
+		return null;
 	}
 
 	public int GetItemNum( FacilityAssetMenuKind eKind )
 	{
-		return m_pItemList.FindAll( p => p.GetMenuKind() == eKind ).Count;
+		int iNum = 0;
+		foreach( FacilityItem pItem in m_pItemList ){
+			if( pItem.GetMenuKind() == eKind ) iNum++;
+		}
+		return iNum;
 	}
 
 	public FacilityItem GetItemFromMobileProductID( string strProductID )
 	{
-		return m_pItemList.Find( p => p.GetMobileID() == strProductID );
+		foreach( FacilityItem pItem in m_pItemList ){
+			if( pItem.GetMobileID() == strProductID ) return pItem;
+		}
+		return null;
 	}
 
 	public FacilityLevelInfo GetLevelInfo( string strItemID )

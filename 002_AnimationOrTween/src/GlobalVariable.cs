@@ -782,7 +782,7 @@ public class GlobalVariable : MonoBehaviour
         for (int i = 0; i < iMax; i++)
         {
             eType = (MagicType)i;
-            // The loop covers MagicType values 0 to 6 and skips NONE.
+            // The loop covers MagicType values 0 to 6 and skips None.
             if (eType == MagicType.None)
             {
                 continue;

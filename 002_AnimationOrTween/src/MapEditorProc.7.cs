@@ -138,7 +138,11 @@ public partial class MapEditorProc : MonoBehaviour
         AddStamina,     //!< スタミナ追加ボタン
         SkipBtn,        //!< チュートリアルスキップボタン
 
-        FctHuman, FctGirl, FctShieldHuman, FctShieldGirl, FctArrowTower,   //!< not in m_pButtonList, so no button matches them
+        FctHuman,       //!< 人間施設(ボタン無し)
+        FctGirl,        //!< 女の子施設(ボタン無し)
+        FctShieldHuman, //!< 盾の人間施設(ボタン無し)
+        FctShieldGirl,  //!< 盾の女の子施設(ボタン無し)
+        FctArrowTower,  //!< 弓矢塔(ボタン無し)
 
         Max
     };

@@ -481,7 +481,7 @@ public partial class MapEditorProc : MonoBehaviour {
     m_pButtonList[(int)TouchObject.Labo] = m_pOparationMenuObj.transform.FindChild("LaboBtn").gameObject;
     m_pButtonList[(int)TouchObject.Employ] = m_pOparationMenuObj.transform.FindChild("EmployBtn").gameObject;
     m_pButtonList[(int)TouchObject.Magic] = m_pOparationMenuObj.transform.FindChild("MagicBtn").gameObject;
-    // TOUCH_DEF_BG_BTN and TOUCH_DEF_NO_BTN both hold the same "NoBtn" object. Anything done to
+    // TouchObject.DebugErase and TouchObject.NoBtn both hold the same "NoBtn" object. Anything done to
     // one slot (activation, color) shows on the other.
     m_pButtonList[(int)TouchObject.DebugErase] = m_pOparationMenuObj.transform.FindChild("NoBtn").gameObject;
     m_pButtonList[(int)TouchObject.Turn] = m_pOparationMenuObj.transform.FindChild("TurnBtn").gameObject;
@@ -493,7 +493,7 @@ public partial class MapEditorProc : MonoBehaviour {
     m_pButtonList[(int)TouchObject.TrapBtn] = m_pOparationMenuObj.transform.FindChild("TrapBtn").gameObject;
     m_pButtonList[(int)TouchObject.TrapAllBtn] = m_pOparationMenuObj.transform.FindChild("TrapAllBtn").gameObject;
     // This "StorageBtn" is the one under the operation menu. It is a different object from the
-    // top-menu "StorageBtn" stored in TOUCH_DEF_STORAGE_BTN.
+    // top-menu "StorageBtn" stored in TouchObject.StorageMenuBtn.
     m_pButtonList[(int)TouchObject.StorageBtn] = m_pOparationMenuObj.transform.FindChild("StorageBtn").gameObject;
     m_pButtonList[(int)TouchObject.RemovalBtn] = m_pOparationMenuObj.transform.FindChild("RemovalBtn").gameObject;
     m_pButtonList[(int)TouchObject.AlchemyBtn] = m_pOparationMenuObj.transform.FindChild("AlchemyBtn").gameObject;

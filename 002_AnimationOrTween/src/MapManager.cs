@@ -382,7 +382,11 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 	/// <summary>The facility at (x, y); with bCover, the one whose width covers cell x.</summary>
 	public FacilityBaseClass GetFacilityData( int x, int y, bool bCover )
 	{
-		return bCover ? _FindCover( m_pFacilityList, x, y ) : m_pFacilityList.Find( f => f.GetBlockPos() == new FacilityBlockPos( x, y ) );
+		if( bCover ) return _FindCover( m_pFacilityList, x, y );
+		foreach( FacilityBaseClass f in m_pFacilityList ){
+			if( f.GetBlockPos() == new FacilityBlockPos( x, y ) ) return f;
+		}
+		return null;
 	}
 
 	public int GetFacilityCount( FacilityType eType )
@@ -480,7 +484,10 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 
 	public FacilityBaseClass GetBlockData( int x, int y )
 	{
-		return m_pBlockList.Find( f => f.GetBlockPos() == new FacilityBlockPos( x, y ) );
+		foreach( FacilityBaseClass f in m_pBlockList ){
+			if( f.GetBlockPos() == new FacilityBlockPos( x, y ) ) return f;
+		}
+		return null;
 	}
 
 	/// <summary>The gimmick of the battle map's gimmick data with the id.</summary>
@@ -825,7 +832,10 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 	/// <summary>The block or facility of the list covering cell (x, y) now.</summary>
 	private FacilityBaseClass _FindCover( List<FacilityBaseClass> pList, int x, int y )
 	{
-		return pList.Find( f => f.GetBlockPos().y == y && f.GetBlockPos().x <= x && x < f.GetBlockPos().x + _GetBlockSize( f ) );
+		foreach( FacilityBaseClass f in pList ){
+			if( f.GetBlockPos().y == y && f.GetBlockPos().x <= x && x < f.GetBlockPos().x + _GetBlockSize( f ) ) return f;
+		}
+		return null;
 	}
 
 	/// <summary>Turns the facility round; a wall or staircase block becomes the other side's.</summary>
@@ -879,7 +889,12 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 	public void BlockOnRemovalObstacle( FacilityBaseClass pObstacle )
 	{
 		FacilityBlockPos pos = pObstacle.GetBlockPos();
-		m_pObstacleBlockList.RemoveAll( f => f.GetBlockPos().y == pos.y && f.GetBlockPos().x < pos.x + _GetBlockSize( pObstacle ) && pos.x < f.GetBlockPos().x + _GetBlockSize( f ) );
+		for( int i = m_pObstacleBlockList.Count - 1; i >= 0; i-- ){
+			FacilityBaseClass f = m_pObstacleBlockList[ i ];
+			if( f.GetBlockPos().y == pos.y && f.GetBlockPos().x < pos.x + _GetBlockSize( pObstacle ) && pos.x < f.GetBlockPos().x + _GetBlockSize( f ) ){
+				m_pObstacleBlockList.RemoveAt( i );
+			}
+		}
 	}
 
 	public bool IsBlockOnRemovalObstacle( FacilityBaseClass pBase )

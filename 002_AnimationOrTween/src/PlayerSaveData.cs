@@ -106,7 +106,7 @@ public class PlayerSaveData {
 		sAchieveOpen		= new int[ACHIEVE_NUM_MAX];
 		sAchieve			= new int[ACHIEVE_NUM_MAX];
 		sNpcTable			= new int[NPC_NUM_MAX];
-		// Slot 0 starts in battle state for the tutorial opponent.
+		// Slot 0 starts as a new stage (NewStage) for the tutorial opponent.
 		sNpcTable[0] = (int)NpcReleaseStatus.NewStage; // チュートリアルのプレイヤーは交戦
 		sTutorial			= new int[TUTORIAL_NUM_MAX];
 		// Slot 0 holds the main tutorial stage. Other slots hold sub-tutorials; see

@@ -1,5 +1,5 @@
-// Stand-in for the UniWebView plugin's web view: it keeps the URL and reports each load as done
-// through OnLoadComplete; it shows nothing and sends no messages.
+// Stand-in for the UniWebView plugin's web view: it keeps the URL, logs it as Application.OpenURL
+// does, and reports each load as done through OnLoadComplete; it shows nothing and sends no messages.
 using UnityEngine;
 
 public class UniWebView : MonoBehaviour
@@ -21,6 +21,7 @@ public class UniWebView : MonoBehaviour
 
 	public void Load()
 	{
+		Debug.Log("UniWebView Load: " + url);
 		if (OnLoadComplete != null) OnLoadComplete(this, true, null);
 	}
 
