@@ -5,9 +5,6 @@ public class UIGrid : MonoBehaviour
 {
 	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
 	public bool repositionNow;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public void Reposition() { repositionNow = false; }
 }
 
 public class UIScrollView : MonoBehaviour

@@ -35,23 +35,13 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public enum Effect
-	{
-		None,
-		Shadow,
-		Outline,
-	}
-
 	public string text = "";
 	public int fontSize = 20;
 	public Color effectColor = Color.black;
 	public Vector2 effectDistance = new Vector2(1f, 1f);
-	public Effect effectStyle;
 	public bool applyGradient;
-	public Color gradientTop = Color.white;
 	public Color gradientBottom = Color.white;
 	public int spacingX;
-	public int spacingY;
 	public Object ambigiousFont;
 }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; }
-		public static string loadedLevelName { get { return Engine.LoadedScene; } }
 		public static string lastOpenedURL { get; private set; }
 
 		/// <summary>The project's assets folder: the one that holds Resources.</summary>
@@ -67,7 +66,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return 1f / 30f; } }
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class SleepTimeout
@@ -86,7 +84,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Stand-in device"; } }
-		public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
 	}
 
 	public static class StackTraceUtility

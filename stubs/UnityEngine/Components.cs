@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -48,7 +46,6 @@ namespace UnityEngine
 		public bool Play(string name) { m_strPlaying = name; return true; }
 		public void Stop() { m_strPlaying = null; }
 		public bool IsPlaying(string name) { return m_strPlaying == name; }
-		public bool isPlaying { get { return m_strPlaying != null; } }
 	}
 
 	public class TextMesh : Component

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public bool active { get { return activeSelf; } set { SetActive(value); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -51,11 +50,6 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			m_bActive = value;
 			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
-		}
-		public void SetActiveRecursively(bool value)
-		{
-			SetActive(value);
-			foreach (Transform c in transform.m_pChildren.ToArray()) c.gameObject.SetActiveRecursively(value);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -147,7 +141,6 @@ namespace UnityEngine
 		{
 			return Engine.s_pRoots.ToArray().SelectMany(r => r.Walk(false)).Where(g => g.tag == tag).ToArray();
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 	}
 
 	public enum SendMessageOptions

@@ -34,8 +34,6 @@ namespace UnityEngine
 			if (s_bHeld) s_bUp = true;
 			s_bHeld = false;
 		}
-		/// <summary>A key pressed for the next frame.</summary>
-		public static void PressKey(KeyCode key) { s_eKeyDown = key; }
 
 		/// <summary>The frame's end: a press or release is seen for one frame only.</summary>
 		internal static void EndFrame()

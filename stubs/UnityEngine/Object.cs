@@ -28,7 +28,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object other ? this == other : (o == null && m_bDestroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
@@ -51,9 +50,5 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type) { return Engine.FindOrMake(type); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindOrMake(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return Engine.Live().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
-		}
 	}
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 	{
 		public Object Load(string name) { return new GameObject(name, true); }
 		public Object Load(string name, Type type) { return Resources.Load(name, type) ?? new GameObject(name, true); }
-		public Object mainAsset { get { return new GameObject("mainAsset", true); } }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
