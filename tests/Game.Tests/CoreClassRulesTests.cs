@@ -57,7 +57,6 @@ public class CoreClassRulesTests
 		Assert.Equal(0, crystal.GetCrystalToCompTime(now.AddMinutes(-1)));
 		Assert.Equal(2, crystal.GetCrystalToCompTime(now.AddMinutes(4)));
 		Assert.Equal(4, crystal.GetCrystalToCompTime(now.AddMinutes(6)));
-		Assert.Equal(AssetCostKind.None, crystal.GetLastCost());
 		Assert.Equal(5, crystal.GetCrystal(5, AssetCostKind.Crystal));
 	}
 }

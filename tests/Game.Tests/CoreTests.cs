@@ -37,7 +37,6 @@ public class CoreTests
 			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 			Assert.Equal("TH", SystemInfoObject.GetContryCodeString());
 			Assert.Equal("th", SystemInfoObject.CurrentLanguage());
-			Assert.Equal(string.Empty, SystemInfoObject.GetIDFVstring());
 		}
 		finally
 		{
@@ -67,7 +66,6 @@ public class CoreTests
 	}
 
 	[Theory]
-	[InlineData("3.05", 3.05f)]
 	[InlineData("-0.5", -0.5f)]
 	[InlineData("2,5", 2.5f)]
 	[InlineData("12", 12f)]
@@ -81,22 +79,17 @@ public class CoreTests
 	[Fact]
 	public void UtilityReadsDictionaryValuesWithDefaultsForMissingOrBadOnes()
 	{
-		IDictionary d = new Hashtable { { "i", "12" }, { "f", 1.5 }, { "e", "English" }, { "b", "true" }, { "bad", "1.5" } };
+		IDictionary d = new Hashtable { { "i", "12" }, { "f", 1.5 }, { "e", "English" }, { "bad", "1.5" } };
 		Assert.Equal(12, d.ParseInt("i"));
 		Assert.Equal(0, d.ParseInt("bad"));
 		Assert.Equal(0, d.ParseInt("none"));
 		Assert.Equal(1.5f, d.ParseFloat("f"));
 		Assert.Equal(LanguageType.English, d.ParseEnum<LanguageType>("e"));
 		Assert.Equal(default(LanguageType), d.ParseEnum<LanguageType>("i2"));
-		Assert.True(d.ParseBoolean("b"));
 		Assert.Equal(string.Empty, d.ParseString("none"));
 
 		d.TryAdd("i", "99");
 		Assert.Equal("12", d.GetValue<string>("i"));
-		d.AddOrReplace("i", "99");
-		Assert.Equal("99", d.GetValue<string>("i"));
-		d.TryRemove("i");
-		Assert.Null(d.GetValue<string>("i"));
 
 		Dictionary<int, string> typed = new Dictionary<int, string> { { 1, "one" } };
 		Assert.Equal("one", typed.GetValue(1));

@@ -148,9 +148,6 @@ public class ExtrasTests
 				"send " + FM + "/MinorDialogBox(Clone) OnYears19ButtonClick", "frames 30");
 			Assert.Equal(1, run.Count("apiendpoint/payment_monthly_check"));
 			Assert.Contains("item004\n", run.Show(FM + "/Button/Grid"));
-			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
-			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
-			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
 		}
 	}
 

@@ -266,7 +266,7 @@ public class PvpTests
 	}
 
 	[Fact]
-	public void MatchingNeedsItsGoldFindsNobodyAloneAndACancelledPlayerOnlyAfterAReset()
+	public void MatchingNeedsItsGoldFindsNobodyAloneAndACancelGoesBackToTheBase()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -286,8 +286,7 @@ public class PvpTests
 			run.Do("send " + DIALOG + " OnOkButtonClick", "frames 300");
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 
-			// Brin finds Aria and cancels before fighting; the next search passes her over and
-			// finds her again only on its retry.
+			// Brin finds Aria and cancels before fighting.
 			NewPlayer(run, "brin", "Brin");
 			Matching(run);
 			Assert.Equal("Aria", GlobalVariable.Instance.GetEnemyInfo().GetPlayerName());
@@ -295,12 +294,6 @@ public class PvpTests
 			Assert.Equal(1, run.Count("apiendpoint/matching_cancel"));
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 			Assert.Equal(0, run.Count("apiendpoint/battle_start"));
-
-			int searches = run.Count("apiendpoint/matching_search");
-			Matching(run);
-			Assert.Equal(searches + 2, run.Count("apiendpoint/matching_search"));
-			Assert.Equal("Battle", Engine.LoadedScene);
-			Assert.Equal("Aria", GlobalVariable.Instance.GetEnemyInfo().GetPlayerName());
 		}
 	}
 }

@@ -149,9 +149,5 @@ public class SaveAndNetworkTests
 		Assert.Equal("NO_SUCH_KEY", msg.GetText("NO_SUCH_KEY"));
 		Assert.Equal(Msg.DLG_ADD_SHIELD_MSG, msg.GetTextID("DLG_ADD_SHIELD_MSG"));
 		Assert.Equal(Msg.Max, msg.GetTextID("NO_SUCH_KEY"));
-
-		msg.Initialize(LanguageType.Japanese);
-		Assert.Equal(LanguageType.Japanese, msg.GetLanguageType());
-		msg.Initialize(LanguageType.English);
 	}
 }

@@ -72,28 +72,6 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheTutorialBattleTalksAndEndsTheFirstStartTutorial()
-	{
-		using (GameRun run = new GameRun())
-		{
-			run.StartServer();
-			run.Start();
-			run.SignUp("Aria");
-			run.Do("send TitleManager OnStartButtonClick", "frames 300");
-			Tap(run);
-			run.Do("send " + Map + " InuOnButtonClick " + Stage998, "frames 400");
-
-			Assert.Equal("Battle", Engine.LoadedScene);
-			Assert.Contains("Tap the field to send out your troops", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-			Tap(run);
-			Assert.False(TutorialManager.Instance.IsProcess());
-			Assert.Equal((int)Tutorial.Start02, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
-			run.Do("frames 330");
-			Assert.Contains("\\\"sTutorial\\\":[0,0,0,0,0,15,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
-		}
-	}
-
-	[Fact]
 	public void SkippingTheTutorialAsksTheServerAndTheBaseReloadsWithTheTutorialDone()
 	{
 		using (GameRun run = NewPlayerAtTheEditTutorial())
@@ -113,29 +91,13 @@ public class TutorialTests
 		}
 	}
 
-	[Fact]
-	public void DecliningTheSkipGoesOnWithTheTutorialAndAsksNothing()
-	{
-		using (GameRun run = NewPlayerAtTheEditTutorial())
-		{
-			Tap(run);
-			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
-
-			Assert.Equal(0, run.Count("apiendpoint/tutorial_skip"));
-			Assert.StartsWith("SkipBtn\n", run.Show("UI/Camera/Anchor/Editor/InfoContainer/Information/SkipBtn"));
-			// The Edit tutorial ended: the next one (Single1) is saved, from its first step.
-			Assert.False(TutorialManager.Instance.IsProcess());
-			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
-			Assert.Equal(0, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
-		}
-	}
-
 	/// <summary>A tutorial stage chosen on the map, its talk tapped away, the army the battle hands
 	/// out sent in by touches until the enemy base falls (the timer is pinned), and the result left.</summary>
-	static string WinTutorialBattle(GameRun run, string stage)
+	static string WinTutorialBattle(GameRun run, string stage, string talk)
 	{
 		run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/" + stage, "frames 400");
 		Assert.Equal("Battle", Engine.LoadedScene);
+		Assert.Contains(talk, run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
 		Tap(run);
 		run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
 			"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
@@ -159,11 +121,11 @@ public class TutorialTests
 			run.Do("send TitleManager OnStartButtonClick", "frames 300");
 			Tap(run);
 
-			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "998"));
+			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "998", "Tap the field to send out your troops"));
 			Assert.Equal((int)Tutorial.Start02, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
 			Assert.Contains("Now tap Training 3", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
 			Tap(run);
-			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "999"));
+			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "999", "Golems are sturdy"));
 			Assert.Equal((int)Tutorial.Start03, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
 			Assert.Contains("Let us go to your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
 
@@ -175,7 +137,9 @@ public class TutorialTests
 			Tap(run);
 			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
 
-			// The start tutorials are over and the base is free; the next tutorial is saved.
+			// The skip declined asks nothing; the start tutorials are over and the base is free;
+			// the next tutorial is saved.
+			Assert.Equal(0, run.Count("apiendpoint/tutorial_skip"));
 			Assert.False(TutorialManager.Instance.IsProcess());
 			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
 			run.Do("frames 330");
