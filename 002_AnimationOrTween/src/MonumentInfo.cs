@@ -34,10 +34,11 @@ public class MonumentInfo
 		// kind, cost value, model. The four text columns are message keys that are resolved
 		// through MessageManager.
 		m_eType = _SetMonumentType(data[0]);
-		m_sName = _SetMessage(data[1]);
-		m_sDesc = _SetMessage(data[2]);
-		m_sEffect = _SetMessage(data[3]);
-		m_sRange = _SetMessage(data[4]);
+		// The texts are looked up when asked for, so they follow a language chosen later.
+		m_sName = data[1];
+		m_sDesc = data[2];
+		m_sEffect = data[3];
+		m_sRange = data[4];
 		m_tTime = _SetTimeSpan(data[5]);
 		m_iPower = int.Parse(data[6]);
 		m_eCostType = _SetCostKind(data[7]);
@@ -125,19 +126,19 @@ public class MonumentInfo
 	}
 	public string GetName()
 	{
-		return m_sName;
+		return _SetMessage(m_sName);
 	}
 	public string GetDesc()
 	{
-		return m_sDesc;
+		return _SetMessage(m_sDesc);
 	}
 	public string GetEffect()
 	{
-		return m_sEffect;
+		return _SetMessage(m_sEffect);
 	}
 	public string GetRange()
 	{
-		return m_sRange;
+		return _SetMessage(m_sRange);
 	}
 	public TimeSpan GetTime()
 	{

@@ -30,11 +30,11 @@ public class NpcInfoButton : MonoBehaviour {
 		return true;
 	}
 
-	/// <summary>A fixed (tutorial) stage; Msg.Max means the map ID is its name.</summary>
+	/// <summary>A fixed (tutorial) stage; Msg.Max means the map ID is the key of its name.</summary>
 	public void InitDummy( int iIndex, string strID, Msg eName, int iX, int iY, NpcReleaseStatus eStatus ) {
 		m_iNpcIndex		= iIndex;
 		m_strID			= strID;
-		m_strStageName	= eName == Msg.Max ? strID : MessageManager.Instance.GetText( eName );
+		m_strStageName	= eName == Msg.Max ? MessageManager.Instance.GetText( strID ) : MessageManager.Instance.GetText( eName );
 		m_vPos			= new Vector3( iX, iY, 0.0f );
 		m_eStatus		= eStatus;
 		transform.FindChild( "Label" ).GetComponent<UILabel>().text = m_strStageName;

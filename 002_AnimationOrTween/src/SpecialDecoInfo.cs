@@ -13,9 +13,9 @@ public class SpecialDecoInfo
 	int				m_iCostValue;		//必要資源の量
 	int				m_iValue;			//効果値
 	TimeSpan		m_tTime;			//効果時間
-	string			m_sDesc;			//説明文
-	string			m_sEffect;			//効果文
-	string			m_sRange;			//効果範囲
+	string			m_sDesc;			//説明文(テキストID)
+	string			m_sEffect;			//効果文(テキストID)
+	string			m_sRange;			//効果範囲(テキストID)
 
 	//=========================================================
 	//初期化
@@ -31,10 +31,10 @@ public class SpecialDecoInfo
 		m_iCostValue = int.Parse( data[4] );
 		m_iValue = int.Parse( data[5] );
 		m_tTime = _SetTimeSpan( data[6] );
-		m_sDesc = _SetMessage( data[7] );
-		// Field 5, the effect value, is passed in so the effect text can embed the number.
-		m_sEffect = _SetMessage( data[8],data[5] );
-		m_sRange = _SetMessage( data[9] );
+		// The texts are looked up when asked for, so they follow a language chosen later.
+		m_sDesc = data[7];
+		m_sEffect = data[8];
+		m_sRange = data[9];
 	}
 
 	//=========================================================
@@ -173,7 +173,7 @@ public class SpecialDecoInfo
 	//=========================================================
 	public string GetDesc()
 	{
-		return m_sDesc;
+		return _SetMessage( m_sDesc );
 	}
 
 	//=========================================================
@@ -181,7 +181,8 @@ public class SpecialDecoInfo
 	//=========================================================
 	public string GetEffect()
 	{
-		return m_sEffect;
+		// The effect value is passed in so the effect text can embed the number.
+		return _SetMessage( m_sEffect, m_iValue.ToString() );
 	}
 
 	//=========================================================
@@ -189,7 +190,7 @@ public class SpecialDecoInfo
 	//=========================================================
 	public string GetRange()
 	{
-		return m_sRange;
+		return _SetMessage( m_sRange );
 	}
 
 	//=========================================================

@@ -285,12 +285,12 @@ public class ExtrasTests
 			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
 			GlobalVariable.Instance.GetSpDecoSaveInfo(deco).SetNum(1);
 			OpenDecorations(run);
-			Assert.Contains("Label: \"SPD_HEROTIMEUP_DESC\"", run.Show(FM + "/Button/Grid"));
+			Assert.Contains("Label: \"Your heroes stay longer in battle.\"", run.Show(FM + "/Button/Grid"));
 			run.Do("send " + FM + " OnCloseButtonClick", "frames 30");
 			System.DateTime now = GlobalVariable.Instance.GetNowTime();
 			SpecialDecoManager.Instance.SetSpDecoLimitTime(deco, now.AddDays(-2), now.AddDays(-1));
 			OpenDecorations(run);
-			Assert.DoesNotContain("SPD_HEROTIMEUP_DESC", run.Show(FM + "/Button/Grid"));
+			Assert.DoesNotContain("Your heroes stay longer in battle.", run.Show(FM + "/Button/Grid"));
 		}
 	}
 

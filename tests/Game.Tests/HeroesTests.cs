@@ -161,14 +161,14 @@ public class HeroesTests
 		using (GameRun run = AtBase())
 		{
 			Open(run, "Inn", "EmployBtn");
-			Assert.Contains("Name: \"CHR_PC_KNIGHT\"", run.Show(INN + "/Units/Grid/unit000"));
+			Assert.Contains("Name: \"Knight\"", run.Show(INN + "/Units/Grid/unit000"));
 			Assert.Contains("Cost: \"50\"", run.Show(INN + "/Units/Grid/unit000"));
 
 			run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit000", "frames 1",
 				"send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit000", "frames 5");
 			Assert.Equal(400, GlobalVariable.Instance.GetManaValue().GetValue());
 			string queue = run.Show(INN + "/List/Grid/item000");
-			Assert.Contains("Name: \"CHR_PC_KNIGHT\"", queue);
+			Assert.Contains("Name: \"Knight\"", queue);
 			Assert.Contains("Num: \"2\"", queue);
 			Assert.Equal(0, GlobalVariable.Instance.GetEmployUnitData(CharacterType.PC_KNIGHT).GetCapacityNum());
 
@@ -189,8 +189,8 @@ public class HeroesTests
 		{
 			Open(run, "Inn", "EmployBtn");
 			string units = run.Show(INN + "/Units");
-			Assert.Contains("CHR_PC_ARCHER", units);
-			Assert.DoesNotContain("CHR_PC_SUCCUBUS", units);
+			Assert.Contains("Archer", units);
+			Assert.DoesNotContain("Succubus", units);
 
 			run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit001", "frames 5");
 			Assert.Contains("Message: \"Not enough resources.\"", run.Show(INN + "/Window"));
@@ -218,7 +218,7 @@ public class HeroesTests
 		{
 			OpenResearch(run, "item000");
 			string research = run.Show(RESEARCH);
-			Assert.Contains("Title: \"CHR_PC_KNIGHT\"", research);
+			Assert.Contains("Title: \"Knight\"", research);
 			Assert.Contains("Cost: \"10000\"", research);
 			Assert.Contains("Time: \"4h\"", research);
 

@@ -91,7 +91,7 @@ public class ProductionTests
 			Tap( run, MapManager.Instance.GetBlockData( 12, 0 ) );
 			Operate( run, "UpgradeBtn" );
 			string menu = run.Show( INFO_MENU );
-			Assert.Contains( "title: \"FCT_BLOCK (Level1\"", menu );
+			Assert.Contains( "title: \"Block (Level1\"", menu );
 			Assert.Contains( "Text: \"2)\"", menu );
 			Assert.Contains( "Num: \"5m 0s\"", menu );
 			Assert.Contains( "Num: \"200\"", run.Show( INFO_MENU + "/Upgrade/UpgradeBtn00" ) );
