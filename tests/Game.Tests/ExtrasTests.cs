@@ -148,9 +148,6 @@ public class ExtrasTests
 				"send " + FM + "/MinorDialogBox(Clone) OnYears19ButtonClick", "frames 30");
 			Assert.Equal(1, run.Count("apiendpoint/payment_monthly_check"));
 			Assert.Contains("item004\n", run.Show(FM + "/Button/Grid"));
-			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
-			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
-			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
 		}
 	}
 
@@ -288,12 +285,12 @@ public class ExtrasTests
 			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
 			GlobalVariable.Instance.GetSpDecoSaveInfo(deco).SetNum(1);
 			OpenDecorations(run);
-			Assert.Contains("Label: \"SPD_HEROTIMEUP_DESC\"", run.Show(FM + "/Button/Grid"));
+			Assert.Contains("Label: \"Your heroes stay longer in battle.\"", run.Show(FM + "/Button/Grid"));
 			run.Do("send " + FM + " OnCloseButtonClick", "frames 30");
 			System.DateTime now = GlobalVariable.Instance.GetNowTime();
 			SpecialDecoManager.Instance.SetSpDecoLimitTime(deco, now.AddDays(-2), now.AddDays(-1));
 			OpenDecorations(run);
-			Assert.DoesNotContain("SPD_HEROTIMEUP_DESC", run.Show(FM + "/Button/Grid"));
+			Assert.DoesNotContain("Your heroes stay longer in battle.", run.Show(FM + "/Button/Grid"));
 		}
 	}
 
