@@ -47,6 +47,18 @@ public partial class MapEditorProc : MonoBehaviour
 		// 破棄
 		System.GC.Collect();
 		
+		// 閲覧モード: the scene MapViewer shows the base of the player whose profile chose it
+		PlayerSaveData pViewData = null;
+		if (m_pGlobalVal.GetMapViewPID() != string.Empty)
+		{
+			ConnectionInfo pConnect = ResultProfileData.Connect(m_pGlobalVal.GetMapViewPID());
+			while (!pConnect.IsEnd()) yield return true;
+			ResultProfileData pResult = new ResultProfileData();
+			if (!pConnect.IsError()) pResult.LoadFromJsonString(pConnect.GetDownloadText());
+			pViewData = pResult.fielddata;
+		}
+		m_bMapViewer = pViewData != null;
+		SceneMode eSceneMode = m_bMapViewer ? SceneMode.MapViewer : SceneMode.MapEditor;
 		// 選択で表示するプレイヤーＩＤクリア
 		m_pGlobalVal.SetMapViewPID(string.Empty);
 		yield return true;
@@ -72,8 +84,8 @@ public partial class MapEditorProc : MonoBehaviour
 		yield return true;
 		
 		// 設置フラグをOFF
-		List<FacilitySaveItem>	pFactoryDataList = m_pGlobalVal.GetFactoryList();
-		m_pMapMng.InitializeMapData(SceneMode.MapEditor);
+		List<FacilitySaveItem>	pFactoryDataList = m_bMapViewer ? pViewData.pFactoryData : m_pGlobalVal.GetFactoryList();
+		m_pMapMng.InitializeMapData(eSceneMode);
 		yield return true;
 		
 		// 建造物情報作成
@@ -84,7 +96,7 @@ public partial class MapEditorProc : MonoBehaviour
 		for (int count = 0; count < pFactoryDataList.Count; count++) {
 			//生成されたオブジェクト(施設情報)の取得
 			//施設情報格納
-			pDataManager.LoadFacility(SceneMode.MapEditor, pFactoryDataList[count], true, nowTime);
+			pDataManager.LoadFacility(eSceneMode, pFactoryDataList[count], true, nowTime);
 			m_pGlobalVal.ResetTime();
 			yield return true;
 		}
@@ -92,7 +104,7 @@ public partial class MapEditorProc : MonoBehaviour
         // color.
         m_pWorkerList = new List<maid>();
 		{
-			int max = GlobalVariable.Instance.GetWorkerValue().GetMaxValue();//!<ゴスロリの最大数を取る
+			int max = m_bMapViewer ? 0 : GlobalVariable.Instance.GetWorkerValue().GetMaxValue();//!<ゴスロリの最大数を取る
 			for (int count = 0; count < max; count++)
 			{
 				_AddWorker();
@@ -102,7 +114,7 @@ public partial class MapEditorProc : MonoBehaviour
 		// 施設タイプ別にロード
 		for (int count = 0; count < pFactoryDataList.Count; count++) {
 			//生成されたオブジェクト(施設情報)の取得
-            pDataManager.LoadFacility(SceneMode.MapEditor, pFactoryDataList[count], false, nowTime);
+            pDataManager.LoadFacility(eSceneMode, pFactoryDataList[count], false, nowTime);
 			m_pGlobalVal.ResetTime();
 			yield return true;
 		}
@@ -126,11 +138,11 @@ public partial class MapEditorProc : MonoBehaviour
 		yield return Resources.UnloadUnusedAssets();
 		
 		// 記念碑の作成
-		GlobalVariable.Instance.AddMonumentData();
+		if (!m_bMapViewer) GlobalVariable.Instance.AddMonumentData();
 		yield return true;
 		
 		//各スペシャルデコ作成
-		FacilityAutoUpload.Instance.AddSpDecoData();
+		if (!m_bMapViewer) FacilityAutoUpload.Instance.AddSpDecoData();
 		yield return true;
 		m_pGlobalVal.ResetTime();
 		// ＺＯＣテーブルを作成
@@ -160,6 +172,20 @@ public partial class MapEditorProc : MonoBehaviour
 		SoundManager.Instance.PlayBGM(BGM_LIST.EDIT_01, true);
 		
 		yield return true;
+		
+		// 閲覧モード: the base is only shown, with the player's name and the return button; nothing
+		// of it is uploaded, collected or counted for the player's own records
+		if (m_bMapViewer)
+		{
+			m_pInfomationUiObj.SetActive(false);
+			m_pMapMng.SetCollectButtonTouch(false);
+			m_pAnchorObj.transform.FindChild("MapViewer").gameObject.SetActive(true);
+			m_pAnchorObj.transform.FindChild("MapViewer/Name").GetComponent<UILabel>().text = pViewData.sName;
+			m_pFadeMng.EndTransition();
+			m_eState = MapEditorState.MapViewer;
+			DebugLog.Log("MapViewer Initialize End");
+			yield break;
+		}
 		
         // 自動UL機能開始
         m_pAutoUploadProc.SetSceneMode(SceneMode.MapEditor);

@@ -103,6 +103,16 @@ public partial class MapEditorProc : MonoBehaviour {
 	//行動ボタンが押された
 	public void InuOnButtonClick( GameObject go )
 	{
+		// 閲覧モード: only the return button works, back to the player's own base
+		if( m_bMapViewer ) {
+			if( go == m_pAnchorObj.transform.FindChild( "MapViewer/ReturnBtn" ).gameObject ) {
+				SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
+				m_pMapMng.ReleaseFacilityData();
+				m_pGlobalVal.LastSceneMode = SceneMode.MapViewer;
+				UnityEngine.Application.LoadLevel( "MapEditor" );
+			}
+			return;
+		}
 		// While the skip-tutorial dialog is open, every button press is ignored.
 		if(IsTutorialSkipDlg()) {
 			return;

@@ -79,7 +79,8 @@ public partial class MapEditorProc : MonoBehaviour
         End = 72,
         LoginReward = 73,
         Promotion = 74,
-        PromotionDlg = 75
+        PromotionDlg = 75,
+        MapViewer = 76
     }
 
     public enum MapEditorCameraState

@@ -33,6 +33,8 @@ public partial class MapEditorProc : MonoBehaviour {
 
   private bool m_bFullEditMode;
   private bool m_bShowMapViewer;
+  //閲覧モード(シーン MapViewer で他プレイヤーの拠点を見る)
+  private bool m_bMapViewer;
 
   //TouchEvent
   private RaycastHit m_Hit;

@@ -1,10 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// プロフィール: the player's own page (name and level) or another player's page by user ID. Close,
-/// Back and Fort (view that fortress) set the flags the owner polls.
+/// プロフィール: the player's own page (name, level and records) or another player's page by user ID,
+/// which the server answers with that player's save data and rank. Close, Back and Fort (view that
+/// fortress, on another player's page once it has come) set the flags the owner polls.
 /// </summary>
 public class ProfileMenuManager : MonoBehaviour {
+	private ConnectionInfo	m_pConnectInfo;		// プロフィールの通信
 	private GameObject	m_pCloseBtn;
 	private GameObject	m_pBackBtn;
 	private GameObject	m_pFortBtn;
@@ -31,14 +33,41 @@ public class ProfileMenuManager : MonoBehaviour {
 
 		UILabel pName	= transform.FindChild( "Window/Name" ).GetComponent<UILabel>();
 		UILabel pLevel	= transform.FindChild( "Window/Level" ).GetComponent<UILabel>();
+		transform.FindChild( "Window/Rank" ).GetComponent<UILabel>().text = string.Empty;
+		m_pFortBtn.SetActive( false );
 		if( m_eType == PageType.MyPage ) {
 			pName.text	= pGlobal.GetUserName();
-			pLevel.text	= pGlobal.GetLevelValue().GetValue().ToString();
+			pLevel.text	= ( pGlobal.GetLevelValue().GetValue() + 1 ).ToString();
+			RecordMenuManager.SetRecord( transform.FindChild( "Window/Record" ), pGlobal.GetPlayerInfo() );
 		}
 		else {
-			pName.text	= m_strUserID;
+			// The page fills once the server answers.
+			pName.text	= string.Empty;
 			pLevel.text	= string.Empty;
+			m_pConnectInfo = ResultProfileData.Connect( m_strUserID );
 		}
+	}
+
+	void Update() {
+		if( m_pConnectInfo == null || !m_pConnectInfo.IsEnd() ) {
+			return;
+		}
+		ConnectionInfo pConnectInfo = m_pConnectInfo;
+		m_pConnectInfo = null;
+		if( pConnectInfo.IsError() ) {
+			return;
+		}
+		ResultProfileData pResult = new ResultProfileData();
+		pResult.LoadFromJsonString( pConnectInfo.GetDownloadText() );
+		if( pResult.code != "0000" || pResult.fielddata == null ) {
+			return;
+		}
+		PlayerSaveData pData = pResult.fielddata;
+		transform.FindChild( "Window/Name" ).GetComponent<UILabel>().text = pData.sName;
+		transform.FindChild( "Window/Level" ).GetComponent<UILabel>().text = ( pData.sLevel.GetValue() + 1 ).ToString();
+		transform.FindChild( "Window/Rank" ).GetComponent<UILabel>().text = pResult.rank.ToString();
+		RecordMenuManager.SetRecord( transform.FindChild( "Window/Record" ), pData );
+		m_pFortBtn.SetActive( true );
 	}
 
 	public bool IsClose() {
@@ -62,7 +91,9 @@ public class ProfileMenuManager : MonoBehaviour {
 			m_bBack = true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
 		}
-		else if( obj == m_pFortBtn ) {
+		else if( obj == m_pFortBtn && m_pFortBtn.activeSelf ) {
+			// 閲覧するプレイヤー: the viewer shows this player's base
+			GlobalVariable.Instance.SetMapViewPID( m_strUserID );
 			m_bFort = true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}

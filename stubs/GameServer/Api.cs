@@ -79,6 +79,7 @@ namespace GameServer
 			pReply[ "gameconfig" ] = m_pStore.Config;
 			JsonData pDefense = _DefenseReport( pPlayer );
 			if( pDefense != null ) pReply[ "defense" ] = pDefense;
+			_RankingAnnounce( pPlayer, pReply );
 			m_pStore.Save();
 			return pReply;
 		}
