@@ -17,7 +17,7 @@ public class PvpTests
 	/// <summary>A new player on its own device, at the base past the tutorial, with 300 gold and
 	/// the knights hired; its base has blocks right of it, out of its facilities' reach, where an
 	/// attacker lands, and a magic labo, which makes the spells a recovery uses.</summary>
-	static void NewPlayer(GameRun run, string device, string name, int knights = 3)
+	internal static void NewPlayer(GameRun run, string device, string name, int knights = 3)
 	{
 		run.Device(device);
 		run.SignUp(name);
@@ -53,7 +53,7 @@ public class PvpTests
 
 	/// <summary>Aria and Brin signed up; Brin's matching finds Aria's base and three of his knights
 	/// take it all; the result is shown.</summary>
-	static void Attacked(GameRun run, int knights = 3)
+	internal static void Attacked(GameRun run, int knights = 3)
 	{
 		run.StartServer();
 		NewPlayer(run, "userdata", "Aria");
@@ -65,7 +65,7 @@ public class PvpTests
 
 	/// <summary>Brin leaves the result; then Aria starts the game on her device and comes to the
 	/// base.</summary>
-	static void AriaAtBase(GameRun run)
+	internal static void AriaAtBase(GameRun run)
 	{
 		run.Do("send " + RESULT + " ExitBtn", "frames 300");
 		run.Device("userdata");
@@ -73,7 +73,7 @@ public class PvpTests
 		run.ToBase();
 	}
 
-	static void OpenLog(GameRun run)
+	internal static void OpenLog(GameRun run)
 	{
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 30");
 	}
