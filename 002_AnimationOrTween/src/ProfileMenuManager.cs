@@ -34,7 +34,9 @@ public class ProfileMenuManager : MonoBehaviour {
 		UILabel pName	= transform.FindChild( "Window/Name" ).GetComponent<UILabel>();
 		UILabel pLevel	= transform.FindChild( "Window/Level" ).GetComponent<UILabel>();
 		transform.FindChild( "Window/Rank" ).GetComponent<UILabel>().text = string.Empty;
-		m_pFortBtn.SetActive( false );
+		// Another player's fort is shown once the page has come; the player's own opens the base's
+		// scene as it is.
+		m_pFortBtn.SetActive( m_eType == PageType.MyPage );
 		if( m_eType == PageType.MyPage ) {
 			pName.text	= pGlobal.GetUserName();
 			pLevel.text	= ( pGlobal.GetLevelValue().GetValue() + 1 ).ToString();
@@ -93,7 +95,9 @@ public class ProfileMenuManager : MonoBehaviour {
 		}
 		else if( obj == m_pFortBtn && m_pFortBtn.activeSelf ) {
 			// 閲覧するプレイヤー: the viewer shows this player's base
-			GlobalVariable.Instance.SetMapViewPID( m_strUserID );
+			if( m_eType == PageType.UserPage ) {
+				GlobalVariable.Instance.SetMapViewPID( m_strUserID );
+			}
 			m_bFort = true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}

@@ -70,7 +70,6 @@ public class SocialTests
 			page = run.Show(PROFILE);
 			Assert.Contains("Name: \"Aria\"", page);
 			Assert.Contains("Level: \"2\"", page);
-			Assert.Contains("FortBtn (inactive)", page);
 		}
 	}
 
