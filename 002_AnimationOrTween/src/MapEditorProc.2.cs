@@ -181,6 +181,7 @@ public partial class MapEditorProc : MonoBehaviour
 			m_pMapMng.SetCollectButtonTouch(false);
 			m_pAnchorObj.transform.FindChild("MapViewer").gameObject.SetActive(true);
 			m_pAnchorObj.transform.FindChild("MapViewer/Name").GetComponent<UILabel>().text = pViewData.sName;
+			m_pAnchorObj.transform.FindChild("MapViewer/ReturnBtn").gameObject.SetActive(true);
 			m_pFadeMng.EndTransition();
 			m_eState = MapEditorState.MapViewer;
 			DebugLog.Log("MapViewer Initialize End");
