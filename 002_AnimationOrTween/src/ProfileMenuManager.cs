@@ -6,7 +6,6 @@ using UnityEngine;
 /// fortress, on another player's page once it has come) set the flags the owner polls.
 /// </summary>
 public class ProfileMenuManager : MonoBehaviour {
-	private ConnectionInfo	m_pConnectInfo;		// プロフィールの通信
 	private GameObject	m_pCloseBtn;
 	private GameObject	m_pBackBtn;
 	private GameObject	m_pFortBtn;
@@ -15,6 +14,7 @@ public class ProfileMenuManager : MonoBehaviour {
 	private bool		m_bClose;
 	private bool		m_bBack;
 	private bool		m_bFort;
+	private ConnectionInfo	m_pConnectInfo;	// 他プレイヤーのプロフィールの通信
 
 	void Awake() {
 		m_pCloseBtn	= transform.FindChild( "Window/CloseBtn" ).gameObject;

@@ -17,7 +17,7 @@ public class PvpTests
 	/// <summary>A new player on its own device, at the base past the tutorial, with 300 gold and
 	/// the knights hired; its base has blocks right of it, out of its facilities' reach, where an
 	/// attacker lands, and a magic labo, which makes the spells a recovery uses.</summary>
-	internal static void NewPlayer(GameRun run, string device, string name, int knights = 3)
+	static void NewPlayer(GameRun run, string device, string name, int knights = 3)
 	{
 		run.Device(device);
 		run.SignUp(name);
