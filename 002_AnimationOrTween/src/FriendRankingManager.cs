@@ -20,6 +20,7 @@ public class FriendRankingManager : MonoBehaviour {
 		public int		lv;			// 0から
 		public int		heropoint;
 		public int		rank;
+		public int		point;		// 順位を決めたポイント
 	}
 
 	/// <summary>
@@ -88,6 +89,8 @@ public class FriendRankingManager : MonoBehaviour {
 		if( m_eType == FriendRankingMenuType.Ranking ) {
 			strApi = "ranking_list";
 			pSend[ "type" ] = (int)m_eRankingPage;
+			// The per period and all pages rank by their own data type, the others by all.
+			pSend[ "datatype" ] = m_eRankingPage <= RankingMenuType.MENU_ALL ? (int)m_eRankingPage : (int)RankingDataType.DATA_ALL;
 		}
 		m_pConnectInfo = NetworkManager.Instance.Connect( strApi, pGlobal.GetPlayerUID(), pGlobal.GetServerSID(), JsonMapper.ToJson( pSend ), false );
 	}
@@ -129,7 +132,7 @@ public class FriendRankingManager : MonoBehaviour {
 		pObj.transform.parent = m_pGrid.transform;
 		pObj.transform.FindChild( "Name" ).GetComponent<UILabel>().text = GlobalVariable.Instance.ConvertBase64ToString( pData.name );
 		pObj.transform.FindChild( "Level" ).GetComponent<UILabel>().text = ( pData.lv + 1 ).ToString();
-		pObj.transform.FindChild( "Point" ).GetComponent<UILabel>().text = pData.heropoint.ToString();
+		pObj.transform.FindChild( "Point" ).GetComponent<UILabel>().text = ( pData.rank == 0 ? pData.heropoint : pData.point ).ToString();
 		pObj.transform.FindChild( "Rank" ).GetComponent<UILabel>().text = pData.rank == 0 ? string.Empty : pData.rank.ToString();
 		bool bFriend = m_eType == FriendRankingMenuType.Friend;
 		_AddButton( pObj, FriendListItemButtonItem.BTN_NAMEPLATE, true );

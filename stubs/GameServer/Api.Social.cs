@@ -18,18 +18,19 @@ namespace GameServer
 			if( pOther == null || !pOther.ContainsKey( "player" ) ) return Reply( "0505", "no such player" );
 			JsonData pReply = Reply( "0000", "success" );
 			pReply[ "pid" ] = pOther[ "pid" ];
-			pReply[ "rank" ] = _RankOf( _Ranking( 1 ), (string)pOther[ "pid" ] );
+			pReply[ "rank" ] = _RankOf( _Ranking( 1, new List<int>() ), (string)pOther[ "pid" ] );
 			pReply[ "fielddata" ] = JsonMapper.ToObject( (string)pOther[ "player" ] );
 			return pReply;
 		}
 
-		/// <summary>A ranking page (RankingMenuType): per period (hero points won in the last days),
-		/// all (hero points), friend (the player and friends by hero points), rival (the players
-		/// ranked next to the player).</summary>
+		/// <summary>A ranking page (RankingMenuType): per period, all, friend (the player and
+		/// friends), rival (the players ranked next to the player), by the points of the data type
+		/// (RankingDataType: those won in the period, or the hero points).</summary>
 		private JsonData Api_ranking_list( JsonData pPlayer, JsonData pSend )
 		{
 			int iType = (int)pSend[ "type" ];
-			List<JsonData> pRanking = _Ranking( iType == 0 ? 0 : 1 );
+			List<int> pPoints = new List<int>();
+			List<JsonData> pRanking = _Ranking( (int)pSend[ "datatype" ], pPoints );
 			string strPid = (string)pPlayer[ "pid" ];
 			int iMine = _RankOf( pRanking, strPid );
 			JsonData pList = _NewArray();
@@ -40,6 +41,7 @@ namespace GameServer
 				if( iType == 3 && ( iMine == 0 || Math.Abs( i + 1 - iMine ) > 2 ) ) continue;
 				JsonData pItem = _ListItem( pRanking[ i ] );
 				pItem[ "rank" ] = i + 1;
+				pItem[ "point" ] = pPoints[ i ];
 				pList.Add( pItem );
 			}
 			JsonData pReply = Reply( "0000", "success" );
@@ -117,8 +119,8 @@ namespace GameServer
 		{
 			string strPid = (string)pPlayer[ "pid" ];
 			pReply[ "countdate" ] = DateTime.UtcNow.ToString( "yyyyMMdd" );
-			_RankNowOld( pPlayer, pReply, "total", _RankOf( _Ranking( 1 ), strPid ) );
-			_RankNowOld( pPlayer, pReply, "period", _RankOf( _Ranking( 0 ), strPid ) );
+			_RankNowOld( pPlayer, pReply, "total", _RankOf( _Ranking( 1, new List<int>() ), strPid ) );
+			_RankNowOld( pPlayer, pReply, "period", _RankOf( _Ranking( 0, new List<int>() ), strPid ) );
 		}
 
 		private static void _RankNowOld( JsonData pPlayer, JsonData pReply, string strKey, int iRank )
@@ -131,11 +133,10 @@ namespace GameServer
 
 		/// <summary>The players with a synced base, the most points first (by pid on a tie): the
 		/// hero points (iData 1, RankingDataType.DATA_ALL) or those won in battles of the period
-		/// (0, DATA_PER).</summary>
-		private List<JsonData> _Ranking( int iData )
+		/// (0, DATA_PER), which pPoints gets in the same order.</summary>
+		private List<JsonData> _Ranking( int iData, List<int> pPoints )
 		{
 			List<JsonData> pList = new List<JsonData>();
-			List<int> pPoints = new List<int>();
 			foreach( string strUid in m_pStore.Players.Keys )
 			{
 				JsonData pOther = m_pStore.Players[ strUid ];
