@@ -34,8 +34,7 @@ public class ProfileMenuManager : MonoBehaviour {
 		UILabel pName	= transform.FindChild( "Window/Name" ).GetComponent<UILabel>();
 		UILabel pLevel	= transform.FindChild( "Window/Level" ).GetComponent<UILabel>();
 		transform.FindChild( "Window/Rank" ).GetComponent<UILabel>().text = string.Empty;
-		// Another player's fort is shown once the page has come; the player's own opens the base's
-		// scene as it is.
+		// Another player's fort is shown once the page has come.
 		m_pFortBtn.SetActive( m_eType == PageType.MyPage );
 		if( m_eType == PageType.MyPage ) {
 			pName.text	= pGlobal.GetUserName();
@@ -94,10 +93,8 @@ public class ProfileMenuManager : MonoBehaviour {
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
 		}
 		else if( obj == m_pFortBtn && m_pFortBtn.activeSelf ) {
-			// 閲覧するプレイヤー: the viewer shows this player's base
-			if( m_eType == PageType.UserPage ) {
-				GlobalVariable.Instance.SetMapViewPID( m_strUserID );
-			}
+			// 閲覧するプレイヤー: the viewer shows this player's base, the player's own from my page
+			GlobalVariable.Instance.SetMapViewPID( m_eType == PageType.UserPage ? m_strUserID : GlobalVariable.Instance.GetServerPID() );
 			m_bFort = true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}

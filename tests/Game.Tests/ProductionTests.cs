@@ -223,21 +223,24 @@ public class ProductionTests
 			Operate( run, "CrystalBtn" );
 			run.Do( "send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10" );
 
-			// The profile's fort button shows the base in the viewer, from the server's data.
-			int resumes = run.Count( "apiendpoint/status_resume" );
+			// The profile's fort button shows the base in the viewer, from the server's data, and
+			// its return button goes back to the base.
 			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/InfoContainer/Information/NamePlateUI", "frames 3" );
 			run.Do( "send UI/Camera/Anchor/ProfileMenu OnFortButtonClick", "frames 120" );
 			Assert.Equal( "MapViewer", Engine.LoadedScene );
 			run.Do( "frames 300" );
-			Assert.Equal( resumes + 1, run.Count( "apiendpoint/status_resume" ) );
+			Assert.Equal( SceneMode.MapViewer, MapManager.Instance.GetSceneMode() );
 			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
+			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/MapViewer/ReturnBtn", "frames 400" );
+			Assert.Equal( "MapEditor", Engine.LoadedScene );
+			int resumes = run.Count( "apiendpoint/status_resume" );
 
 			// The storage menu's full edit button does the same in the full edit scene.
 			run.Do( "send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/StorageBtn", "frames 3" );
 			run.Do( "send UI/Camera/Anchor/StorageMenu InuOnButtonClick UI/Camera/Anchor/StorageMenu/Window/FullEditBtn", "frames 120" );
 			Assert.Equal( "MapFullEditMode", Engine.LoadedScene );
 			run.Do( "frames 300" );
-			Assert.Equal( resumes + 2, run.Count( "apiendpoint/status_resume" ) );
+			Assert.Equal( resumes + 1, run.Count( "apiendpoint/status_resume" ) );
 			Assert.Equal( 1, MapManager.Instance.GetBlockData( 12, 0 ).GetLevel() );
 			Assert.Equal( 3, MapManager.Instance.GetFacilityDataCount() );
 		}
