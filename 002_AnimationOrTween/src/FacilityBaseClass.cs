@@ -462,8 +462,26 @@ public class FacilityBaseClass : ModelBase
 		m_eCharaMode = eMode;
 	}
 
+	/// <summary>
+	/// The operation menu's mode: a used trap offers its rearming (and that of all the used traps
+	/// when another is used too), a removal obstacle its removal.
+	/// </summary>
 	public virtual OperationMenuMode GetOperationMenuMode()
 	{
+		if( IsTrapObject() ){
+			if( !m_bTrapUse ){
+				return OperationMenuMode.Trap;
+			}
+			for( int i = 0; i < m_pMapMng.GetTrapDataCount(); i++ ){
+				if( m_pMapMng.GetTrapData( i ) != this && m_pMapMng.GetTrapData( i ).IsTrapUse() ){
+					return OperationMenuMode.RecyclingTrapAll;
+				}
+			}
+			return OperationMenuMode.RecyclingTrap;
+		}
+		if( m_pMapMng.IsRemovalObstacleType( m_eFacilityType ) ){
+			return OperationMenuMode.RemovalBtn;
+		}
 		return m_eMenuMode;
 	}
 

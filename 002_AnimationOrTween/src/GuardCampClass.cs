@@ -29,6 +29,11 @@ public class GuardCampClass : FacilityBaseClass
 		}
 	}
 
+	public override OperationMenuMode GetOperationMenuMode()
+	{
+		return OperationMenuMode.Employ;
+	}
+
 	/// <summary>
 	/// Releases the walking units; they are made again from the camp's units.
 	/// </summary>

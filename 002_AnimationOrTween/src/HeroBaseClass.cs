@@ -67,6 +67,18 @@ public class HeroBaseClass : FacilityBaseClass
 		return CharacterType.CHR_NONE;
 	}
 
+	/// <summary>
+	/// With the boost menu open, a level that has a boost price (PramC) offers the boost.
+	/// </summary>
+	public override OperationMenuMode GetOperationMenuMode()
+	{
+		FacilityItem pItem = FacilityItemManager.Instance.GetItem( m_eFacilityType );
+		if( GlobalVariable.Instance.IsBoostMenu() && 0 < FacilityItemManager.Instance.GetLevelInfo( pItem.GetItemID() ).GetItem( m_iLevel ).GetPramC() ){
+			return OperationMenuMode.BoostHero;
+		}
+		return OperationMenuMode.Hero;
+	}
+
 	public UpgradeHeroData GetUpgradeData()
 	{
 		return m_pUpgradeData;

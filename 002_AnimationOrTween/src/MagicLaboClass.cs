@@ -5,6 +5,11 @@ using System.Collections.Generic;
 /// </summary>
 public class MagicLaboClass : FacilityBaseClass
 {
+	public override OperationMenuMode GetOperationMenuMode()
+	{
+		return OperationMenuMode.Magic;
+	}
+
 	public List<MagicInfo> GetMagicEmployData()
 	{
 		return GlobalVariable.Instance.GetMagicInfoList();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// 施設操作メニュー: the buttons shown for the facility being placed or picked up, its name, the
@@ -39,30 +40,41 @@ public class OperationMenuManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A facility picked up: cancel and finish-now while it is still being built, else info,
-	/// upgrade, turn, storage and the button of its own work (stairs for a block).
+	/// A facility picked up: cancel and finish-now while it is still being built, else the buttons
+	/// of the mode the facility gives: info, upgrade, turn and storage with the buttons of its own
+	/// work (stairs for a block), or cancel and finish-now while its research or alchemy runs.
 	/// </summary>
 	public void SetMenuMode( FacilityBaseClass pFacility ) {
-		m_eMode = OperationMenuMode.Default;
-		if( !pFacility.IsCompleteData() ) {
+		m_eMode = pFacility.GetOperationMenuMode();
+		if( !pFacility.IsCompleteData() || m_eMode == OperationMenuMode.LaboCansel ) {
 			_DispBtn( "InfoBtn", "NoBtn", "CrystalBtn" );
 			return;
 		}
-		string strWork = string.Empty;
-		switch( pFacility.GetFacilityType() ) {
-		case FacilityType.ManaPomp:		strWork = "ManaCollectionBtn";	break;
-		case FacilityType.GoldPomp:		strWork = "GoldCollectionBtn";	break;
-		case FacilityType.Training:		strWork = "LaboBtn";			break;
-		case FacilityType.Inn:
-		case FacilityType.GuardCamp:	strWork = "EmployBtn";			break;
-		case FacilityType.MagicLabo:	strWork = "MagicBtn";			break;
-		case FacilityType.HeroBase:		strWork = "HeroBtn";			break;
-		case FacilityType.AlchemyLab:	strWork = "AlchemyBtn";			break;
+		List<string> pShow = new List<string>( new string[] { "InfoBtn", "UpgradeBtn", "TurnBtn", "StorageBtn" } );
+		switch( m_eMode ) {
+		case OperationMenuMode.ManaCollection:		pShow.Add( "ManaCollectionBtn" );	break;
+		case OperationMenuMode.BoostMana:			pShow.Add( "ManaCollectionBtn" );	pShow.Add( "BoostBtn" );	break;
+		case OperationMenuMode.GoldCollection:		pShow.Add( "GoldCollectionBtn" );	break;
+		case OperationMenuMode.BoostGold:			pShow.Add( "GoldCollectionBtn" );	pShow.Add( "BoostBtn" );	break;
+		case OperationMenuMode.Labo:				pShow.Add( "LaboBtn" );				break;
+		case OperationMenuMode.Employ:				pShow.Add( "EmployBtn" );			break;
+		case OperationMenuMode.BoostInn:			pShow.Add( "EmployBtn" );			pShow.Add( "BoostBtn" );	break;
+		case OperationMenuMode.Magic:				pShow.Add( "MagicBtn" );			break;
+		case OperationMenuMode.Hero:				pShow.Add( "HeroBtn" );				pShow.Add( "HeroUpBtn" );	break;
+		case OperationMenuMode.BoostHero:			pShow.Add( "HeroBtn" );				pShow.Add( "HeroUpBtn" );	pShow.Add( "BoostBtn" );	break;
+		case OperationMenuMode.AlchemyBtn:			pShow.Add( "AlchemyBtn" );			break;
+		case OperationMenuMode.RecyclingTrap:		pShow.Add( "TrapBtn" );				break;
+		case OperationMenuMode.RecyclingTrapAll:
+		case OperationMenuMode.RecyclingTrapSelectBtn:	pShow.Add( "TrapBtn" );			pShow.Add( "TrapAllBtn" );	break;
+		case OperationMenuMode.Erase:				pShow.Add( "EraseBtn" );			break;
+		case OperationMenuMode.CanselAlchemyBtn:	_DispBtn( "InfoBtn", "NoBtn" );				return;
+		case OperationMenuMode.RemovalBtn:			_DispBtn( "InfoBtn", "RemovalBtn" );		return;
+		case OperationMenuMode.InfoOnly:			_DispBtn( "InfoBtn" );						return;
 		}
 		if( MapManager.Instance.IsBlockType( pFacility.GetFacilityType() ) ) {
-			strWork = "StairsBtn";
+			pShow.Add( "StairsBtn" );
 		}
-		_DispBtn( "InfoBtn", "UpgradeBtn", "TurnBtn", "StorageBtn", strWork );
+		_DispBtn( pShow.ToArray() );
 	}
 
 	/// <summary>Puts the tutorial arrow on the button the tutorial step points at, if any.</summary>

@@ -62,6 +62,14 @@ public class TrainingClass : FacilityBaseClass
 		FacilityAutoUpload.Instance.AddSyncData( SYNC_DATA_TYPE.UPDATE, GetBlockPos(), this );
 	}
 
+	/// <summary>
+	/// While it researches, the menu offers its cancel and finish-now buttons.
+	/// </summary>
+	public override OperationMenuMode GetOperationMenuMode()
+	{
+		return m_eCharaType == CharacterType.CHR_NONE ? OperationMenuMode.Labo : OperationMenuMode.LaboCansel;
+	}
+
 	public CharacterType GetCharacterType()
 	{
 		return m_eCharaType;

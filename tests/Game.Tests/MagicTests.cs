@@ -1,0 +1,73 @@
+using System;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// The operation menu's buttons as the facility's mode gives them, magics made at the magic labo
+// and researched at the labo, as a player reaches them from the base.
+public class MagicTests
+{
+	const string OPERATION = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+	const string MAGIC = "UI/Camera/Anchor/MagicProductionMenu";
+	const string RESEARCH = "UI/Camera/Anchor/LaboAdvancedMenu";
+
+	/// <summary>A player at the base with a magic labo, a labo and a hero base on blocks, and the
+	/// mana and gold given.</summary>
+	static GameRun AtBase(int mana, int gold)
+	{
+		GameRun run = GameRun.WithServerData(server =>
+		{
+			foreach (string uid in server["players"].Keys)
+			{
+				JsonData save = LitJson.JsonMapper.ToObject((string)server["players"][uid]["player"]);
+				foreach (string f in new[] { "8,Block,", "22,Block,", "8,MagicLabo,", "12,HeroBase,\"pUpgradeData\":{\"m_pHeroList\":[]},\"sBoostEndTime\":\"0\",",
+					"22,Training,\"iCharaType\":" + (int)CharacterType.CHR_NONE + ",\"sCharaCompleteDate\":\"0\"," })
+				{
+					string[] p = f.Split(',', 3);
+					JsonData item = new JsonData();
+					item["m_iX"] = int.Parse(p[0]);
+					item["m_iY"] = 0;
+					item["m_sData"] = "{" + p[2] + "\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)Enum.Parse(typeof(FacilityType), p[1]) + ",\"Date\":\"0\",\"Make\":0}";
+					save["pFactoryData"].Add(item);
+				}
+				save["sMana"]["m_iValue"] = mana;
+				save["sGold"]["m_iValue"] = gold;
+				save["sGold"]["m_iMaxValue"] = 20000;
+				server["players"][uid]["player"] = save.ToJson();
+			}
+			// The server's boost prices of the hero base's levels.
+			server["gameconfig"]["iBoostHeroBase"] = LitJson.JsonMapper.ToObject("[10,15,20,25,30,35,40,45,50,55]");
+		});
+		run.Do("send TitleManager OnStartButtonClick", "frames 300");
+		return run;
+	}
+
+	static void Open(GameRun run, string facility, string button)
+	{
+		run.Do("send MapEditorProcObj TouchSelectObject MapManager/" + facility, "frames 5",
+			"send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 10");
+	}
+
+	static bool Shown(GameRun run, string button) { return !run.Show(OPERATION + button).StartsWith(button + " (inactive)"); }
+
+	[Fact]
+	public void TheOperationMenuShowsTheButtonsOfTheFacilitysMode()
+	{
+		using (GameRun run = AtBase(500, 12000))
+		{
+			// The hero base offers its upgrade of heroes and its boost.
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5");
+			Assert.True(Shown(run, "HeroUpBtn") && Shown(run, "BoostBtn"));
+			Assert.False(Shown(run, "LaboBtn"));
+			run.Do("send MapEditorProcObj InuOnButtonClick " + OPERATION + "OnBtn", "frames 10");
+
+			// A labo in research offers its cancel and finish-now, and no more research.
+			Open(run, "Training", "LaboBtn");
+			run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Offense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10",
+				"send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Training", "frames 5");
+			Assert.True(Shown(run, "NoBtn") && Shown(run, "CrystalBtn"));
+			Assert.False(Shown(run, "LaboBtn") || Shown(run, "UpgradeBtn"));
+		}
+	}
+}
