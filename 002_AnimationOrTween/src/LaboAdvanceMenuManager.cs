@@ -1,10 +1,11 @@
 using UnityEngine;
+using System;
 
 /// <summary>
 /// 発展研究所 (強化情報) メニュー: the name and level of a unit or a magic, opened from the labo list
 /// (with its training facility) or as information. Close ends it, Back returns to the opener, Shop
 /// ends it and asks for the shop. Opened with an idle training facility, Research starts raising a
-/// unit's level for the next level's labo cost and time.
+/// unit's or a magic's level for the next level's labo cost and time.
 /// </summary>
 public class LaboAdvanceMenuManager : MonoBehaviour {
 	private GameObject		m_pCloseBtn;
@@ -29,17 +30,35 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 	public void Initialize( LB_IconItem pItem, TrainingClass pTrainingClass ) {
 		Initialize( pItem.GetCharacterType(), pItem.GetMagicType(), pItem.GetLevel() );
 		m_pTrainingClass = pTrainingClass;
-		if( m_eMagicType != MagicType.None || pTrainingClass.GetCharacterType() != CharacterType.CHR_NONE ) {
+		if( pTrainingClass.GetCharacterType() != CharacterType.CHR_NONE ) {
 			return;
 		}
 		// Past the last level the table gives an empty row, of no cost kind.
-		CharaLevelItem pNext = CharacterManager.Instance.GetCharaInfo( m_eCharaType ).GetLevelItem( m_iLevel + 1 );
-		if( pNext.GetLaboCostKind() == AssetCostKind.None ) {
+		AssetCostKind eKind;
+		int iCost;
+		TimeSpan tTime;
+		_GetNextLevel( out eKind, out iCost, out tTime );
+		if( eKind == AssetCostKind.None ) {
 			return;
 		}
 		m_pResearchBtn.transform.parent.gameObject.SetActive( true );
-		m_pResearchBtn.transform.FindChild( "Cost" ).GetComponent<UILabel>().text = pNext.GetLaboCostNum().ToString();
-		m_pResearchBtn.transform.FindChild( "Time" ).GetComponent<UILabel>().text = GlobalVariable.Instance.GetTimeStr( pNext.GetLaboCreateTime(), GlobalVariable.Instance.IsDispTimeSecond( pNext.GetLaboCreateTime() ) );
+		m_pResearchBtn.transform.FindChild( "Cost" ).GetComponent<UILabel>().text = iCost.ToString();
+		m_pResearchBtn.transform.FindChild( "Time" ).GetComponent<UILabel>().text = GlobalVariable.Instance.GetTimeStr( tTime, GlobalVariable.Instance.IsDispTimeSecond( tTime ) );
+	}
+
+	/// <summary>The labo cost and time of the next level, a magic's or a unit's.</summary>
+	private void _GetNextLevel( out AssetCostKind eKind, out int iCost, out TimeSpan tTime ) {
+		if( m_eMagicType != MagicType.None ) {
+			MagicTypeLevelInfo pMagic = MagicManager.Instance.GetMagicTypeInfo( m_eMagicType ).GetMagicTypeLevelInfo( m_iLevel + 1 );
+			eKind	= pMagic.GetLaboCostKind();
+			iCost	= pMagic.GetLaboCostNum();
+			tTime	= pMagic.GetLaboCreateTime();
+			return;
+		}
+		CharaLevelItem pNext = CharacterManager.Instance.GetCharaInfo( m_eCharaType ).GetLevelItem( m_iLevel + 1 );
+		eKind	= pNext.GetLaboCostKind();
+		iCost	= pNext.GetLaboCostNum();
+		tTime	= pNext.GetLaboCreateTime();
 	}
 
 	public void Initialize( CharacterType eCharaType, MagicType eMagicType, int iLevel ) {
@@ -106,12 +125,15 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 	/// <summary>Takes the next level's labo cost and starts the research, which ends the menu; short
 	/// of the cost, only the message is shown.</summary>
 	private void _Research() {
-		CharaLevelItem pNext = CharacterManager.Instance.GetCharaInfo( m_eCharaType ).GetLevelItem( m_iLevel + 1 );
-		if( !GlobalVariable.Instance.UseAssetCost( pNext.GetLaboCostKind(), pNext.GetLaboCostNum() ) ) {
+		AssetCostKind eKind;
+		int iCost;
+		TimeSpan tTime;
+		_GetNextLevel( out eKind, out iCost, out tTime );
+		if( !GlobalVariable.Instance.UseAssetCost( eKind, iCost ) ) {
 			transform.FindChild( "Research/Message" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Msg.DLG_RESOURECE_NOT_ENOUGH );
 			return;
 		}
-		m_pTrainingClass.StartResearch( m_eCharaType, MagicType.None, GlobalVariable.Instance.GetNowTime().Add( pNext.GetLaboCreateTime() ) );
+		m_pTrainingClass.StartResearch( m_eMagicType != MagicType.None ? CharacterType.MAGIC : m_eCharaType, m_eMagicType, GlobalVariable.Instance.GetNowTime().Add( tTime ) );
 		FacilityAutoUpload.Instance.AddSyncData( SYNC_DATA_TYPE.UPDATE, m_pTrainingClass.GetBlockPos(), m_pTrainingClass );
 		FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
 		FacilityAutoUpload.Instance.SendAllData();

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One row of the magic table: a magic type, its cost and its levels.
-/// Row layout: [0] MagicType name, [1] name text ID, [2] cost, then 4 columns per level
-/// (power, A, B, C); the number of levels is the rank max.
+/// Row layout: [0] MagicType name, [1] name text ID, [2] cost, then 10 columns per level
+/// (power, A, B, C, making cost kind, cost and time, research cost kind, cost and time, as a
+/// unit's level has them); the number of levels is the rank max.
 /// </summary>
 public class MagicTypeInfo
 {
@@ -19,8 +20,8 @@ public class MagicTypeInfo
 		m_strName		= data[1];
 		m_iCost			= int.Parse( data[2] );
 		m_pLevelList	= new List<MagicTypeLevelInfo>();
-		for( int i = 3; i + 3 < data.Length; i += 4 ){
-			m_pLevelList.Add( new MagicTypeLevelInfo( int.Parse( data[i] ), int.Parse( data[i+1] ), int.Parse( data[i+2] ), int.Parse( data[i+3] ) ) );
+		for( int i = 3; i + 9 < data.Length; i += 10 ){
+			m_pLevelList.Add( new MagicTypeLevelInfo( data, i ) );
 		}
 	}
 
@@ -44,8 +45,11 @@ public class MagicTypeInfo
 		return m_pLevelList.Count;
 	}
 
+	/// <summary>
+	/// Past the last level an empty row, of no cost kind, as a unit's level table gives.
+	/// </summary>
 	public MagicTypeLevelInfo GetMagicTypeLevelInfo( int iLevel )
 	{
-		return m_pLevelList[iLevel];
+		return iLevel < m_pLevelList.Count ? m_pLevelList[iLevel] : new MagicTypeLevelInfo();
 	}
 }

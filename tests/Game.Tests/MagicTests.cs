@@ -48,6 +48,12 @@ public class MagicTests
 			"send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 10");
 	}
 
+	static void Later(GameRun run, TimeSpan span)
+	{
+		GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().Add(span).ToBinary().ToString());
+		run.Do("frames 10");
+	}
+
 	static bool Shown(GameRun run, string button) { return !run.Show(OPERATION + button).StartsWith(button + " (inactive)"); }
 
 	[Fact]
@@ -68,6 +74,24 @@ public class MagicTests
 			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Training", "frames 5");
 			Assert.True(Shown(run, "NoBtn") && Shown(run, "CrystalBtn"));
 			Assert.False(Shown(run, "LaboBtn") || Shown(run, "UpgradeBtn"));
+		}
+	}
+
+	[Fact]
+	public void TheLaboResearchesAMagicForItsNextLevelsGoldAndTime()
+	{
+		using (GameRun run = AtBase(0, 12000))
+		{
+			Open(run, "Training", "LaboBtn");
+			run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Defense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10");
+			string research = run.Show(RESEARCH);
+			Assert.Contains("Cost: \"10000\"", research);
+			Assert.Contains("Time: \"4h\"", research);
+
+			run.Do("send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
+			Assert.Equal(2000, GlobalVariable.Instance.GetGoldValue().GetValue());
+			Later(run, TimeSpan.FromHours(4.1));
+			Assert.Equal(1, MagicManager.Instance.GetMagicLevel(MagicType.Explosion));
 		}
 	}
 }
