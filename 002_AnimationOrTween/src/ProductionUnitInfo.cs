@@ -10,6 +10,7 @@ public class ProductionUnitInfo
 	public int				m_iNum;				// 残り生産数
 	public string			m_sLastUpdateTime;	// 最終更新日時(DateTime.ToBinary)
 	public string			m_sCompleteTime;	// 完成日時(DateTime.ToBinary)
+	public MagicType		m_eMagicType;		// 魔法タイプ(魔法研究所のキュー)
 
 	public ProductionUnitInfo()
 	{
@@ -18,6 +19,11 @@ public class ProductionUnitInfo
 	public CharacterType GetCharacterType()
 	{
 		return m_eCharaType;
+	}
+
+	public MagicType GetMagicType()
+	{
+		return m_eMagicType;
 	}
 
 	public int GetCapacityNum()

@@ -56,6 +56,8 @@ public class MagicTests
 
 	static bool Shown(GameRun run, string button) { return !run.Show(OPERATION + button).StartsWith(button + " (inactive)"); }
 
+	static int Magics(MagicType type) { return GlobalVariable.Instance.GetMagicData(type).GetCapacityNum(); }
+
 	[Fact]
 	public void TheOperationMenuShowsTheButtonsOfTheFacilitysMode()
 	{
@@ -74,6 +76,33 @@ public class MagicTests
 			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Training", "frames 5");
 			Assert.True(Shown(run, "NoBtn") && Shown(run, "CrystalBtn"));
 			Assert.False(Shown(run, "LaboBtn") || Shown(run, "UpgradeBtn"));
+		}
+	}
+
+	[Fact]
+	public void TheMagicLaboMakesQueuedMagicsEachInItsTimeForItsManaAndRefusesShortOfMana()
+	{
+		using (GameRun run = AtBase(250, 0))
+		{
+			Open(run, "MagicLabo", "MagicBtn");
+			Assert.Contains("Cost: \"100\"", run.Show(MAGIC + "/List/Grid/item000"));
+			run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 1",
+				"send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5");
+			Assert.Equal(50, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.Contains("Queue: \"2\"", run.Show(MAGIC + "/List/Grid/item000"));
+			run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5");
+			Assert.Contains("Message: \"Not enough resources.\"", run.Show(MAGIC + "/Window"));
+			Assert.Equal(50, GlobalVariable.Instance.GetManaValue().GetValue());
+
+			// An explosion takes five minutes, the second from when the first is done.
+			Later(run, TimeSpan.FromMinutes(6));
+			Assert.Equal(1, Magics(MagicType.Explosion));
+			Later(run, TimeSpan.FromMinutes(3));
+			Assert.Equal(1, Magics(MagicType.Explosion));
+			Later(run, TimeSpan.FromMinutes(2));
+			Assert.Equal(2, Magics(MagicType.Explosion));
+			run.Do("send " + MAGIC + " OnCloseButtonClick", "frames 10");
+			Assert.Equal(0, ((MagicLaboClass)MapManager.Instance.GetFacilityData(FacilityType.MagicLabo)).GetMagicProduceData().GetProductionUnitNum());
 		}
 	}
 
