@@ -56,7 +56,7 @@ public class MagicLaboClass : FacilityBaseClass
 				pInfo = m_pProduceMagic.GetProductionUnit( 0 );
 			}
 			if( pInfo != null ){
-				pInfo.SetCompleteTime( tDone.Add( _GetLevelInfo( pInfo.GetMagicType() ).GetCreateTime() ) );
+				pInfo.SetCompleteTime( tDone.Add( GetLevelInfo( pInfo.GetMagicType() ).GetCreateTime() ) );
 			}
 			bUpdate = true;
 		}
@@ -82,7 +82,7 @@ public class MagicLaboClass : FacilityBaseClass
 	/// </summary>
 	public bool Employ( MagicType eType )
 	{
-		MagicTypeLevelInfo pLevel = _GetLevelInfo( eType );
+		MagicTypeLevelInfo pLevel = GetLevelInfo( eType );
 		if( !GlobalVariable.Instance.UseAssetCost( pLevel.GetCostKind(), pLevel.GetCostNum() ) ){
 			return false;
 		}
@@ -106,7 +106,7 @@ public class MagicLaboClass : FacilityBaseClass
 	/// <summary>
 	/// The magic's row at the player's level of it.
 	/// </summary>
-	MagicTypeLevelInfo _GetLevelInfo( MagicType eType )
+	public static MagicTypeLevelInfo GetLevelInfo( MagicType eType )
 	{
 		return MagicManager.Instance.GetMagicTypeInfo( eType ).GetMagicTypeLevelInfo( MagicManager.Instance.GetMagicLevel( eType ) );
 	}

@@ -48,7 +48,7 @@ public class MagicProductionMenuManager : MonoBehaviour {
 			pObj.transform.parent = m_pItemBase.transform.parent;
 			pObj.transform.FindChild( "Name" ).GetComponent<UILabel>().text = MagicManager.Instance.GetMagicTypeInfo( pEmployData[ i ].GetMagicType() ).GetMagicName();
 			pObj.transform.FindChild( "Num" ).GetComponent<UILabel>().text = pEmployData[ i ].GetCapacityNum().ToString();
-			pObj.transform.FindChild( "Cost" ).GetComponent<UILabel>().text = MagicManager.Instance.GetMagicTypeInfo( pEmployData[ i ].GetMagicType() ).GetMagicTypeLevelInfo( MagicManager.Instance.GetMagicLevel( pEmployData[ i ].GetMagicType() ) ).GetCostNum().ToString();
+			pObj.transform.FindChild( "Cost" ).GetComponent<UILabel>().text = MagicLaboClass.GetLevelInfo( pEmployData[ i ].GetMagicType() ).GetCostNum().ToString();
 			pObj.transform.FindChild( "Queue" ).GetComponent<UILabel>().text = _GetQueueNum( pEmployData[ i ].GetMagicType() ).ToString();
 			m_pItemList.Add( pObj );
 			m_eTypeList.Add( pEmployData[ i ].GetMagicType() );
