@@ -1,0 +1,34 @@
+using UnityEngine;
+using Xunit;
+
+// The server stand-in's answers, computed from what it keeps, as players on their own devices meet
+// them: matching's cost and shields, the defence under way, hero points, the notice counts, presents,
+// recovery, rentals, prices and the event's description.
+public class ServerTests
+{
+	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string FM = "UI/Camera/Anchor/FacilityMenu";
+	const string DIALOG = "UI/Camera/Anchor/DialogBox(Clone)";
+
+	[Fact]
+	public void ThePacksShowTheirPricesAndThoseOverTheMonthsLimitAreGreyedOut()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			run.EnterBase();
+			GlobalVariable.Instance.GetSystemData().SetLanguage(LanguageType.Japanese);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Treasure", "frames 30",
+				"send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
+				"send " + FM + "/MinorDialogBox(Clone) OnYears16ButtonClick", "frames 30");
+			// The month's total is 0: a pack of 2000 yen or more is over a minor's limit.
+			Assert.Contains("Timer: \"¥1200\"", run.Show(FM + "/Button/Grid/item002"));
+			Assert.Contains("GrayOut (inactive)", run.Show(FM + "/Button/Grid/item002"));
+			Assert.Contains("Timer: \"¥2500\"", run.Show(FM + "/Button/Grid/item003"));
+			Assert.DoesNotContain("GrayOut (inactive)", run.Show(FM + "/Button/Grid/item003"));
+		}
+	}
+}
