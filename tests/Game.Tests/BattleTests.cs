@@ -41,7 +41,7 @@ public class BattleTests
 	const string SP = MAP + "/SpMapInfo";
 
 	/// <summary>The event's stage list, opened from its entry on the special map.</summary>
-	static void ToEventStages(GameRun run)
+	internal static void ToEventStages(GameRun run)
 	{
 		ToSingleMap(run);
 		run.Do("send " + SP + " InuOnButtonClick " + SP + "/EventList/Grid/eventItem000", "frames 30");

@@ -31,4 +31,16 @@ public class ServerTests
 			Assert.DoesNotContain("GrayOut (inactive)", run.Show(FM + "/Button/Grid/item003"));
 		}
 	}
+
+	[Fact]
+	public void TheEventOffersItsHowToPlayWithItsDescription()
+	{
+		using (GameRun run = new GameRun())
+		{
+			const string SP = "UI/Camera/Anchor/SingleMapMenu/SpMapInfo";
+			BattleTests.ToEventStages(run);
+			run.Do("send " + SP + " InuOnButtonClick " + SP + "/EventOperation/info", "frames 30");
+			Assert.Contains("Label: \"Attack the stages of the slime caves.", run.Show(SP + "/HowToWindow"));
+		}
+	}
 }
