@@ -29,6 +29,7 @@ public class BattleInfomationMenuManager : MonoBehaviour
 
 	private		int					m_iCompletePercent;		// ステージ攻略平均 攻めモード限定
 	private		GameObject			m_pHeroPoint;			// 英雄度演出用オブジェクト
+	private		int[]				m_iHeroPoint = new int[ 2 ];	// 勝ち/負けで動く英雄度
 	private		int					m_iClearCount;			// クリア数(外側)
 	private		bool				m_bConquest50;			// 50%クリアしているか
 	private		bool				m_bConquest100;			// 100%クリアしているか
@@ -329,6 +330,7 @@ public class BattleInfomationMenuManager : MonoBehaviour
 			fTmpValue = fLimitMin;
 		}
 		
+		m_iHeroPoint[ 0 ] = Mathf.CeilToInt( fTmpValue * 1.0f );
 		m_pHeroPoint.transform.FindChild("WinPoint").GetComponent<UILabel>().text = "" + "↑" + Mathf.CeilToInt( fTmpValue * 1.0f );
 		
 		fLimitMax = -1.0f;
@@ -353,6 +355,7 @@ public class BattleInfomationMenuManager : MonoBehaviour
 			fTmpValue = fLimitMin;
 		}
 
+		m_iHeroPoint[ 1 ] = Mathf.FloorToInt( fTmpValue *1.0f );
 		m_pHeroPoint.transform.FindChild("LosePoint").GetComponent<UILabel>().text = "" + "↓" + Mathf.FloorToInt( fTmpValue *1.0f );
 	}
 	
@@ -560,6 +563,12 @@ public class BattleInfomationMenuManager : MonoBehaviour
 	public int GetConpletePercent()
 	{
 		return m_iCompletePercent;
+	}
+
+	// 勝ち(負け)で動く英雄度を返す
+	public int GetHeroPoint( bool bWin )
+	{
+		return m_iHeroPoint[ bWin ? 0 : 1 ];
 	}
 	
 	// 獲得できる支配力を返す

@@ -87,6 +87,16 @@ public class BattleResultManager : MonoBehaviour
 			pGlobal.GetManaValue().AddValue(m_pResultData.m_iMana);
 			pGlobal.GetResourceInfoValue().AddValue(m_pResultData.m_iResource);
 		}
+		// Against a player the hero points that the battle information offered for a win or a
+		// loss move the player's own, the best kept as their maximum; the server moves the
+		// defender's by the other side of them.
+		if(eType == BattlePlayType.Multiplaye)
+		{
+			NumberInfo pHero = pGlobal.GetHeroValue();
+			m_pResultData.m_iEXP = GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetHeroPoint(m_eResultMode != ResultMode.Lose);
+			pHero.SetMaxValue(Mathf.Max(pHero.GetMaxValue(), pHero.GetValue() + m_pResultData.m_iEXP));
+			pHero.AddValue(m_pResultData.m_iEXP);
+		}
 
 		transform.FindChild("Window/ResultLabel").GetComponent<UILabel>().text = m_eResultMode.ToString();
 		transform.FindChild("Window/Gold/Label").GetComponent<UILabel>().text = m_pResultData.m_iGold.ToString();

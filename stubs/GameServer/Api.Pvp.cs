@@ -192,6 +192,8 @@ namespace GameServer
 			_AddValue( pSave, "sGold", -(int)pSend[ "gold" ] );
 			_AddValue( pSave, "sMana", -(int)pSend[ "mana" ] );
 			_AddValue( pSave, "sResource", -(int)pSend[ "resource" ] );
+			// The best hero points are kept as their maximum.
+			pSave[ "sHero" ][ "m_iMaxValue" ] = Math.Max( (int)pSave[ "sHero" ][ "m_iMaxValue" ], (int)pSave[ "sHero" ][ "m_iValue" ] - (int)pSend[ "heropoint" ] );
 			_AddValue( pSave, "sHero", -(int)pSend[ "heropoint" ] );
 			pBattle[ "newheropoint" ] = pSave[ "sHero" ][ "m_iValue" ];
 			pDeff[ "player" ] = pSave.ToJson();

@@ -17,7 +17,7 @@ public class PvpTests
 	/// <summary>A new player on its own device, at the base past the tutorial, with 300 gold and
 	/// the knights hired; its base has blocks right of it, out of its facilities' reach, where an
 	/// attacker lands, and a magic labo, which makes the spells a recovery uses.</summary>
-	static void NewPlayer(GameRun run, string device, string name, int knights = 3)
+	internal static void NewPlayer(GameRun run, string device, string name, int knights = 3)
 	{
 		run.Device(device);
 		run.SignUp(name);
@@ -28,7 +28,7 @@ public class PvpTests
 		run.Do("frames 330");
 	}
 
-	static void Matching(GameRun run)
+	internal static void Matching(GameRun run)
 	{
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
 			"send MapEditorProcObj InuOnButtonClick " + TOP + "MultiPlayBtn", "frames 30",
@@ -36,7 +36,7 @@ public class PvpTests
 	}
 
 	/// <summary>The knights, touched down on the blocks right of the base.</summary>
-	static void PlaceKnights(GameRun run)
+	internal static void PlaceKnights(GameRun run)
 	{
 		for (int x = 23; x <= 25; x++)
 		{
@@ -45,7 +45,7 @@ public class PvpTests
 		}
 	}
 
-	static void ToResult(GameRun run)
+	internal static void ToResult(GameRun run)
 	{
 		for (int frames = 0; !Battle().IsResult() && frames < 20000; frames += 300) run.Do("frames 300");
 		run.Do("frames 60");
@@ -53,7 +53,7 @@ public class PvpTests
 
 	/// <summary>Aria and Brin signed up; Brin's matching finds Aria's base and three of his knights
 	/// take it all; the result is shown.</summary>
-	static void Attacked(GameRun run, int knights = 3)
+	internal static void Attacked(GameRun run, int knights = 3)
 	{
 		run.StartServer();
 		NewPlayer(run, "userdata", "Aria");
@@ -65,7 +65,7 @@ public class PvpTests
 
 	/// <summary>Brin leaves the result; then Aria starts the game on her device and comes to the
 	/// base.</summary>
-	static void AriaAtBase(GameRun run)
+	internal static void AriaAtBase(GameRun run)
 	{
 		run.Do("send " + RESULT + " ExitBtn", "frames 300");
 		run.Device("userdata");
@@ -73,7 +73,7 @@ public class PvpTests
 		run.ToBase();
 	}
 
-	static void OpenLog(GameRun run)
+	internal static void OpenLog(GameRun run)
 	{
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 30");
 	}
@@ -83,7 +83,7 @@ public class PvpTests
 	static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
 
 	/// <summary>The server's data: the save of the player of the name, or the battles.</summary>
-	static LitJson.JsonData Server(GameRun run, string name = null)
+	internal static LitJson.JsonData Server(GameRun run, string name = null)
 	{
 		LitJson.JsonData root = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		if (name == null) return root["battles"];
@@ -95,7 +95,7 @@ public class PvpTests
 		return null;
 	}
 
-	static int Value(LitJson.JsonData save, string key) { return (int)save[key]["m_iValue"]; }
+	internal static int Value(LitJson.JsonData save, string key) { return (int)save[key]["m_iValue"]; }
 
 	[Fact]
 	public void MatchingFindsTheOtherPlayersBaseTheBattleRunsAndTheServerChangesBothPlayersRecords()
@@ -136,7 +136,7 @@ public class PvpTests
 			AriaAtBase(run);
 			string report = run.Show("UI/Camera/Anchor/Defense(Clone)");
 			Assert.Contains("Name: \"Brin\"", report);
-			Assert.Contains("Label: \"100 > 100\"", report);
+			Assert.Contains("Label: \"100 > 80\"", report);
 			// Her base came from the server with what the battle took; the log's badge counts it.
 			Assert.Equal(225, GlobalVariable.Instance.GetGoldValue().GetValue());
 			Assert.Equal(1, GlobalVariable.Instance.GetNoticeValue().GetBattleValue());

@@ -11,6 +11,20 @@ public class ServerTests
 	const string DIALOG = "UI/Camera/Anchor/DialogBox(Clone)";
 
 	[Fact]
+	public void AWonBattleRaisesTheAttackersHeroPointsByTheOfferAndLowersTheDefenders()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PvpTests.Attacked(run);
+			Assert.Contains("WinPoint: \"↑20\"", run.Show("UI/Camera/Anchor/InformationContainer/Information/HeroPoint"));
+			Assert.Equal(120, GlobalVariable.Instance.GetHeroValue().GetValue());
+			run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 400");
+			Assert.Equal(120, PvpTests.Value(PvpTests.Server(run, "Brin"), "sHero"));
+			Assert.Equal(80, PvpTests.Value(PvpTests.Server(run, "Aria"), "sHero"));
+		}
+	}
+
+	[Fact]
 	public void ThePacksShowTheirPricesAndThoseOverTheMonthsLimitAreGreyedOut()
 	{
 		using (GameRun run = new GameRun())
