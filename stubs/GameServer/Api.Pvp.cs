@@ -9,16 +9,24 @@ namespace GameServer
 	public partial class Api
 	{
 		/// <summary>Another player with a kept base, not one passed over since the last reset
-		/// (ResultEnemyDownload); no fielddata when there is none.</summary>
+		/// nor one whose shield runs (ResultEnemyDownload); no fielddata when there is none. A
+		/// search's first try (reset 0) takes its cost from the searcher's kept gold, as the client
+		/// takes it once for the search and its retry.</summary>
 		private JsonData Api_matching_search( JsonData pPlayer, JsonData pSend )
 		{
 			JsonData pSkip = _Array( pPlayer, "skip" );
 			if( (int)pSend[ "reset" ] == 1 ) pSkip.Clear();
+			if( (int)pSend[ "reset" ] == 0 && pPlayer.ContainsKey( "player" ) )
+			{
+				JsonData pSave = JsonMapper.ToObject( (string)pPlayer[ "player" ] );
+				_AddValue( pSave, "sGold", -(int)pSend[ "cost" ] );
+				pPlayer[ "player" ] = pSave.ToJson();
+			}
 			JsonData pReply = Reply( "0000", "success" );
 			foreach( string strUid in m_pStore.Players.Keys )
 			{
 				JsonData pOther = m_pStore.Players[ strUid ];
-				if( strUid == (string)pPlayer[ "uid" ] || !pOther.ContainsKey( "player" ) || _Contains( pSkip, (string)pOther[ "pid" ] ) ) continue;
+				if( strUid == (string)pPlayer[ "uid" ] || !pOther.ContainsKey( "player" ) || _Contains( pSkip, (string)pOther[ "pid" ] ) || _Ahead( pOther, "shield" ) ) continue;
 				pReply[ "pid" ] = pOther[ "pid" ];
 				pReply[ "rankerflg" ] = 0;
 				pReply[ "fielddata" ] = JsonMapper.ToObject( (string)pOther[ "player" ] );
@@ -36,8 +44,14 @@ namespace GameServer
 			return Reply( "0000", "success" );
 		}
 
+		/// <summary>The defender is under attack until the longest battle (6600 frames, 220 s) could
+		/// end; login tells the defender so until then, or until the result is reflected.</summary>
 		private JsonData Api_battle_start( JsonData pPlayer, JsonData pSend )
 		{
+			JsonData pDeff = _PlayerOfPid( (string)pSend[ "deffpid" ] );
+			if( pDeff == null ) return Reply( "0505", "no such player" );
+			pDeff[ "battle" ] = DateTime.UtcNow.AddSeconds( 220 ).ToBinary().ToString();
+			m_pStore.Save();
 			return Reply( "0000", "success" );
 		}
 
@@ -183,8 +197,8 @@ namespace GameServer
 			pBattle[ "offpredata" ] = strOffPre;
 			pBattle[ "deffpredata" ] = strDeffPre;
 			pBattle[ "rematchflg" ] = strRematch;
-			// A battle the attacker lost took nothing to recover.
-			pBattle[ "recoveryflg" ] = (int)pSend[ "result" ] == 2 ? "0" : "1";
+			// Recovery is offered for what the battle took, won or lost.
+			pBattle[ "recoveryflg" ] = (int)pSend[ "gold" ] + (int)pSend[ "mana" ] + (int)pSend[ "resource" ] > 0 ? "1" : "0";
 			pBattle[ "unread" ] = true;
 
 			JsonData pSave = JsonMapper.ToObject( (string)pDeff[ "player" ] );
@@ -197,6 +211,7 @@ namespace GameServer
 			_AddValue( pSave, "sHero", -(int)pSend[ "heropoint" ] );
 			pBattle[ "newheropoint" ] = pSave[ "sHero" ][ "m_iValue" ];
 			pDeff[ "player" ] = pSave.ToJson();
+			( (System.Collections.IDictionary)pDeff ).Remove( "battle" );
 
 			pPlayer[ "lastdeffpid" ] = pSend[ "deffpid" ];
 			m_pStore.Battles.Add( pBattle );

@@ -71,9 +71,12 @@ namespace GameServer
 			pReply[ "uid" ] = pPlayer[ "uid" ];
 			pReply[ "pid" ] = pPlayer[ "pid" ];
 			pReply[ "time" ] = DateTime.UtcNow.ToBinary().ToString();
-			pReply[ "battle" ] = "0";
+			// 防衛戦: the end of the battle against the player that battle_start kept, while it lies ahead
+			bool bBattle = _Ahead( pPlayer, "battle" );
+			pReply[ "battle" ] = bBattle ? "1" : "0";
+			if( bBattle ) pReply[ "battle_expected" ] = pPlayer[ "battle" ];
 			// シールド: the end time the client last synced, while it lies ahead
-			bool bShield = pPlayer.ContainsKey( "shield" ) && DateTime.FromBinary( long.Parse( (string)pPlayer[ "shield" ] ) ) > DateTime.UtcNow;
+			bool bShield = _Ahead( pPlayer, "shield" );
 			pReply[ "shield" ] = bShield ? "1" : "0";
 			if( bShield ) pReply[ "shield_expected" ] = pPlayer[ "shield" ];
 			pReply[ "gameconfig" ] = m_pStore.Config;
@@ -117,6 +120,12 @@ namespace GameServer
 			KeepFacilities( pPlayer, pSend );
 			m_pStore.Save();
 			return Reply( "0000", "success" );
+		}
+
+		/// <summary>Whether the time kept under the key (DateTime.ToBinary text) lies ahead.</summary>
+		private static bool _Ahead( JsonData pPlayer, string strKey )
+		{
+			return pPlayer.ContainsKey( strKey ) && DateTime.FromBinary( long.Parse( (string)pPlayer[ strKey ] ) ) > DateTime.UtcNow;
 		}
 
 		/// <summary>Keeps every field of the request on the player.</summary>

@@ -11,6 +11,59 @@ public class ServerTests
 	const string DIALOG = "UI/Camera/Anchor/DialogBox(Clone)";
 
 	[Fact]
+	public void MatchingTakesItsCostOnTheServerAndPassesOverAShieldedPlayer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			PvpTests.NewPlayer(run, "userdata", "Aria");
+			PvpTests.NewPlayer(run, "brin", "Brin");
+			int cost = FacilityItemManager.Instance.GetMatchingCost();
+			PvpTests.Matching(run);
+			Assert.Equal("Aria", GlobalVariable.Instance.GetEnemyInfo().GetPlayerName());
+			// The game is closed in the battle: the base comes back without the cost.
+			run.Device("brin");
+			run.Do("frames 400");
+			run.ToBase();
+			Assert.Equal(300 - cost, GlobalVariable.Instance.GetGoldValue().GetValue());
+
+			// Aria buys a day's shield with crystals; Brin's search then finds nobody.
+			run.Device("userdata");
+			run.Do("frames 400");
+			run.ToBase();
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Shield", "frames 30",
+				"send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item001", "frames 30",
+				"send " + DIALOG + " OnOkButtonClick", "frames 60");
+			Assert.True(GlobalVariable.Instance.IsShieldTime());
+			run.Device("brin");
+			run.Do("frames 400");
+			run.ToBase();
+			PvpTests.Matching(run);
+			Assert.Contains("MATCH NOT FOUND", run.Show(DIALOG));
+		}
+	}
+
+	[Fact]
+	public void ThePlayerUnderAttackWaitsAtTheTitleWhileTheBattleRuns()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			PvpTests.NewPlayer(run, "userdata", "Aria");
+			PvpTests.NewPlayer(run, "brin", "Brin");
+			PvpTests.Matching(run);
+			PvpTests.PlaceKnights(run);
+			Assert.Equal(1, run.Count("apiendpoint/battle_start"));
+			run.Device("userdata");
+			run.Do("frames 400");
+			// The title waits out the longest battle from its start, counting down.
+			Assert.Contains("Label: \"3m ", run.Show("UI/Camera/Anchor/Defense(Clone)/Window"));
+			Assert.False(GlobalVariable.Instance.GetDefenseMenuManager().IsClose());
+		}
+	}
+
+	[Fact]
 	public void AWonBattleRaisesTheAttackersHeroPointsByTheOfferAndLowersTheDefenders()
 	{
 		using (GameRun run = new GameRun())
@@ -21,6 +74,20 @@ public class ServerTests
 			run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 400");
 			Assert.Equal(120, PvpTests.Value(PvpTests.Server(run, "Brin"), "sHero"));
 			Assert.Equal(80, PvpTests.Value(PvpTests.Server(run, "Aria"), "sHero"));
+		}
+	}
+
+	[Fact]
+	public void ALostBattleThatTookSomethingOffersItsRecovery()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PvpTests.Attacked(run, 1);
+			Assert.Contains("ResultLabel: \"Lose\"", run.Show("UI/Camera/Anchor/Result"));
+			PvpTests.AriaAtBase(run);
+			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
+			PvpTests.OpenLog(run);
+			Assert.True(GameObject.Find("UI/Camera/Anchor/BattleLogSelectMenu/List/Grid/item000/Recovery").GetComponent<Collider>().enabled);
 		}
 	}
 
