@@ -43,7 +43,8 @@ namespace GameServer
 			return pReply;
 		}
 
-		/// <summary>Takes the present of the sequence number; one not kept is answered 0500.</summary>
+		/// <summary>Takes the present of the sequence number into the kept save data, as PresentItem
+		/// reads its id (1 mana, 2 gold, 3 resource, 4 crystals); one not kept is answered 0500.</summary>
 		private JsonData Api_present_get( JsonData pPlayer, JsonData pSend )
 		{
 			JsonData pList = pPlayer.ContainsKey( "presents" ) ? pPlayer[ "presents" ] : null;
@@ -54,6 +55,16 @@ namespace GameServer
 				pRest.SetJsonType( JsonType.Array );
 				for( int j = 0; j < pList.Count; j++ ) if( j != i ) pRest.Add( pList[ j ] );
 				pPlayer[ "presents" ] = pRest;
+				if( pPlayer.ContainsKey( "player" ) )
+				{
+					JsonData pSave = JsonMapper.ToObject( (string)pPlayer[ "player" ] );
+					string strId = (string)pList[ i ][ "presentid" ];
+					int iNum = int.Parse( (string)pList[ i ][ "presentnum" ] );
+					string strCrystal = (int)pList[ i ][ "paycrystalflg" ] == 1 ? "iCrystal" : "iFreeCrystal";
+					if( strId == "4" ) pSave[ strCrystal ] = (int)pSave[ strCrystal ] + iNum;
+					else _AddValue( pSave, strId == "2" ? "sGold" : strId == "3" ? "sResource" : "sMana", iNum );
+					pPlayer[ "player" ] = pSave.ToJson();
+				}
 				m_pStore.Save();
 				return Reply( "0000", "success" );
 			}

@@ -105,6 +105,10 @@ namespace GameServer
 			}
 			pReply[ "notice" ] = new JsonData();
 			pReply[ "notice" ][ "battle" ] = _NewDefenseCount( pPlayer );
+			pReply[ "notice" ][ "present" ] = pPlayer.ContainsKey( "presents" ) ? pPlayer[ "presents" ].Count : 0;
+			// No NPC takes a base here, and no friend request is kept.
+			pReply[ "notice" ][ "capture" ] = 0;
+			pReply[ "notice" ][ "friend" ] = 0;
 			pReply[ "rentalcount" ] = new JsonData();
 			pReply[ "rentalcount" ].SetJsonType( JsonType.Array );
 			return pReply;

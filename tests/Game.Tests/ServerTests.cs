@@ -91,6 +91,39 @@ public class ServerTests
 		}
 	}
 
+	const string SUB = "UI/Camera/Anchor/Editor/SubMenu";
+
+	[Fact]
+	public void AKeptPresentIsCountedOnTheBadgeAtTheNextStartAndOneReceivedIsKeptInTheBase()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex((int)Tutorial.Ending);
+			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex(Tutorial.Start03, 0);
+			// The day's login reward goes to the server's presents.
+			run.Do("send TitleManager OnStartButtonClick", "frames 300",
+				"send UI/Camera/Anchor/LoginRewardMenu OnClickRewardButton UI/Camera/Anchor/LoginRewardMenu/button_reward0", "frames 60");
+			run.ToBase();
+			run.Device("userdata");
+			run.Do("frames 400");
+			run.ToBase();
+			Assert.Contains("Label: \"1\"", run.Show(SUB + "/IconMenu/1_Present/BadgeButton"));
+
+			int gold = GlobalVariable.Instance.GetGoldValue().GetValue();
+			run.Do("send " + SUB + " OnMenuButtonClick", "send " + SUB + " InuOnButtonClick " + SUB + "/IconMenu/1_Present", "frames 60",
+				"send UI/Camera/Anchor/InfomationMenu/Present/ScrollPanel/Grid/item OnGetButtonClick", "frames 60");
+			Assert.Equal(gold + 1000, GlobalVariable.Instance.GetGoldValue().GetValue());
+			run.Device("userdata");
+			run.Do("frames 400");
+			run.ToBase();
+			Assert.Equal(gold + 1000, GlobalVariable.Instance.GetGoldValue().GetValue());
+			Assert.DoesNotContain("Label: \"1\"", run.Show(SUB + "/IconMenu/1_Present/BadgeButton"));
+		}
+	}
+
 	[Fact]
 	public void ThePacksShowTheirPricesAndThoseOverTheMonthsLimitAreGreyedOut()
 	{
