@@ -3118,6 +3118,11 @@ public class GlobalVariable : MonoBehaviour
                     RecoveryItemInfo pInfo = new RecoveryItemInfo();
                     pInfo.Initialize(strUID, eChara, eMagic, iLevel, 1);
                     m_pRecoveryItemManager.AddItem(pInfo);
+
+                    // Rented from its lender: the recovery's result reports it (herodata).
+                    RentalHeroInfo pRental = new RentalHeroInfo();
+                    pRental.Initialize(strUID, eChara, iLevel, pItemList[i].GetCost(), 0);
+                    AddRentalHeroInfo(pRental);
                 }
             }
             else

@@ -11,6 +11,7 @@ public class HeroItemManager : MonoBehaviour
 	private int					m_iLevel;
 	private RecoveryItemType	m_eItemType = RecoveryItemType.On;
 	private bool				m_bSet;
+	private string				m_strUserID = string.Empty;	// 貸主のユーザーID
 
 	public void Initilaze(string strName, CharacterType eType, int iRank, int iCost, int iLevel, int iBorrowNum, bool bFriend)
 	{
@@ -33,6 +34,16 @@ public class HeroItemManager : MonoBehaviour
 	public CharacterType GetHeroType()
 	{
 		return m_eHeroType;
+	}
+
+	public void SetUserID(string strUserID)
+	{
+		m_strUserID = strUserID;
+	}
+
+	public string GetUserID()
+	{
+		return m_strUserID;
 	}
 
 	public int GetHeroLevel()

@@ -22,6 +22,7 @@ public class ProductItemManager : MonoBehaviour
 		m_eMagicType	= MagicType.None;
 		m_iCost			= 0;
 		m_iLevel		= 0;
+		m_strUserID		= string.Empty;
 		transform.FindChild("Icon").gameObject.SetActive(false);
 		transform.FindChild("DelBtn").gameObject.SetActive(false);
 		SetNum(0);
@@ -118,10 +119,15 @@ public class ProductItemManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The lender of the slot's hero; the menu gives no lender, so it is empty.
+	/// The lender of the slot's hero (the pid of the hero list); empty for a magic.
 	/// </summary>
 	public string GetUserID()
 	{
 		return m_strUserID;
+	}
+
+	public void SetUserID(string strUserID)
+	{
+		m_strUserID = strUserID;
 	}
 }

@@ -260,6 +260,7 @@ public class RecoveryMenuManager : MonoBehaviour {
 				bool friendFlg = (int.Parse(pHeroList[i].friendflg) == 0) ? false : true;
 				
 				hero.Initilaze(name, type, iRank, iCost, level, iBorrowNum, friendFlg);
+				hero.SetUserID(pHeroList[i].pid);
 				m_pHeroItemManager.Add(hero);
 				
 			}
@@ -481,6 +482,7 @@ public class RecoveryMenuManager : MonoBehaviour {
 					m_pProductItemManager[i].SetImage(m_pHeroItemManager[m_iSelectIndex].GetHeroType());
 					m_pProductItemManager[i].SetLevel(m_pHeroItemManager[m_iSelectIndex].GetHeroLevel());
 					m_pProductItemManager[i].SetCost(m_pHeroItemManager[m_iSelectIndex].GetCost());
+					m_pProductItemManager[i].SetUserID(m_pHeroItemManager[m_iSelectIndex].GetUserID());
 				}
 				AddCost(m_pHeroItemManager[m_iSelectIndex].GetCost());
 				// Marks the hero as placed, so it cannot be picked again until its slot is
@@ -512,6 +514,7 @@ public class RecoveryMenuManager : MonoBehaviour {
 				m_pProductItemManager[i-1].SetNum(m_pProductItemManager[i].GetNum());
 				m_pProductItemManager[i-1].SetCost(m_pProductItemManager[i].GetCost());
 				m_pProductItemManager[i-1].SetLevel(m_pProductItemManager[i].GetLevel());
+				m_pProductItemManager[i-1].SetUserID(m_pProductItemManager[i].GetUserID());
 				m_pProductItemManager[i].Initilaze();
 			}
 		}

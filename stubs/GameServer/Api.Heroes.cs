@@ -23,16 +23,64 @@ namespace GameServer
 				pItem[ "pid" ] = pOther[ "pid" ];
 				pItem[ "lv" ] = pSave[ "sLevel" ][ "m_iValue" ].ToString();
 				pItem[ "name" ] = pSave[ "sNameArray" ];
-				pItem[ "borrownum" ] = "0";
+				pItem[ "borrownum" ] = _Count( _Object( pOther, "rentals" ), pHero[ "m_eCharaType" ].ToString() ).ToString();
 				pItem[ "unitid" ] = pHero[ "m_eCharaType" ].ToString();
 				pItem[ "unitrank" ] = pHero[ "m_iLevel" ].ToString();
-				pItem[ "friendflg" ] = "0";
+				// A lender whose hero this player's results have used before.
+				pItem[ "friendflg" ] = _Contains( _Array( pPlayer, "lenders" ), (string)pOther[ "pid" ] ) ? "1" : "0";
 				pList.Add( pItem );
 			}
 			if( pList.Count == 0 ) return Reply( "0150", "no data" );
 			JsonData pReply = Reply( "0000", "success" );
 			pReply[ "list" ] = pList;
 			return pReply;
+		}
+
+		/// <summary>Counts each rental hero a result reflected (rentalherodata: ServerHeroData, the
+		/// lender's pid and the hero's id) on its lender, and the lender on the player.</summary>
+		private void _KeepRentals( JsonData pPlayer, JsonData pRental )
+		{
+			if( pRental == null || (string)pRental == "" ) return;
+			foreach( JsonData pHero in JsonMapper.ToObject( (string)pRental ) )
+			{
+				JsonData pLender = _PlayerOfPid( (string)pHero[ "pid" ] );
+				if( pLender == null ) continue;
+				JsonData pRentals = _Object( pLender, "rentals" );
+				pRentals[ (string)pHero[ "id" ] ] = _Count( pRentals, (string)pHero[ "id" ] ) + 1;
+				if( !_Contains( _Array( pPlayer, "lenders" ), (string)pHero[ "pid" ] ) ) pPlayer[ "lenders" ].Add( (string)pHero[ "pid" ] );
+			}
+		}
+
+		/// <summary>The times each of the player's heroes was rented (ServerRentalCount).</summary>
+		private static JsonData _RentalCount( JsonData pPlayer )
+		{
+			JsonData pList = new JsonData();
+			pList.SetJsonType( JsonType.Array );
+			JsonData pRentals = _Object( pPlayer, "rentals" );
+			foreach( string strId in pRentals.Keys )
+			{
+				JsonData pItem = new JsonData();
+				pItem[ "id" ] = strId;
+				pItem[ "count" ] = pRentals[ strId ].ToString();
+				pList.Add( pItem );
+			}
+			return pList;
+		}
+
+		private static int _Count( JsonData pRentals, string strId )
+		{
+			return pRentals.ContainsKey( strId ) ? (int)pRentals[ strId ] : 0;
+		}
+
+		/// <summary>The player's object of the key, made empty when there is none.</summary>
+		private static JsonData _Object( JsonData pPlayer, string strKey )
+		{
+			if( !pPlayer.ContainsKey( strKey ) )
+			{
+				pPlayer[ strKey ] = new JsonData();
+				pPlayer[ strKey ].SetJsonType( JsonType.Object );
+			}
+			return pPlayer[ strKey ];
 		}
 
 		/// <summary>The first hero among the save's units, or null.</summary>

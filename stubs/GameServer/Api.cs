@@ -109,8 +109,7 @@ namespace GameServer
 			// No NPC takes a base here, and no friend request is kept.
 			pReply[ "notice" ][ "capture" ] = 0;
 			pReply[ "notice" ][ "friend" ] = 0;
-			pReply[ "rentalcount" ] = new JsonData();
-			pReply[ "rentalcount" ].SetJsonType( JsonType.Array );
+			pReply[ "rentalcount" ] = _RentalCount( pPlayer );
 			return pReply;
 		}
 

@@ -157,4 +157,42 @@ public class ServerTests
 			Assert.Contains("Label: \"Attack the stages of the slime caves.", run.Show(SP + "/HowToWindow"));
 		}
 	}
+
+	[Fact]
+	public void AHeroRentedForARecoveryCountsForItsLender()
+	{
+		using (GameRun run = new GameRun())
+		{
+			const string RECOVERY = "UI/Camera/Anchor/RecoveryMenu";
+			const string ITEM = "UI/Camera/Anchor/BattleLogSelectMenu/List/Grid/item000";
+			PvpTests.Attacked(run);
+			run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 300");
+			// Cara lends the hero her base holds.
+			run.Device("cara");
+			run.SignUp("Cara");
+			GlobalVariable.Instance.AddEmployUnit(CharacterType.HERO_MASTERKNIGHT, 1);
+			run.EnterBase();
+			run.Do("frames 330");
+
+			run.Device("userdata");
+			run.Do("frames 400");
+			run.ToBase();
+			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
+			PvpTests.OpenLog(run);
+			run.Do("send " + ITEM + " InuOnButtonClick " + ITEM + "/Recovery", "frames 30",
+				"send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Window/Hero", "frames 5");
+			Assert.Contains("BorrowNum: \"0\"", run.Show(RECOVERY + "/Hero/List/Grid/item000"));
+			run.Do("send " + RECOVERY + " InuOnButtonClick " + RECOVERY + "/Hero/List/Grid/item000", "frames 5",
+				"send " + RECOVERY + " OnOkButtonClick", "frames 600");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			PvpTests.ToResult(run);
+			Assert.Equal(1, run.Count("apiendpoint/recovery_result_reflection"));
+			run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 300");
+
+			run.Device("cara");
+			run.Do("frames 400");
+			run.ToBase();
+			Assert.Equal(1, GlobalVariable.Instance.GetHeroRentalCount(CharacterType.HERO_MASTERKNIGHT));
+		}
+	}
 }
