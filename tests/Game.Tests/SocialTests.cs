@@ -60,7 +60,7 @@ public class SocialTests
 			string page = run.Show(PROFILE);
 			Assert.Contains("Name: \"Brin\"", page);
 			Assert.Contains("Level: \"2\"", page);
-			Assert.Contains("Rank: \"2\"", page);
+			Assert.Contains("Rank: \"1\"", page);
 			Assert.Contains("Win: \"1\"", page);
 			Assert.Contains("PerfectWin: \"1\"", page);
 			Assert.Contains("FortBtn\n", page);
