@@ -49,6 +49,17 @@ namespace GameServer
 			return pReply;
 		}
 
+		/// <summary>The friend requests the player has received and not answered.</summary>
+		private int _FriendRequestCount( JsonData pPlayer )
+		{
+			int iNum = 0;
+			foreach( string strUid in m_pStore.Players.Keys )
+			{
+				if( _Contains( _Array( m_pStore.Players[ strUid ], "requests" ), (string)pPlayer[ "pid" ] ) ) iNum++;
+			}
+			return iNum;
+		}
+
 		/// <summary>A friend list page (FriendListItemType): the friends, the players one may ask,
 		/// the requests sent and not answered, the requests received.</summary>
 		private JsonData Api_friend_list( JsonData pPlayer, JsonData pSend )

@@ -107,9 +107,9 @@ namespace GameServer
 			pReply[ "notice" ] = new JsonData();
 			pReply[ "notice" ][ "battle" ] = _NewDefenseCount( pPlayer );
 			pReply[ "notice" ][ "present" ] = pPlayer.ContainsKey( "presents" ) ? pPlayer[ "presents" ].Count : 0;
-			// No NPC takes a base here, and no friend request is kept.
+			// No NPC takes a base here.
 			pReply[ "notice" ][ "capture" ] = 0;
-			pReply[ "notice" ][ "friend" ] = 0;
+			pReply[ "notice" ][ "friend" ] = _FriendRequestCount( pPlayer );
 			pReply[ "rentalcount" ] = _RentalCount( pPlayer );
 			return pReply;
 		}

@@ -136,6 +136,8 @@ public class SocialTests
 			Assert.Contains("Count: \"1/20\"", run.Show(MENU));
 
 			Restart(run, "userdata");
+			// The request received is counted for the base's friend badge.
+			Assert.Equal(1, GlobalVariable.Instance.GetNoticeValue().GetFriendValue());
 			Menu(run, "FriendBtn", "FriendTab/FriendApp");
 			ItemButton(run, "2", "BTN_APP");
 			run.Do("send " + MENU + " InuOnButtonClick " + MENU + "/Window/FriendTab/List", "frames 30");
