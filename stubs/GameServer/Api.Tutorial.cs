@@ -21,5 +21,17 @@ namespace GameServer
 			if( pPlayer.ContainsKey( "shield" ) ) pReply[ "shield_expected" ] = pPlayer[ "shield" ];
 			return pReply;
 		}
+
+		/// <summary>A TUTORIAL entry of status_sync (a battle tutorial's early exit): its flags and
+		/// step replace those of the kept save data, so a player who leaves during the result talk
+		/// resumes at the next tutorial.</summary>
+		private void KeepTutorial( JsonData pPlayer, JsonData pItem )
+		{
+			if( !pPlayer.ContainsKey( "player" ) ) return;
+			JsonData pSave = JsonMapper.ToObject( (string)pPlayer[ "player" ] );
+			pSave[ "sTutorial" ] = pItem[ "flags" ];
+			pSave[ "iTutorialStep" ] = pItem[ "step" ];
+			pPlayer[ "player" ] = pSave.ToJson();
+		}
 	}
 }

@@ -113,6 +113,7 @@ namespace GameServer
 			foreach( JsonData pItem in pSend[ "sync" ] )
 			{
 				if( (string)pItem[ "type" ] == "SHIELD" ) pPlayer[ "shield" ] = pItem[ "time" ];
+				if( (string)pItem[ "type" ] == "TUTORIAL" ) KeepTutorial( pPlayer, pItem );
 			}
 			KeepFacilities( pPlayer, pSend );
 			m_pStore.Save();
