@@ -3710,7 +3710,8 @@ public class BattleManager : MonoBehaviour
         Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
         // チュートリアル用
-        if (m_pTutorialMng.GetNowParam() == TutorialParam.SHAKE_END)
+        if (m_pTutorialMng.GetNowParam() == TutorialParam.SHAKE_END ||
+            m_pTutorialMng.GetNowParam() == TutorialParam.BATTLE_END)
         {
             m_pTutorialMng.YajirushiOff();
             m_pTutorialMng.NextStep();

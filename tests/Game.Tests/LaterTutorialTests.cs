@@ -1,0 +1,112 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The tutorials after the start, as a new player meets them at the base: their talk, the steps
+// they wait for, what they refuse meanwhile, their end saved on the server, and the skip.
+public class LaterTutorialTests
+{
+	const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string Map = "UI/Camera/Anchor/SingleMapMenu";
+	const string Maid = "UI/Camera/Anchor/TutorialSet/Maid";
+
+	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
+	static void Tap(GameRun run)
+	{
+		run.Do("touch 500 300", "frames 2", "release", "frames 60");
+	}
+
+	/// <summary>Taps the talk away until the tutorial waits for a step of play (or has ended).</summary>
+	static void TalkThrough(GameRun run)
+	{
+		TutorialManager tutorial = TutorialManager.Instance;
+		for (int i = 0; i < 40 && tutorial.IsProcess() && (tutorial.GetNowAction() != TutorialAction.WAIT || tutorial.GetNowParam() == TutorialParam.OK_BUTTON); i++) Tap(run);
+	}
+
+	/// <summary>The screen point over the middle of the battle map's cell (x, y).</summary>
+	static string Cell(int x, int y)
+	{
+		Vector3 w = MapManager.Instance.GetBlockPoint2WorldPos(x, y);
+		w.y += MapManager.Instance.GetBlockHeight() * 0.5f;
+		Vector3 p = Camera.main.WorldToScreenPoint(w);
+		return p.x + " " + p.y;
+	}
+
+	/// <summary>A new player at the base whose save data has the tutorials before the one given
+	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.</summary>
+	static GameRun NewPlayerAt(Tutorial tutorial)
+	{
+		GameRun run = new GameRun();
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex(Tutorial.Start03, 0);
+		save.SetTutorialIndex((int)tutorial);
+		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
+		run.Do("send TitleManager OnStartButtonClick", "frames 300",
+			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
+		return run;
+	}
+
+	[Fact]
+	public void TheFirstStageTutorialHandsOutKnightsFightsItsBattleAndSavesTheNextTutorial()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Single1))
+		{
+			Assert.Contains("Now for a real stage", run.Show(Maid));
+			TalkThrough(run);
+			// While the arrow points at Battle, the shop's button is refused.
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30");
+			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/ShopMenu").Split('\n')[0]);
+			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30");
+			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_KNIGHT, false));
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			Assert.Equal(TutorialParam.NPC001_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
+			Assert.Equal(TutorialParam.INFO_OK_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.TAP_START, TutorialManager.Instance.GetNowParam());
+			// A knight dropped away from the cells pointed at is refused.
+			run.Do("touch " + Cell(20, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(TutorialParam.TAP_START, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(TutorialAction.MAID_FRAME_IN, TutorialManager.Instance.GetNowAction());
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			// The early exit: the server holds the next tutorial before the result's talk ends.
+			Assert.Contains("\\\"sTutorial\\\":[3,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.Contains("The stage is over", run.Show(Maid));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.ReEmploy, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
+	[Fact]
+	public void TheSkipButtonDuringALaterTutorialAsksAndTheBaseReloadsWithTheTutorialDone()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Single1))
+		{
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/InfoContainer/Information/SkipBtn", "frames 30");
+			Assert.Contains("Skip the tutorial?", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 300");
+
+			Assert.Equal(1, run.Count("apiendpoint/tutorial_skip"));
+			Assert.Equal(2, run.Count("MapEditor Initialize End"));
+			Assert.Equal(10, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.False(TutorialManager.Instance.IsProcess());
+		}
+	}
+}
