@@ -19,7 +19,7 @@ public class BattleTests
 		run.SignUp("Aria");
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start01, 0);
-		save.SetTutorialIndex((int)Tutorial.Ending);
+		save.SetTutorialIndex(10);
 		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
 		if (give != null) give(GlobalVariable.Instance);

@@ -17,7 +17,7 @@ public class ExtrasTests
 		run.Start();
 		run.SignUp("Aria");
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
-		save.SetTutorialIndex((int)Tutorial.Ending);
+		save.SetTutorialIndex(10);
 		save.sTutorial[(int)TutorialIndex.Start] = 0;
 		if (before != null) before();
 		run.Do("send TitleManager OnStartButtonClick", "frames 300");
@@ -271,7 +271,7 @@ public class ExtrasTests
 			run.Start();
 			run.SignUp("Aria");
 			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
-			save.SetTutorialIndex((int)Tutorial.Ending);
+			save.SetTutorialIndex(10);
 			save.sTutorial[(int)TutorialIndex.Start] = 0;
 			// The ranks as the login's reply gives them when they moved (the server stand-in keeps no ranking).
 			GlobalVariable.Instance.SetRankingAnnounceItem(new RankingAnnounceItem { countdate = "20261213", totalRankNow = 3, totalRankOld = 5, periodRankNow = 1, periodRankOld = 2 });

@@ -129,6 +129,8 @@ public sealed class GameRun : IDisposable
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(10);
 		save.SetTutorialIndex(Tutorial.Start03, 0);
+		// The magic labo's own tutorial (Recovery) read as well.
+		save.SetTutorialIndex(Tutorial.Recovery, 1);
 		GlobalVariable.Instance.GetFactoryList().AddRange(facilities);
 		ToBase();
 	}
