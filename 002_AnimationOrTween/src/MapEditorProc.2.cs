@@ -217,12 +217,12 @@ public partial class MapEditorProc : MonoBehaviour
 		m_pInfomationMenuMng.Initialize();
 		yield return true;
 
-        // Button 7 is reset to its normal sprite and input first. Tutorial indexes 1 to 5 then
+        // Button 7 is reset to its normal sprite and input first. Tutorial indexes 1 to 4 then
         // override it with the tutorial sprite and disable input.
         m_pButtonList[7].GetComponent<UISprite>().spriteName = "icon_0048";
         m_pButtonList[7].GetComponent<Collider>().enabled = true;
         m_pButtonList[7].GetComponent<UIButtonScale>().enabled = true;
-		if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() >= 1 && m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() <= 5)
+		if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() >= 1 && m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() < 5)
 		{
             m_pButtonList[7].GetComponent<UISprite>().spriteName = "tutorial_06";
 			m_pButtonList[7].GetComponent<Collider>().enabled = false;

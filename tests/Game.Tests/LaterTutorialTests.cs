@@ -34,7 +34,7 @@ public class LaterTutorialTests
 
 	/// <summary>A new player at the base whose save data has the tutorials before the one given
 	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.</summary>
-	static GameRun NewPlayerAt(Tutorial tutorial)
+	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null)
 	{
 		GameRun run = new GameRun();
 		run.StartServer();
@@ -44,6 +44,7 @@ public class LaterTutorialTests
 		save.SetTutorialIndex(Tutorial.Start03, 0);
 		save.SetTutorialIndex((int)tutorial);
 		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
+		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
@@ -107,6 +108,82 @@ public class LaterTutorialTests
 			Assert.Equal(2, run.Count("MapEditor Initialize End"));
 			Assert.Equal(10, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
 			Assert.False(TutorialManager.Instance.IsProcess());
+		}
+	}
+
+	[Fact]
+	public void TheMultiplayButtonStartsTheTalkBeforeMultiplayWhichEndsWithAShieldAndOpensTheRentalMenu()
+	{
+		// The army and the gold that matching asks for.
+		using (GameRun run = NewPlayerAt(Tutorial.PreMulti, delegate(GlobalVariable g)
+		{
+			g.GetGoldValue().SetValue(300);
+			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		}))
+		{
+			Assert.False(TutorialManager.Instance.IsProcess());
+			// The multiplayer button is no longer locked at this tutorial.
+			Assert.True(GameObject.Find(Top + "MultiPlayBtn").GetComponent<Collider>().enabled);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 60");
+			Assert.Contains("Other lords' bases", run.Show(Maid));
+			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
+			TalkThrough(run);
+			run.Do("frames 30");
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Multi, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.True(GlobalVariable.Instance.IsShieldTime());
+			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
+			run.Do("frames 330");
+			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
+			Assert.Contains("\\\"sTutorial\\\":[6,", server);
+			Assert.Contains("\"shield\"", server);
+		}
+	}
+
+	[Fact]
+	public void TheLastTutorialPointsAtTheBattleLogAndEndsTheTutorialOnTheServer()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Ending))
+		{
+			Assert.Contains("My lessons are nearly over", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.REPLAY_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ReplayBtn", "frames 60");
+			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/BattleLogSelectMenu").Split('\n')[0]);
+			Assert.Contains("Battles against your base", run.Show(Maid));
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal(10, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
+	public void ABuiltMagicLaboStartsItsTutorialAndItsFlagIsSaved()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			save.SetTutorialIndex(10);
+			save.SetTutorialIndex(Tutorial.Start03, 0);
+			GlobalVariable.Instance.GetFactoryList().Add(GameRun.Facility(17, FacilityType.MagicLabo));
+			run.ToBase();
+			run.Do("frames 300");
+
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Recovery));
+			Assert.Contains("Your magic labo is built", run.Show(Maid));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.True(GlobalVariable.Instance.GetPlayerInfo().IsTutorialProgress(Tutorial.Recovery));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,0,0,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 }
