@@ -2384,6 +2384,12 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
 
                         SoundManager.Instance.StopSE();
 
+                        // チュートリアル
+                        if (m_pTutorialMng.GetNowParam() == TutorialParam.HERO_RENTAL_MENU)
+                        {
+                            m_pTutorialMng.NextStep();
+                        }
+
                         m_eState = MapEditorState.Fade;
                         _StartTransitionIn();
                     }

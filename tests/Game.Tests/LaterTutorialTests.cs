@@ -186,4 +186,37 @@ public class LaterTutorialTests
 			Assert.Contains("\\\"sTutorial\\\":[10,0,0,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
+
+	/// <summary>The multiplayer tutorial up to its rental hero (the rental menu lists none yet): the
+	/// bundled opponent, its talk, and the tower it asks to be touched.</summary>
+	[Fact]
+	public void TheMultiplayerTutorialFightsTheBundledOpponentAndWaitsForItsTowerToBeTouched()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Multi, delegate(GlobalVariable g)
+		{
+			g.GetGoldValue().SetValue(300);
+			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		}))
+		{
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HERO_RENTAL_MENU, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Contains("This is the other lord's base", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.ARCHERTOWER_MODEL, TutorialManager.Instance.GetNowParam());
+			// A touch on the field sends nobody while the tower is pointed at.
+			run.Do("touch " + Cell(12, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.Equal(TutorialParam.ARCHERTOWER_MODEL, TutorialManager.Instance.GetNowParam());
+
+			Vector3 tower = Camera.main.WorldToScreenPoint(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetComponent<BoxCollider>().bounds.center);
+			run.Do("touch " + tower.x + " " + tower.y, "frames 2", "release", "frames 30");
+			Tap(run);
+			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
+		}
+	}
 }
