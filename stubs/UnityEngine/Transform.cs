@@ -22,6 +22,8 @@ namespace UnityEngine
 		public void SetParent(Transform p)
 		{
 			if (m_pParent == p) return;
+			// As Unity does, a parent that is this transform or one below it is refused.
+			for (Transform t = p; t != null; t = t.m_pParent) if (t == this) return;
 			if (m_pParent != null) m_pParent.m_pChildren.Remove(this);
 			else Engine.s_pRoots.Remove(gameObject);
 			m_pParent = p;

@@ -219,4 +219,32 @@ public class LaterTutorialTests
 			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
 		}
 	}
+
+	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
+
+	[Fact]
+	public void TheReEmployTutorialHiresArchersAtTheInnAndMovesOnOnceThreeAreHired()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
+		{
+			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(18, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
+		}))
+		{
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SAKABA_MODEL, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Inn", "frames 5",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/EmployBtn", "frames 10");
+			Assert.Equal(TutorialParam.KOYOU_ARCHER_DIALOG_YES_BTN, TutorialManager.Instance.GetNowParam());
+			for (int i = 0; i < 3; i++) run.Do("send " + Inn + " InuOnButtonClick " + Inn + "/Units/Grid/unit001", "frames 1");
+			run.Do("send " + Inn + " OnCloseButtonClick", "frames 10");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SAKABA_MODEL, TutorialManager.Instance.GetNowParam());
+			GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().AddMinutes(10).ToBinary().ToString());
+			run.Do("frames 10");
+			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_ARCHER, false));
+			Assert.Equal(20, TutorialManager.Instance.GetStep());
+			Tap(run);
+			Assert.Contains("Now a hero base", run.Show(Maid));
+		}
+	}
 }
