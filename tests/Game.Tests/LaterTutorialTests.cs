@@ -223,7 +223,7 @@ public class LaterTutorialTests
 	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
 
 	[Fact]
-	public void TheReEmployTutorialHiresArchersAtTheInnAndMovesOnOnceThreeAreHired()
+	public void TheReEmployTutorialHiresArchersAtTheInnAndOnceThreeAreHiredPointsAtTheHeroBaseInTheShop()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
 		{
@@ -245,6 +245,14 @@ public class LaterTutorialTests
 			Assert.Equal(20, TutorialManager.Instance.GetStep());
 			Tap(run);
 			Assert.Contains("Now a hero base", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Offense", "frames 30");
+			// The shop's list points at the hero base alone.
+			Assert.Equal(TutorialParam.SHOP_ITEM_HEROBASE_BTN, TutorialManager.Instance.GetNowParam());
+			Assert.Contains("Arrow", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item003"));
+			Assert.Contains("GrayOut\n", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item000"));
 		}
 	}
 }
