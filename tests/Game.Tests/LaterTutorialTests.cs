@@ -1,0 +1,258 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The tutorials after the start, as a new player meets them at the base: their talk, the steps
+// they wait for, what they refuse meanwhile, their end saved on the server, and the skip.
+public class LaterTutorialTests
+{
+	const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string Map = "UI/Camera/Anchor/SingleMapMenu";
+	const string Maid = "UI/Camera/Anchor/TutorialSet/Maid";
+
+	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
+	static void Tap(GameRun run)
+	{
+		run.Do("touch 500 300", "frames 2", "release", "frames 60");
+	}
+
+	/// <summary>Taps the talk away until the tutorial waits for a step of play (or has ended).</summary>
+	static void TalkThrough(GameRun run)
+	{
+		TutorialManager tutorial = TutorialManager.Instance;
+		for (int i = 0; i < 40 && tutorial.IsProcess() && (tutorial.GetNowAction() != TutorialAction.WAIT || tutorial.GetNowParam() == TutorialParam.OK_BUTTON); i++) Tap(run);
+	}
+
+	/// <summary>The screen point over the middle of the battle map's cell (x, y).</summary>
+	static string Cell(int x, int y)
+	{
+		Vector3 w = MapManager.Instance.GetBlockPoint2WorldPos(x, y);
+		w.y += MapManager.Instance.GetBlockHeight() * 0.5f;
+		Vector3 p = Camera.main.WorldToScreenPoint(w);
+		return p.x + " " + p.y;
+	}
+
+	/// <summary>A new player at the base whose save data has the tutorials before the one given
+	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.</summary>
+	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null)
+	{
+		GameRun run = new GameRun();
+		run.StartServer();
+		run.Start();
+		run.SignUp("Aria");
+		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+		save.SetTutorialIndex(Tutorial.Start03, 0);
+		save.SetTutorialIndex((int)tutorial);
+		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
+		if (give != null) give(GlobalVariable.Instance);
+		run.Do("send TitleManager OnStartButtonClick", "frames 300",
+			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
+		return run;
+	}
+
+	[Fact]
+	public void TheFirstStageTutorialHandsOutKnightsFightsItsBattleAndSavesTheNextTutorial()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Single1))
+		{
+			Assert.Contains("Now for a real stage", run.Show(Maid));
+			TalkThrough(run);
+			// While the arrow points at Battle, the shop's button is refused.
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30");
+			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/ShopMenu").Split('\n')[0]);
+			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30");
+			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_KNIGHT, false));
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			Assert.Equal(TutorialParam.NPC001_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
+			Assert.Equal(TutorialParam.INFO_OK_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.TAP_START, TutorialManager.Instance.GetNowParam());
+			// A knight dropped away from the cells pointed at is refused.
+			run.Do("touch " + Cell(20, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(TutorialParam.TAP_START, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(TutorialAction.MAID_FRAME_IN, TutorialManager.Instance.GetNowAction());
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			// The early exit: the server holds the next tutorial before the result's talk ends.
+			Assert.Contains("\\\"sTutorial\\\":[3,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.Contains("The stage is over", run.Show(Maid));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.ReEmploy, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
+	[Fact]
+	public void TheSkipButtonDuringALaterTutorialAsksAndTheBaseReloadsWithTheTutorialDone()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Single1))
+		{
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/InfoContainer/Information/SkipBtn", "frames 30");
+			Assert.Contains("Skip the tutorial?", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 300");
+
+			Assert.Equal(1, run.Count("apiendpoint/tutorial_skip"));
+			Assert.Equal(2, run.Count("MapEditor Initialize End"));
+			Assert.Equal(10, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.False(TutorialManager.Instance.IsProcess());
+		}
+	}
+
+	[Fact]
+	public void TheMultiplayButtonStartsTheTalkBeforeMultiplayWhichEndsWithAShieldAndOpensTheRentalMenu()
+	{
+		// The army and the gold that matching asks for.
+		using (GameRun run = NewPlayerAt(Tutorial.PreMulti, delegate(GlobalVariable g)
+		{
+			g.GetGoldValue().SetValue(300);
+			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		}))
+		{
+			Assert.False(TutorialManager.Instance.IsProcess());
+			// The multiplayer button is no longer locked at this tutorial.
+			Assert.True(GameObject.Find(Top + "MultiPlayBtn").GetComponent<Collider>().enabled);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 60");
+			Assert.Contains("Other lords' bases", run.Show(Maid));
+			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
+			TalkThrough(run);
+			run.Do("frames 30");
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Multi, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.True(GlobalVariable.Instance.IsShieldTime());
+			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
+			run.Do("frames 330");
+			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
+			Assert.Contains("\\\"sTutorial\\\":[6,", server);
+			Assert.Contains("\"shield\"", server);
+		}
+	}
+
+	[Fact]
+	public void TheLastTutorialPointsAtTheBattleLogAndEndsTheTutorialOnTheServer()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Ending))
+		{
+			Assert.Contains("My lessons are nearly over", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.REPLAY_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ReplayBtn", "frames 60");
+			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/BattleLogSelectMenu").Split('\n')[0]);
+			Assert.Contains("Battles against your base", run.Show(Maid));
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal(10, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
+	public void ABuiltMagicLaboStartsItsTutorialAndItsFlagIsSaved()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
+			save.SetTutorialIndex(10);
+			save.SetTutorialIndex(Tutorial.Start03, 0);
+			GlobalVariable.Instance.GetFactoryList().Add(GameRun.Facility(17, FacilityType.MagicLabo));
+			run.ToBase();
+			run.Do("frames 300");
+
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Recovery));
+			Assert.Contains("Your magic labo is built", run.Show(Maid));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.True(GlobalVariable.Instance.GetPlayerInfo().IsTutorialProgress(Tutorial.Recovery));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,0,0,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	/// <summary>The multiplayer tutorial up to its rental hero (the rental menu lists none yet): the
+	/// bundled opponent, its talk, and the tower it asks to be touched.</summary>
+	[Fact]
+	public void TheMultiplayerTutorialFightsTheBundledOpponentAndWaitsForItsTowerToBeTouched()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.Multi, delegate(GlobalVariable g)
+		{
+			g.GetGoldValue().SetValue(300);
+			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		}))
+		{
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HERO_RENTAL_MENU, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Contains("This is the other lord's base", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.ARCHERTOWER_MODEL, TutorialManager.Instance.GetNowParam());
+			// A touch on the field sends nobody while the tower is pointed at.
+			run.Do("touch " + Cell(12, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(0, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			Assert.Equal(TutorialParam.ARCHERTOWER_MODEL, TutorialManager.Instance.GetNowParam());
+
+			Vector3 tower = Camera.main.WorldToScreenPoint(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetComponent<BoxCollider>().bounds.center);
+			run.Do("touch " + tower.x + " " + tower.y, "frames 2", "release", "frames 30");
+			Tap(run);
+			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
+		}
+	}
+
+	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
+
+	[Fact]
+	public void TheReEmployTutorialHiresArchersAtTheInnAndOnceThreeAreHiredPointsAtTheHeroBaseInTheShop()
+	{
+		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
+		{
+			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(18, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
+		}))
+		{
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SAKABA_MODEL, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Inn", "frames 5",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/EmployBtn", "frames 10");
+			Assert.Equal(TutorialParam.KOYOU_ARCHER_DIALOG_YES_BTN, TutorialManager.Instance.GetNowParam());
+			for (int i = 0; i < 3; i++) run.Do("send " + Inn + " InuOnButtonClick " + Inn + "/Units/Grid/unit001", "frames 1");
+			run.Do("send " + Inn + " OnCloseButtonClick", "frames 10");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SAKABA_MODEL, TutorialManager.Instance.GetNowParam());
+			GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().AddMinutes(10).ToBinary().ToString());
+			run.Do("frames 10");
+			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_ARCHER, false));
+			Assert.Equal(20, TutorialManager.Instance.GetStep());
+			Tap(run);
+			Assert.Contains("Now a hero base", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Offense", "frames 30");
+			// The shop's list points at the hero base alone.
+			Assert.Equal(TutorialParam.SHOP_ITEM_HEROBASE_BTN, TutorialManager.Instance.GetNowParam());
+			Assert.Contains("Arrow", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item003"));
+			Assert.Contains("GrayOut\n", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item000"));
+		}
+	}
+}
