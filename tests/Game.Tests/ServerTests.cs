@@ -101,7 +101,7 @@ public class ServerTests
 			run.StartServer();
 			run.Start();
 			run.SignUp("Aria");
-			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex((int)Tutorial.Ending);
+			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex(10);
 			GlobalVariable.Instance.GetPlayerInfo().SetTutorialIndex(Tutorial.Start03, 0);
 			// The day's login reward goes to the server's presents.
 			run.Do("send TitleManager OnStartButtonClick", "frames 300",
