@@ -2,12 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// 英雄情報メニュー: a hero's name and level, opened from the hero base (WAIT, REST, SET) or as plain
-/// information (INFO). Close, Back and Shop set the flags the owner polls.
+/// information (INFO). Close, Back and Shop set the flags the owner polls. The employ button (雇用ボタン),
+/// shown for a waiting hero only, sets the hero into the army and closes the menu.
 /// </summary>
 public class HeroInfoMenuManager : MonoBehaviour {
 	private GameObject			m_pCloseBtn;
 	private GameObject			m_pBackBtn;
 	private GameObject			m_pShopBtn;
+	private GameObject			m_pEmployBtn;
 	private HeroBaseClass		m_pHeroBase;
 	private CharacterType		m_eCharaType;
 	private HeroBaseMenuType	m_eMenuType;
@@ -20,6 +22,7 @@ public class HeroInfoMenuManager : MonoBehaviour {
 		m_pCloseBtn	= transform.FindChild( "Window/CloseBtn" ).gameObject;
 		m_pBackBtn	= transform.FindChild( "Window/BackBtn" ).gameObject;
 		m_pShopBtn	= transform.FindChild( "Window/ShopBtn" ).gameObject;
+		m_pEmployBtn	= transform.FindChild( "Window/EmployBtn" ).gameObject;
 	}
 
 	/// <summary>A level below 0 means the hero's current level.</summary>
@@ -35,6 +38,8 @@ public class HeroInfoMenuManager : MonoBehaviour {
 
 		transform.FindChild( "Window/Title" ).GetComponent<UILabel>().text = CharacterManager.Instance.GetCharaInfo( m_eCharaType ).GetName();
 		transform.FindChild( "Info/Level" ).GetComponent<HeroInfoMenuItem>().SetLabelValue( m_iLevel );
+		m_pEmployBtn.SetActive( m_eMenuType == HeroBaseMenuType.WAIT );
+		m_pEmployBtn.transform.FindChild( "Label" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Msg.LAB_EMPLOY_OK_LABEL );
 	}
 
 	public HeroBaseMenuType GetMenuType() {
@@ -68,6 +73,19 @@ public class HeroInfoMenuManager : MonoBehaviour {
 			m_bClose	= true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}
+		else if( obj == m_pEmployBtn && m_eMenuType == HeroBaseMenuType.WAIT ) {
+			// The hero is the player's from now on and takes the army's hero place (one hero at
+			// a time), then the owner closes the menu as after Close.
+			GlobalVariable.Instance.AddPossessHeroData( GlobalVariable.Instance.GetHeroData( m_eCharaType ) );
+			if( !GlobalVariable.Instance.ChangeHeroData( m_eCharaType ) ) {
+				GlobalVariable.Instance.AddEmployUnit( m_eCharaType, 1 );
+			}
+			FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
+			FacilityAutoUpload.Instance.AddSyncUnitSaveData();
+			FacilityAutoUpload.Instance.SendAllData();
+			m_bClose = true;
+			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
+		}
 	}
 
 	public void OnCloseButtonClick() {
@@ -80,5 +98,9 @@ public class HeroInfoMenuManager : MonoBehaviour {
 
 	public void OnShopButtonClick() {
 		InuOnButtonClick( m_pShopBtn );
+	}
+
+	public void OnEmployButtonClick() {
+		InuOnButtonClick( m_pEmployBtn );
 	}
 }

@@ -10,9 +10,9 @@ public class BattleTests
 	const string RESULT = "UI/Camera/Anchor/Result";
 
 	/// <summary>A new player past the starter tutorial (the first stage open and three knights
-	/// hired, as the tutorial leaves them, and what else the test gives), at the base, opening the
-	/// single map.</summary>
-	static void ToSingleMap(GameRun run, System.Action<GlobalVariable> give = null)
+	/// hired, as the tutorial leaves them, and what else the test gives), at the base (doing there
+	/// what the test does), opening the single map.</summary>
+	static void ToSingleMap(GameRun run, System.Action<GlobalVariable> give = null, System.Action<GameRun> atBase = null)
 	{
 		run.StartServer();
 		run.Start();
@@ -25,15 +25,16 @@ public class BattleTests
 		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
-			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30",
-			"send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 30");
+		if (atBase != null) atBase(run);
+		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
 			"send MapEditorProcObj InuOnButtonClick " + TOP + "SinglePlayBtn", "frames 60");
 	}
 
 	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
-	static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null)
+	static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null, System.Action<GameRun> atBase = null)
 	{
-		ToSingleMap(run, give);
+		ToSingleMap(run, give, atBase);
 		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30",
 			"send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
 	}
@@ -245,8 +246,8 @@ public class BattleTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			// The hero, employed as the inn employs units.
-			ToBattle(run, g => g.AddEmployUnit(CharacterType.HERO_MASTERKNIGHT, 1));
+			// The hero, employed from the hero base's menu.
+			ToBattle(run, g => g.GetFactoryList().Add(ArmyTests.HeroBase(12)), r => ArmyTests.EmployHero(r, "item000"));
 			const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
 				"touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2");

@@ -1,0 +1,81 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The army as the player makes it at the base: a hero employed from the hero base's menu, a hero
+// rented from another player before a battle, and the inn's queue.
+public class ArmyTests
+{
+	const string HEROES = "UI/Camera/Anchor/HeroMenu/Button/Grid/";
+	const string HERO_INFO = "UI/Camera/Anchor/HeroInfoMenu";
+
+	/// <summary>The hero base's list opened, the hero at that place of it chosen.</summary>
+	internal static void ChooseHero(GameRun run, string item)
+	{
+		run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5",
+			"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/HeroBtn", "frames 10",
+			"send UI/Camera/Anchor/HeroMenu InuOnButtonClick " + HEROES + item, "frames 5");
+	}
+
+	/// <summary>The hero at that place of the hero base's list, employed from its menu.</summary>
+	internal static void EmployHero(GameRun run, string item)
+	{
+		ChooseHero(run, item);
+		run.Do("send " + HERO_INFO + " OnEmployButtonClick", "frames 10");
+	}
+
+	/// <summary>A new hero base's save data, as its class writes it, at column x.</summary>
+	internal static FacilitySaveItem HeroBase(int x)
+	{
+		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":14,\"Date\":\"0\",\"Make\":0,\"pUpgradeData\":{\"m_pHeroList\":[]},\"bUpgrade\":false,\"sBoostEndTime\":\"0\",\"bBoost\":false}");
+	}
+
+	/// <summary>The save data that the server keeps for the player of the name.</summary>
+	static string Save(GameRun run, string name)
+	{
+		LitJson.JsonData players = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(run.Folder, "server.json")))["players"];
+		foreach (string uid in players.Keys)
+		{
+			string save = (string)players[uid]["player"];
+			if (save.Contains("\"sName\":\"" + name + "\"")) return save;
+		}
+		return null;
+	}
+
+	static int Units(CharacterType type)
+	{
+		UnitInfo unit = GlobalVariable.Instance.GetEmployUnitData(type);
+		return unit == null ? 0 : unit.GetCapacityNum();
+	}
+
+	[Fact]
+	public void AWaitingHeroIsEmployedFromItsMenuAndTakesTheArmysOneHeroPlace()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			run.EnterBase(HeroBase(12));
+			EmployHero(run, "item000");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+			Assert.Equal(1, Units(CharacterType.HERO_MASTERKNIGHT));
+			Assert.False(GameObject.Find(HERO_INFO).activeSelf);
+
+			// Set now: its menu offers no employ button, and the employ message does nothing.
+			ChooseHero(run, "item000");
+			Assert.Contains("HeroStatus: \"Set\"", run.Show(HEROES + "item000"));
+			Assert.Contains("EmployBtn (inactive)", run.Show(HERO_INFO));
+			run.Do("send " + HERO_INFO + " OnEmployButtonClick", "frames 10");
+			Assert.True(GameObject.Find(HERO_INFO).activeSelf);
+			run.Do("send " + HERO_INFO + " OnCloseButtonClick", "frames 10");
+
+			EmployHero(run, "item001");
+			Assert.Equal(0, Units(CharacterType.HERO_MASTERKNIGHT));
+			Assert.Equal(1, Units(CharacterType.HERO_BARUKYURIA));
+			// The server keeps the army.
+			run.Do("frames 330");
+			Assert.Contains("\"m_eCharaType\":" + (int)CharacterType.HERO_BARUKYURIA + ",\"m_iNum\":1", Save(run, "Aria"));
+		}
+	}
+}
