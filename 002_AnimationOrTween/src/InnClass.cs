@@ -289,13 +289,22 @@ public class InnClass : FacilityBaseClass
 				// 雇用最大値が変化したとき
 				for(;;)
 				{
-					if(!_CulcProductionNum(m_pProduceUnit.GetProductionUnit(0)))
+					ProductionUnitInfo pDoneUnit = m_pProduceUnit.GetProductionUnit(0);
+					if(!_CulcProductionNum(pDoneUnit))
 					{
 						break;
 					}
 					// Must follow a true return only. Popping an entry that still has capacity
 					// left would drop units that were never granted.
 					m_pProduceUnit.PopUnitList();				// キューを後方へ押し出す
+					// The next entry's time runs from when the last unit of this one was done.
+					if(0 < m_pProduceUnit.GetProductionUnitNum())
+					{
+						ProductionUnitInfo pNextUnit = m_pProduceUnit.GetProductionUnit(0);
+						TimeSpan tMakeTime = CharacterManager.Instance.GetCharaInfo(pNextUnit.GetCharacterType()).GetLevelItem(CharacterManager.Instance.GetUnitLevel(pNextUnit.GetCharacterType())).GetCreateTime();
+						pNextUnit.SetLastUpdateTime(pDoneUnit.GetLastUpdateTime());
+						pNextUnit.SetCompleteTime(pDoneUnit.GetLastUpdateTime().AddSeconds(tMakeTime.TotalSeconds / m_iBoostValue));
+					}
 
 					bUpdate = true;
 				}

@@ -6,7 +6,8 @@ using System.Collections.Generic;
 /// 雇用メニュー (酒場): the inn's production queue, one label item per queued unit with an info
 /// button, and its employ count. Close ends it, Shop ends it asking for the shop, an info button
 /// asks the owner to show that unit (IsInfo, GetSelectCharaType) until SelectReset. A button per
-/// unit the inn's level unlocks queues one of it for its cost.
+/// unit the inn's level unlocks queues one of it for its cost while the queue has room: the employ
+/// count is the queue's units by their size against the capacity of the inn's level.
 /// </summary>
 public class UnitProductionMenuManager : MonoBehaviour {
 	private GameObject			m_pCloseBtn;
@@ -44,6 +45,8 @@ public class UnitProductionMenuManager : MonoBehaviour {
 		m_bShop		= false;
 		SelectReset();
 		gameObject.SetActive( true );
+		pEmployNum.SetMaxValue( FacilityItemManager.Instance.GetLevelInfo( FacilityItemManager.Instance.GetItem( FacilityType.Inn ).GetItemID() ).GetItem( iLevel ).GetPramA() );
+		pEmployNum.SetValue( _GetQueueNum() );
 		transform.FindChild( "Window/EmployNum" ).GetComponent<UILabel>().text = pEmployNum.GetValue() + "/" + pEmployNum.GetMaxValue();
 		transform.FindChild( "Window/Message" ).GetComponent<UILabel>().text = string.Empty;
 		_SetUnitList();
@@ -95,10 +98,24 @@ public class UnitProductionMenuManager : MonoBehaviour {
 		}
 	}
 
-	/// <summary>Takes the unit's cost and puts one more of it at the end of the inn's queue; short
-	/// of the cost, only the message is shown.</summary>
+	/// <summary>The queue's units, each by its size.</summary>
+	private int _GetQueueNum() {
+		int iNum = 0;
+		for( int i = 0; i < m_pProduceData.GetProductionUnitNum(); i++ ) {
+			ProductionUnitInfo pInfo = m_pProduceData.GetProductionUnit( i );
+			iNum += pInfo.GetCapacityNum() * CharacterManager.Instance.GetCharaInfo( pInfo.GetCharacterType() ).GetRecastSize();
+		}
+		return iNum;
+	}
+
+	/// <summary>Takes the unit's cost and puts one more of it at the end of the inn's queue; with no
+	/// room for it or short of the cost, only the message is shown.</summary>
 	private void _Employ( CharacterType eType ) {
 		CharaLevelItem pLevel = CharacterManager.Instance.GetCharaInfo( eType ).GetLevelItem( CharacterManager.Instance.GetUnitLevel( eType ) );
+		if( m_pEmployNum.GetMaxValue() < _GetQueueNum() + CharacterManager.Instance.GetCharaInfo( eType ).GetRecastSize() ) {
+			transform.FindChild( "Window/Message" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Msg.FCT_SET_LIMIT );
+			return;
+		}
 		if( !GlobalVariable.Instance.UseAssetCost( pLevel.GetCostKind(), pLevel.GetCostNum() ) ) {
 			transform.FindChild( "Window/Message" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Msg.DLG_RESOURECE_NOT_ENOUGH );
 			return;

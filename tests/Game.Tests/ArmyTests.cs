@@ -78,4 +78,38 @@ public class ArmyTests
 			Assert.Contains("\"m_eCharaType\":" + (int)CharacterType.HERO_BARUKYURIA + ",\"m_iNum\":1", Save(run, "Aria"));
 		}
 	}
+
+	const string INN = "UI/Camera/Anchor/UnitProductionMenu";
+
+	static void Queue(GameRun run, string unit)
+	{
+		run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/" + unit, "frames 1");
+	}
+
+	[Fact]
+	public void TheInnsQueueMakesOneEntryAfterAnotherShowsItsCountAndAFullInnRefuses()
+	{
+		using (GameRun run = HeroesTests.AtBase("sMana", HeroesTests.Amount(1500, 1500)))
+		{
+			HeroesTests.Open(run, "Inn", "EmployBtn");
+			Queue(run, "unit000");
+			Queue(run, "unit000");
+			Queue(run, "unit001");
+			Assert.Contains("EmployNum: \"3/20\"", run.Show(INN + "/Window"));
+
+			// Two knights of 20 s, then the archer's 25 s from when they are done.
+			HeroesTests.Later(run, System.TimeSpan.FromSeconds(45));
+			Assert.Equal(2, Units(CharacterType.PC_KNIGHT));
+			Assert.Equal(0, Units(CharacterType.PC_ARCHER));
+			HeroesTests.Later(run, System.TimeSpan.FromSeconds(25));
+			Assert.Equal(1, Units(CharacterType.PC_ARCHER));
+
+			for (int i = 0; i < 20; i++) Queue(run, "unit000");
+			Assert.Contains("EmployNum: \"20/20\"", run.Show(INN + "/Window"));
+			Queue(run, "unit000");
+			Assert.Contains("Message: \"Limit reached\"", run.Show(INN + "/Window"));
+			Assert.Equal(1500 - 180 - 1000, GlobalVariable.Instance.GetManaValue().GetValue());
+			Assert.Contains("Num: \"20\"", run.Show(INN + "/List/Grid/item000"));
+		}
+	}
 }

@@ -25,7 +25,7 @@ public class HeroesTests
 
 	/// <summary>A player at the base with the facilities above; the save data's fields given are
 	/// set before the login (e.g. "iFreeCrystal", 600).</summary>
-	static GameRun AtBase(params object[] fields) { return AtBase(null, fields); }
+	internal static GameRun AtBase(params object[] fields) { return AtBase(null, fields); }
 
 	/// <summary>The same, with a second player kept on the server whose synced units hold the hero
 	/// given (type, level), when lender is set.</summary>
@@ -74,17 +74,17 @@ public class HeroesTests
 		return run;
 	}
 
-	static NumberInfo Amount(int value, int max) { return new NumberInfo { m_iValue = value, m_iMaxValue = max }; }
+	internal static NumberInfo Amount(int value, int max) { return new NumberInfo { m_iValue = value, m_iMaxValue = max }; }
 
 	/// <summary>Selects the facility on the map and taps the operation menu's button.</summary>
-	static void Open(GameRun run, string facility, string button)
+	internal static void Open(GameRun run, string facility, string button)
 	{
 		run.Do("send MapEditorProcObj TouchSelectObject MapManager/" + facility, "frames 5",
 			"send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 10");
 	}
 
 	/// <summary>Moves the game's clock on, as the server's time does.</summary>
-	static void Later(GameRun run, TimeSpan span)
+	internal static void Later(GameRun run, TimeSpan span)
 	{
 		GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().Add(span).ToBinary().ToString());
 		run.Do("frames 10");
