@@ -30,14 +30,13 @@ public class ArmyTests
 		return new FacilitySaveItem(new FacilityBlockPos(x, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":14,\"Date\":\"0\",\"Make\":0,\"pUpgradeData\":{\"m_pHeroList\":[]},\"bUpgrade\":false,\"sBoostEndTime\":\"0\",\"bBoost\":false}");
 	}
 
-	/// <summary>The save data that the server keeps for the player of the name.</summary>
-	static string Save(GameRun run, string name)
+	/// <summary>What the server keeps for the player of the name.</summary>
+	static LitJson.JsonData Player(GameRun run, string name)
 	{
 		LitJson.JsonData players = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(run.Folder, "server.json")))["players"];
 		foreach (string uid in players.Keys)
 		{
-			string save = (string)players[uid]["player"];
-			if (save.Contains("\"sName\":\"" + name + "\"")) return save;
+			if (((string)players[uid]["player"]).Contains("\"sName\":\"" + name + "\"")) return players[uid];
 		}
 		return null;
 	}
@@ -75,7 +74,7 @@ public class ArmyTests
 			Assert.Equal(1, Units(CharacterType.HERO_BARUKYURIA));
 			// The server keeps the army.
 			run.Do("frames 330");
-			Assert.Contains("\"m_eCharaType\":" + (int)CharacterType.HERO_BARUKYURIA + ",\"m_iNum\":1", Save(run, "Aria"));
+			Assert.Contains("\"m_eCharaType\":" + (int)CharacterType.HERO_BARUKYURIA + ",\"m_iNum\":1", (string)Player(run, "Aria")["player"]);
 		}
 	}
 
@@ -110,6 +109,44 @@ public class ArmyTests
 			Assert.Contains("Message: \"Limit reached\"", run.Show(INN + "/Window"));
 			Assert.Equal(1500 - 180 - 1000, GlobalVariable.Instance.GetManaValue().GetValue());
 			Assert.Contains("Num: \"20\"", run.Show(INN + "/List/Grid/item000"));
+		}
+	}
+
+	const string RENTAL = "UI/Camera/Anchor/RentalMenu";
+
+	[Fact]
+	public void BeforeABattleWithAnotherPlayerTheHeroesLentAreListedAndTheOneChosenFightsInIt()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Bea employs a hero, which her army, kept on the server, lends.
+			run.StartServer();
+			run.Device("bea");
+			run.SignUp("Bea");
+			run.EnterBase(HeroBase(12));
+			EmployHero(run, "item000");
+			run.Do("frames 330");
+
+			run.Device("userdata");
+			run.SignUp("Aria");
+			GlobalVariable.Instance.GetGoldValue().SetValue(300);
+			GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			run.EnterBase();
+			run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/MultiPlayBtn", "frames 30");
+			Assert.Equal(1, run.Count("apiendpoint/hero_rental_data"));
+			string hero = run.Show(RENTAL + "/List/Grid/item000");
+			Assert.Contains("Name: \"Bea\"", hero);
+			Assert.Contains("Cost: \"" + CharacterManager.Instance.GetHeroLevelInfo(CharacterType.HERO_MASTERKNIGHT).GetHeroLevelItem(0).GetRentalMoney() + "\"", hero);
+
+			run.Do("send " + RENTAL + " InuOnButtonClick " + RENTAL + "/List/Grid/item000", "frames 2",
+				"send " + RENTAL + " OnOkButtonClick", "frames 300");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			// Matching is asked with the lender's id, and the hero is Aria's to place.
+			Assert.Equal((string)Player(run, "Bea")["pid"], GlobalVariable.Instance.GetRentalHeroInfo(0).GetUserID());
+			CharaBtnIconBase icon = GameObject.Find("UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/001").GetComponent<CharaBtnIconBase>();
+			Assert.Equal(CharacterType.HERO_MASTERKNIGHT, icon.GetCharacterType());
+			Assert.True(icon.IsRental());
 		}
 	}
 }
