@@ -741,7 +741,8 @@ public class GlobalVariable : MonoBehaviour
             for (int i = 0; i < m_pPlayerSaveData.pUnit.Count; ++i)
             {
                 pUnitData = m_pPlayerSaveData.pUnit[i];
-                if (0 < pUnitData.GetCapacityNum())
+                // A hero has no employment record: the one set in the army stays.
+                if (0 < pUnitData.GetCapacityNum() && !CharacterManager.Instance.IsHeroType(pUnitData.GetCharacterType()))
                 {
                     pUnitData.SetCapacityNum(0);
                     DebugLog.Log("CharaID:" + (int)pUnitData.GetCharacterType() + "  Reset CapacityNum:");

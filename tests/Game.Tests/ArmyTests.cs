@@ -50,6 +50,7 @@ public class ArmyTests
 	[Fact]
 	public void AWaitingHeroIsEmployedFromItsMenuAndTakesTheArmysOneHeroPlace()
 	{
+		string folder;
 		using (GameRun run = new GameRun())
 		{
 			run.StartServer();
@@ -72,9 +73,17 @@ public class ArmyTests
 			EmployHero(run, "item001");
 			Assert.Equal(0, Units(CharacterType.HERO_MASTERKNIGHT));
 			Assert.Equal(1, Units(CharacterType.HERO_BARUKYURIA));
-			// The server keeps the army.
 			run.Do("frames 330");
-			Assert.Contains("\"m_eCharaType\":" + (int)CharacterType.HERO_BARUKYURIA + ",\"m_iNum\":1", (string)Player(run, "Aria")["player"]);
+			folder = run.Folder;
+		}
+		// The server keeps the army, and the next login keeps the hero in it.
+		using (GameRun run = new GameRun(folder))
+		{
+			run.StartServer();
+			run.Start();
+			run.Do("frames 400");
+			run.ToBase();
+			Assert.Equal(1, Units(CharacterType.HERO_BARUKYURIA));
 		}
 	}
 
