@@ -60,10 +60,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>Stand-in for an asset bundle: the bundles are art and never were in the files, so its
-	/// loads give blank objects.</summary>
+	/// loads give blank objects: a blank texture by name, as the one bundle the game loads by name
+	/// (an event's banner) is read as a texture.</summary>
 	public class AssetBundle : Object
 	{
-		public Object Load(string name) { return new GameObject(name, true); }
+		public Object Load(string name) { return new Texture2D(1, 1) { name = name }; }
 		public Object Load(string name, Type type) { return Resources.Load(name, type) ?? new GameObject(name, true); }
 		public Object mainAsset { get { return new GameObject("mainAsset", true); } }
 		public void Unload(bool unloadAllLoadedObjects) { }

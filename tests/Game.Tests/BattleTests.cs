@@ -20,7 +20,6 @@ public class BattleTests
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start01, 0);
 		save.SetTutorialIndex((int)Tutorial.Ending);
-		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
 		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
