@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// A stage button on the single play map, made from one row of data/NpcDataList:
 /// map ID, page (1 up), x, y, the Msg name of the stage name. Its release state comes from the
-/// player's NPC table; a released stage can be chosen (IsSelect).
+/// player's NPC table and shows in its icons; a released stage can be chosen (IsSelect).
 /// </summary>
 public class NpcInfoButton : MonoBehaviour {
 	private int					m_iNpcIndex;		// NPCテーブルの番号
@@ -38,6 +38,28 @@ public class NpcInfoButton : MonoBehaviour {
 		m_vPos			= new Vector3( iX, iY, 0.0f );
 		m_eStatus		= eStatus;
 		transform.FindChild( "Label" ).GetComponent<UILabel>().text = m_strStageName;
+		_SetStatusIcon();
+	}
+
+	/// <summary>制圧アイコンとNEWアイコン: the conquest icons of the battle and the event stages
+	/// (SpeciaMapItem); a closed stage shows neither, a new one its NEW mark.</summary>
+	private void _SetStatusIcon() {
+		GameObject pResultObj = transform.FindChild( "ResultObj" ).gameObject;
+		UISprite pIcon = pResultObj.GetComponent<UISprite>();
+		pResultObj.SetActive( m_eStatus != NpcReleaseStatus.None );
+		if( m_eStatus == NpcReleaseStatus.NewStage ) {
+			pIcon.spriteName = "icon_0017";
+		}
+		else if( m_eStatus == NpcReleaseStatus.ReleaseStage ) {
+			pIcon.spriteName = "icon_0018";
+		}
+		else if( m_eStatus == NpcReleaseStatus.ReleaseStage2 ) {
+			pIcon.spriteName = "icon_0019";
+		}
+		else if( m_eStatus == NpcReleaseStatus.CompleteStage ) {
+			pIcon.spriteName = "icon_0020";
+		}
+		transform.FindChild( "New" ).gameObject.SetActive( m_eStatus == NpcReleaseStatus.NewStage );
 	}
 
 	public void SetPosition() {
@@ -48,6 +70,7 @@ public class NpcInfoButton : MonoBehaviour {
 	public void DebugRelease() {
 		if( m_eStatus == NpcReleaseStatus.None ) {
 			m_eStatus = NpcReleaseStatus.NewStage;
+			_SetStatusIcon();
 		}
 	}
 

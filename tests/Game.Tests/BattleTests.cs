@@ -56,7 +56,8 @@ public class BattleTests
 			ToSingleMap(run);
 			string map = run.Show(MAP + "/BG_Offset/Scroll/Grid");
 			Assert.Contains("\"NPC_000\"", map);
-			Assert.Contains("\"NPC_029\"", map);
+			Assert.Contains("\"NPC_009\"", map);
+			Assert.DoesNotContain("\"NPC_010\"", map);
 
 			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
 			Assert.Equal(1, run.Count("apiendpoint/map_data"));

@@ -9,14 +9,15 @@ public class SingleMapTests
 	const string MAP = "UI/Camera/Anchor/SingleMapMenu";
 	const string STAGE = MAP + "/BG_Offset/Scroll/Grid/BG002/";
 
-	/// <summary>A new player at the base past the tutorial, with three knights hired.</summary>
+	/// <summary>A new player at the base past the tutorial, with four knights hired (the single map
+	/// opens only with units to send).</summary>
 	static GameRun AtBase()
 	{
 		GameRun run = new GameRun();
 		run.StartServer();
 		run.Start();
 		run.SignUp("Aria");
-		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+		for (int i = 0; i < 4; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
 		run.EnterBase();
 		return run;
 	}
@@ -44,6 +45,32 @@ public class SingleMapTests
 			Tap(run, "000");
 			Assert.Equal(1, run.Count("apiendpoint/map_data"));
 			Assert.Contains("Gold: \"300\"", run.Show(MAP + "/Infomation"));
+		}
+	}
+
+	[Fact]
+	public void AWinOpensTheNextStageWhoseBaseTheServerHoldsAndTheMapShowsEachStagesState()
+	{
+		using (GameRun run = AtBase())
+		{
+			// The first stage, won by three knights; one is left to open the map again.
+			OpenMap(run);
+			Tap(run, "000");
+			run.Do("send " + MAP + "/Infomation OnOkButtonClick", "frames 300");
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
+				"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
+				"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2");
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 300) run.Do("frames 300");
+			run.Do("frames 60", "send UI/Camera/Anchor/Result ExitBtn", "frames 300");
+			OpenMap(run);
+
+			// Conquered, new (the next), and still closed.
+			Assert.Contains("ResultObj [icon_0020]\n  New (inactive)", run.Show(STAGE + "000"));
+			Assert.Contains("ResultObj [icon_0017]\n  New\n", run.Show(STAGE + "001"));
+			Assert.Contains("ResultObj (inactive)", run.Show(STAGE + "002"));
+			Tap(run, "001");
+			Assert.Contains("Gold: \"350\"", run.Show(MAP + "/Infomation"));
 		}
 	}
 }
