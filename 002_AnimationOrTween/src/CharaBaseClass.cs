@@ -283,7 +283,7 @@ public class CharaBaseClass : ModelBase
 			Vector3 vTarget = MapManager.Instance.GetBlockPoint2WorldPos(av.m_sPos);
 			vTarget.z = vPos.z;
 			Vector3 vDiff = vTarget - vPos;
-			float fStep = WALK_SPEED * m_fAnimationSpeed;
+			float fStep = WALK_SPEED;
 			if(vDiff.x != 0f)
 			{
 				m_vWalkVector.x = 0f < vDiff.x ? 1f : -1f;
@@ -307,9 +307,9 @@ public class CharaBaseClass : ModelBase
 		Vector3 vPos = GetPosition();
 		Vector3 vTarget = MapManager.Instance.GetBlockPoint2WorldPos(m_sFallBlockPos);
 
-		vPos.y -= m_fFlySpeed * m_fAnimationSpeed;
-		m_fFlySpeed += m_fGravity * m_fAnimationSpeed;
-		float fStep = WALK_SPEED * m_fAnimationSpeed;
+		vPos.y -= m_fFlySpeed;
+		m_fFlySpeed += m_fGravity;
+		float fStep = WALK_SPEED;
 		vPos.x = Mathf.Abs(vTarget.x - vPos.x) <= fStep ? vTarget.x : vPos.x + (vTarget.x < vPos.x ? -fStep : fStep);
 
 		if(0f <= m_fFlySpeed && vPos.y <= vTarget.y)

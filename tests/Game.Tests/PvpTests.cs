@@ -9,7 +9,7 @@ public class PvpTests
 	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 	const string RESULT = "UI/Camera/Anchor/Result";
 	const string LOG = "UI/Camera/Anchor/BattleLogSelectMenu";
-	const string ITEM = LOG + "/List/Grid/item000";
+	internal const string ITEM = LOG + "/List/Grid/item000";
 	const string RECOVERY = "UI/Camera/Anchor/RecoveryMenu";
 	const string DIALOG = "UI/Camera/Anchor/DialogBox(Clone)";
 	const string BUTTONS = "UI/Camera/Anchor/InformationContainer/Information/Battle/";
@@ -45,7 +45,7 @@ public class PvpTests
 		}
 	}
 
-	static void ToResult(GameRun run)
+	internal static void ToResult(GameRun run)
 	{
 		for (int frames = 0; !Battle().IsResult() && frames < 20000; frames += 300) run.Do("frames 300");
 		run.Do("frames 60");
@@ -53,7 +53,7 @@ public class PvpTests
 
 	/// <summary>Aria and Brin signed up; Brin's matching finds Aria's base and three of his knights
 	/// take it all; the result is shown.</summary>
-	static void Attacked(GameRun run, int knights = 3)
+	internal static void Attacked(GameRun run, int knights = 3)
 	{
 		run.StartServer();
 		NewPlayer(run, "userdata", "Aria");
@@ -65,7 +65,7 @@ public class PvpTests
 
 	/// <summary>Brin leaves the result; then Aria starts the game on her device and comes to the
 	/// base.</summary>
-	static void AriaAtBase(GameRun run)
+	internal static void AriaAtBase(GameRun run)
 	{
 		run.Do("send " + RESULT + " ExitBtn", "frames 300");
 		run.Device("userdata");
@@ -73,14 +73,14 @@ public class PvpTests
 		run.ToBase();
 	}
 
-	static void OpenLog(GameRun run)
+	internal static void OpenLog(GameRun run)
 	{
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 30");
 	}
 
-	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
+	internal static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
-	static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
+	internal static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
 
 	/// <summary>The server's data: the save of the player of the name, or the battles.</summary>
 	static LitJson.JsonData Server(GameRun run, string name = null)

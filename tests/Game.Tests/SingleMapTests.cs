@@ -73,4 +73,24 @@ public class SingleMapTests
 			Assert.Contains("Gold: \"350\"", run.Show(MAP + "/Infomation"));
 		}
 	}
+
+	[Fact]
+	public void AReplayAtFourTimesTheSpeedEndsAsTheBattleItReplays()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PvpTests.Attacked(run);
+			int end = PvpTests.Battle().GetBattleFrame();
+			PvpTests.AriaAtBase(run);
+			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
+			PvpTests.OpenLog(run);
+			run.Do("send " + PvpTests.ITEM + " InuOnButtonClick " + PvpTests.ITEM + "/Replay", "frames 300");
+			// x1, x2, x4: the knights walk no faster than the updates that the speed adds.
+			string speed = "send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Replay/SpeedBtn";
+			run.Do(speed, speed);
+			PvpTests.ToResult(run);
+			Assert.Equal(end, PvpTests.Battle().GetBattleFrame());
+			Assert.Equal(100, PvpTests.Percent());
+		}
+	}
 }
