@@ -20,7 +20,6 @@ public class BattleTests
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start01, 0);
 		save.SetTutorialIndex(10);
-		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
 		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
@@ -58,7 +57,8 @@ public class BattleTests
 			ToSingleMap(run);
 			string map = run.Show(MAP + "/BG_Offset/Scroll/Grid");
 			Assert.Contains("\"Stage 1\"", map);
-			Assert.Contains("\"Stage 30\"", map);
+			Assert.Contains("\"Stage 10\"", map);
+			Assert.DoesNotContain("\"Stage 11\"", map);
 
 			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
 			Assert.Equal(1, run.Count("apiendpoint/map_data"));

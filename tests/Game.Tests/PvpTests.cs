@@ -9,7 +9,7 @@ public class PvpTests
 	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 	const string RESULT = "UI/Camera/Anchor/Result";
 	const string LOG = "UI/Camera/Anchor/BattleLogSelectMenu";
-	const string ITEM = LOG + "/List/Grid/item000";
+	internal const string ITEM = LOG + "/List/Grid/item000";
 	const string RECOVERY = "UI/Camera/Anchor/RecoveryMenu";
 	const string DIALOG = "UI/Camera/Anchor/DialogBox(Clone)";
 	const string BUTTONS = "UI/Camera/Anchor/InformationContainer/Information/Battle/";
@@ -78,9 +78,9 @@ public class PvpTests
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 30");
 	}
 
-	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
+	internal static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
-	static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
+	internal static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
 
 	/// <summary>The server's data: the save of the player of the name, or the battles.</summary>
 	internal static LitJson.JsonData Server(GameRun run, string name = null)
