@@ -62,6 +62,7 @@ public class FacilityBaseClass : ModelBase
 	bool						m_bSetUp;						// InitFacility済み
 
 	protected float				m_fCollisionSize;				// 当たり判定の大きさ
+	protected int				m_iAttackCount;					// 次の攻撃までのフレーム
 	GameObject					m_pPlateObj;
 	GameObject					m_pZocModel;
 
@@ -229,7 +230,61 @@ public class FacilityBaseClass : ModelBase
 		if( m_eSceneType == SceneType.Main && m_iMakingFlag != 0 && IsCompleteData() ){
 			_Complete();
 		}
+		if( m_eSceneType == SceneType.Battle ){
+			_ProcessAttack();
+		}
 		_Process();
+	}
+
+	/// <summary>
+	/// A defence facility (FacilityAssetKind.Attack) shoots a character of the other side in its
+	/// zone (its blocks and the zoc size each side, on its row, as ChangeZocType shows it) that its
+	/// item's target allows (ground, air or both): the attack point of its level once every PramB
+	/// frames of its level, with the shot effect of its type on the character.
+	/// </summary>
+	void _ProcessAttack()
+	{
+		FacilityItem pItem = FacilityItemManager.Instance.GetItem( m_eFacilityType );
+		if( m_bAllStop || IsDead() || pItem == null || pItem.GetKind() != FacilityAssetKind.Attack ){
+			return;
+		}
+		if( 0 < m_iAttackCount ){
+			m_iAttackCount--;
+			return;
+		}
+		Msg eTarget = MessageManager.Instance.GetTextID( pItem.GetParam5() );
+		CharacterManager pCharaMng = CharacterManager.Instance;
+		for( int i = 0; i < pCharaMng.GetCharaCount( CharacterType.All ); i++ ){
+			CharaBaseClass pChara = pCharaMng.GetChara( CharacterType.All, i );
+			FacilityBlockPos pos = pChara.GetBlockPos();
+			if( pChara.IsDead() || pChara.GetCharacterMode() == m_eCharaMode || pos.y != m_sBlockPos.y
+				|| pos.x < m_sBlockPos.x - m_iZocSize || m_sBlockPos.x + m_iBlockSize - 1 + m_iZocSize < pos.x
+				|| ( eTarget == Msg.ADV_ATTACK_TARGET_GROUND && pChara.IsFlying() ) || ( eTarget == Msg.ADV_ATTACK_TARGET_FLY && !pChara.IsFlying() ) ){
+				continue;
+			}
+			m_iAttackCount = Mathf.RoundToInt( 1.0f / GetAttackSpeed() ) - 1;
+			if( m_eFacilityType == FacilityType.CannonTower || m_eFacilityType == FacilityType.Mortar ){
+				m_pEffMng.CreateEffect( EffectType.Muzzle, GetPosition(), true );
+			}
+			m_pEffMng.CreateEffect( _GetAttackEffect(), pChara.GetPosition(), true );
+			pChara.AddDamage( pItem.GetAttackPoint( m_iLevel ), false, this, false );
+			return;
+		}
+	}
+
+	/// <summary>
+	/// The shot of each defence: arrows, cannonballs, the magic shooter's bolt, the mortar's iron
+	/// ball and the sniper trent's nuts.
+	/// </summary>
+	EffectType _GetAttackEffect()
+	{
+		switch( m_eFacilityType ){
+		case FacilityType.CannonTower:		return EffectType.Cannonball;
+		case FacilityType.MagicShooter:		return EffectType.MagicShooter;
+		case FacilityType.Mortar:			return EffectType.MortarBom;
+		case FacilityType.SniperTrent:		return EffectType.ThreeNuts;
+		}
+		return EffectType.Arrow;
 	}
 
 	protected virtual void _Process()

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+// What hurts the units in a battle and what the magics do to them: a defence facility's shots,
+// the typhoon's lift and the rolling's blows.
+public class DefenceTests
+{
+		const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+
+	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
+
+	/// <summary>A touch over the column of the map, at the height the units are dropped from.</summary>
+	static string Column(int x)
+	{
+		return Camera.main.WorldToScreenPoint(MapManager.Instance.GetBlockPoint2WorldPos(x, 1)).x + " 242";
+	}
+
+	static int Hp(FacilityBaseClass facility)
+	{
+		return (int)LitJson.JsonMapper.ToObject(facility.ToJsonString())["Hp"];
+	}
+
+	[Fact]
+	public void AnArrowTowerShootsTheKnightInItsZoneTillItFallsAndTheBattleIsLost()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Aria's base has blocks right of it and an arrow tower on the first of them.
+			run.StartServer();
+			run.Device("userdata");
+			run.SignUp("Aria");
+			run.EnterBase(GameRun.Facility(22, FacilityType.Block), GameRun.Facility(24, FacilityType.Block), GameRun.Facility(26, FacilityType.Block), GameRun.Facility(22, FacilityType.ArrowTower));
+			run.Do("frames 330");
+			// Brin, with one knight, finds her base.
+			run.Device("brin");
+			run.SignUp("Brin");
+			GlobalVariable.Instance.GetGoldValue().SetValue(300);
+			GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			run.EnterBase();
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "MultiPlayBtn", "frames 30",
+				"send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 300");
+			Assert.Equal("Battle", Engine.LoadedScene);
+
+			// The knight walks into the tower's zone (its two blocks and one each side) and hits the
+			// gold tank there.
+			run.Do("touch " + Column(25), "frames 2", "release", "frames 2");
+			CharaBaseClass knight = CharacterManager.Instance.GetChara(CharacterType.All, 0);
+			FacilityBaseClass tank = MapManager.Instance.GetFacilityData(FacilityType.GoldTank);
+			for (int f = 0; !knight.IsDead() && f < 3000; f++) run.Do("frames 1");
+			Assert.True(knight.IsDead());
+			// An arrow of 12 a second: its 100 HP last nine arrows, as long as nine of its blows.
+			int blow = CharacterManager.Instance.GetCharaLevelInfo(CharacterType.PC_KNIGHT).GetItem(0).GetAttackPoint();
+			Assert.Equal(tank.GetMaxHitPoint() - 9 * blow, Hp(tank));
+			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).IsDead());
+
+			// No unit is left: the battle ends before its time, lost.
+			run.Do("frames 120");
+			Assert.True(Battle().IsResult());
+			Assert.Contains("ResultLabel: \"Lose\"", run.Show("UI/Camera/Anchor/Result"));
+		}
+	}
+}
