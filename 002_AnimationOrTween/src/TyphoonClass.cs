@@ -119,8 +119,11 @@ public class TyphoonClass : MagicBaseClass
 				chara.SetFlyingDamage(0, false);
 				// The negative speed makes the unit start upward toward the landing block.
 				chara.InitCharaFly(-m_fSpeed, fallBlock, 0.18f, true);
+				m_pFleCharaList.Add(chara);
 			}
 		}
+
+		UpDateFlyChara();
 
 		// エフェクト終了
 		if(m_iEndFrame <= m_iFrame)

@@ -31,7 +31,7 @@ public class BattleTests
 	}
 
 	/// <summary>The first NPC stage, chosen on the single map and accepted.</summary>
-	static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null)
+	internal static void ToBattle(GameRun run, System.Action<GlobalVariable> give = null)
 	{
 		ToSingleMap(run, give);
 		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30",

@@ -5,7 +5,8 @@ using Xunit;
 // the typhoon's lift and the rolling's blows.
 public class DefenceTests
 {
-		const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
+	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 
 	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
@@ -58,6 +59,30 @@ public class DefenceTests
 			run.Do("frames 120");
 			Assert.True(Battle().IsResult());
 			Assert.Contains("ResultLabel: \"Lose\"", run.Show("UI/Camera/Anchor/Result"));
+		}
+	}
+
+	[Fact]
+	public void TheUnitsTheTyphoonLiftsFallLandAndGoOn()
+	{
+		using (GameRun run = new GameRun())
+		{
+			BattleTests.ToBattle(run, g => g.GetMagicData(MagicType.Typhoon).AddCapacityNum(1));
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2");
+			// The knight reaches the mana tank and hits it; the typhoon is cast over it there.
+			CharaBaseClass knight = CharacterManager.Instance.GetChara(CharacterType.All, 0);
+			FacilityBaseClass tank = MapManager.Instance.GetFacilityData(FacilityType.ManaTank);
+			for (int f = 0; Hp(tank) == tank.GetMaxHitPoint() && f < 1000; f++) run.Do("frames 1");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
+				"touch " + Column(knight.GetBlockPos().x), "frames 2", "release", "frames 2");
+			Assert.True(knight.IsFlying());
+
+			// The typhoon ends; the knight has landed and goes on hitting the mana tank.
+			run.Do("frames 300");
+			Assert.False(knight.IsFlying());
+			int hp = Hp(tank);
+			run.Do("frames 60");
+			Assert.True(Hp(tank) < hp);
 		}
 	}
 }
