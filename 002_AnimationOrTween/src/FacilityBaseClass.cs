@@ -517,6 +517,11 @@ public class FacilityBaseClass : ModelBase
 		m_eCharaMode = eMode;
 	}
 
+	public CharacterMode GetCharacterMode()
+	{
+		return m_eCharaMode;
+	}
+
 	public virtual OperationMenuMode GetOperationMenuMode()
 	{
 		return m_eMenuMode;

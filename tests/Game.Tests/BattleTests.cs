@@ -234,9 +234,9 @@ public class BattleTests
 			// None left: a touch casts nothing more.
 			run.Do("touch " + GameRun.At(1000, 242), "frames 2", "release", "frames 2");
 			Assert.Equal(cast + 2, MagicManager.Instance.GetMagicExecDataNum());
-			// The typhoon blows for its time and is gone.
+			// The rolling and the typhoon go on for their time and are gone.
 			run.Do("frames 300");
-			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
+			Assert.Equal(cast, MagicManager.Instance.GetMagicExecDataNum());
 		}
 	}
 

@@ -85,4 +85,31 @@ public class DefenceTests
 			Assert.True(Hp(tank) < hp);
 		}
 	}
+
+	[Fact]
+	public void TheRollingHitsEachFacilityOfTheOtherSideItRollsOverOnceAndEndsAtItsTime()
+	{
+		using (GameRun run = new GameRun())
+		{
+			BattleTests.ToBattle(run, g => g.GetMagicData(MagicType.Rolling).AddCapacityNum(1));
+			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2");
+			int cast = MagicManager.Instance.GetMagicExecDataNum();
+			// Cast at the right end, it rolls towards the middle of the map over the gold tank and
+			// the fortress (the knight hits the mana tank).
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + GRID + "001", "frames 2",
+				"touch " + Column(29), "frames 2", "release", "frames 1");
+			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
+
+			// Four seconds at level 0, and the power of its level dealt once to each.
+			run.Do("frames 119");
+			Assert.Equal(cast + 1, MagicManager.Instance.GetMagicExecDataNum());
+			run.Do("frames 1");
+			Assert.Equal(cast, MagicManager.Instance.GetMagicExecDataNum());
+			int power = MagicManager.Instance.GetMagicTypeInfo(MagicType.Rolling).GetMagicTypeLevelInfo(0).GetPower();
+			FacilityBaseClass tank = MapManager.Instance.GetFacilityData(FacilityType.GoldTank);
+			FacilityBaseClass fortress = MapManager.Instance.GetFacilityData(FacilityType.Fortress);
+			Assert.Equal(tank.GetMaxHitPoint() - power, Hp(tank));
+			Assert.Equal(fortress.GetMaxHitPoint() - power, Hp(fortress));
+		}
+	}
 }
