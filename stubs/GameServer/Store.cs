@@ -7,12 +7,18 @@ namespace GameServer
 {
 	public class Store
 	{
-		// The first file gets the settings the game itself starts with (GlobalVariable, ConfigInfo).
+		// The first file gets the settings the game itself starts with (GlobalVariable, ConfigInfo),
+		// and the boost prices, which the game has only from the server.
 		const string DEFAULT_CONFIG = "{\"sNoticeUrl\":\"http://notice-storage.example/notice-stg/index.html\","
 			+ "\"dSlimeEncount\":0.0,\"iSlimeGarnestone\":5.0,\"iSlimeMax\":6,\"iSlimeInterval\":3,"
 			+ "\"dRedSlimeEncount\":0.0,\"iRedSlimeGarnestone\":5.0,\"iRedSlimeMax\":6,\"iRedSlimeInterval\":3,"
 			+ "\"dGoldSlimeEncount\":0.0,\"iGoldSlimeGarnestone\":5.0,\"iGoldSlimeMax\":6,\"iGoldSlimeInterval\":3,"
-			+ "\"iAcquireChanOpenDays\":7,\"dBreakRushGarnestone\":0.0}";
+			+ "\"iAcquireChanOpenDays\":7,\"dBreakRushGarnestone\":0.0,"
+			// The boost prices in crystals of each level of the pomps, the inn and the hero base, which
+			// the title puts into the facility data (PramC): the operation menu offers a boost where
+			// its level has a price.
+			+ "\"iBoostManaPonp\":[10,15,20,25,30,35,40,45,50,55],\"iBoostGoldPit\":[10,15,20,25,30,35,40,45,50,55],"
+			+ "\"iBoostBraveTavern\":[10,15,20,25,30,35,40,45,50,55],\"iBoostHeroBase\":[10,15,20,25,30,35,40,45,50,55]}";
 
 		private string m_strPath;
 		private JsonData m_pRoot;

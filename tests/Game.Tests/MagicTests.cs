@@ -35,8 +35,6 @@ public class MagicTests
 				save["sGold"]["m_iMaxValue"] = 20000;
 				server["players"][uid]["player"] = save.ToJson();
 			}
-			// The server's boost prices of the hero base's levels.
-			server["gameconfig"]["iBoostHeroBase"] = LitJson.JsonMapper.ToObject("[10,15,20,25,30,35,40,45,50,55]");
 		});
 		run.Do("send TitleManager OnStartButtonClick", "frames 300");
 		return run;
