@@ -1532,6 +1532,11 @@ public class FacilityMenuManager : MonoBehaviour {
                                 }
 
 
+                                // チュートリアル中
+                                if (TutorialManager.Instance.GetNowParam() == TutorialParam.SHOP_ITEM_HEROBASE_BTN)
+                                {
+                                    TutorialManager.Instance.NextStep();
+                                }
                                 m_eState = State.End;
                                 m_eSelectItem = m_pSelectItem.GetItemID();
                             }

@@ -223,11 +223,13 @@ public class LaterTutorialTests
 	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
 
 	[Fact]
-	public void TheReEmployTutorialHiresArchersAtTheInnAndOnceThreeAreHiredPointsAtTheHeroBaseInTheShop()
+	public void TheReEmployTutorialHiresArchersThenBuildsAHeroBaseWithCrystalsAndEmploysAHero()
 	{
+		// The inn on a block of its own at 22 leaves 18 free for the hero base.
 		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
 		{
-			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(18, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
+			g.GetFactoryList().Add(GameRun.Facility(22, FacilityType.Block));
+			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(22, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
 		}))
 		{
 			TalkThrough(run);
@@ -253,6 +255,29 @@ public class LaterTutorialTests
 			Assert.Equal(TutorialParam.SHOP_ITEM_HEROBASE_BTN, TutorialManager.Instance.GetNowParam());
 			Assert.Contains("Arrow", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item003"));
 			Assert.Contains("GrayOut\n", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item000"));
+
+			// 260 mana of its 1000: the rest is paid with crystals, and the base is placed at 18.
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item003", "frames 5",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
+			Assert.Equal(TutorialParam.HEROBASE_CREATE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("touch 568 466", "frames 1", "touch 824 466", "frames 2", "release", "frames 2",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/OnBtn", "frames 10");
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			// Its building is finished at once for a crystal.
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/CrystalBtn", "frames 5",
+				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			Assert.True(MapManager.Instance.GetFacilityData(FacilityType.HeroBase).IsCompleteData());
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			ArmyTests.EmployHero(run, "item000");
+			Assert.Equal(CharacterType.HERO_MASTERKNIGHT, ((HeroBaseClass)MapManager.Instance.GetFacilityData(FacilityType.HeroBase)).GetHeroType());
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single2, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[4,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 }
