@@ -9,6 +9,7 @@ public class LaterTutorialTests
 	const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 	const string Map = "UI/Camera/Anchor/SingleMapMenu";
 	const string Maid = "UI/Camera/Anchor/TutorialSet/Maid";
+	const string Icons = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
 	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
 	static void Tap(GameRun run)
@@ -33,12 +34,22 @@ public class LaterTutorialTests
 	}
 
 	/// <summary>A new player at the base whose save data has the tutorials before the one given
-	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.</summary>
-	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null)
+	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.
+	/// With a lender, another player on another device has employed a hero first, which she lends.</summary>
+	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null, string lender = null)
 	{
 		GameRun run = new GameRun();
 		run.StartServer();
-		run.Start();
+		if (lender != null)
+		{
+			run.Device(lender);
+			run.SignUp(lender);
+			run.EnterBase(ArmyTests.HeroBase(12));
+			ArmyTests.EmployHero(run, "item000");
+			run.Do("frames 330");
+			run.Device("userdata");
+		}
+		else run.Start();
 		run.SignUp("Aria");
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start03, 0);
@@ -187,23 +198,25 @@ public class LaterTutorialTests
 		}
 	}
 
-	/// <summary>The multiplayer tutorial up to its rental hero (the rental menu lists none yet): the
-	/// bundled opponent, its talk, and the tower it asks to be touched.</summary>
+	/// <summary>The multiplayer tutorial against its bundled opponent, with a hero rented from Bea
+	/// and the player's own hero (the one ReEmploy has her employ) beside her knights.</summary>
 	[Fact]
-	public void TheMultiplayerTutorialFightsTheBundledOpponentAndWaitsForItsTowerToBeTouched()
+	public void TheMultiplayerTutorialFightsTheBundledOpponentWithARentedHeroAndItsOwnToItsEnd()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Multi, delegate(GlobalVariable g)
 		{
 			g.GetGoldValue().SetValue(300);
 			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-		}))
+			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
+		}, "Bea"))
 		{
 			TalkThrough(run);
 			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
 				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.HERO_RENTAL_MENU, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
+			run.Do("send UI/Camera/Anchor/RentalMenu InuOnButtonClick UI/Camera/Anchor/RentalMenu/List/Grid/item000", "frames 2",
+				"send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
 			Assert.Equal("Battle", Engine.LoadedScene);
 			Assert.Contains("This is the other lord's base", run.Show(Maid));
 			TalkThrough(run);
@@ -217,6 +230,31 @@ public class LaterTutorialTests
 			run.Do("touch " + tower.x + " " + tower.y, "frames 2", "release", "frames 30");
 			Tap(run);
 			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
+			TalkThrough(run);
+			// The rented hero (the third icon) first, then her own (the second).
+			Assert.Equal(TutorialParam.RENTAL_HERO_ICON, TutorialManager.Instance.GetNowParam());
+			// The camera moves once the hero is chosen, so the cell is found after.
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "002", "frames 5");
+			run.Do("touch " + Cell(13, 1), "frames 2", "release", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 2");
+			run.Do("touch " + Cell(12, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(2, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.TAP_START_2, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(29, 1), "frames 2", "release", "frames 40");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Ending, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[7,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 
