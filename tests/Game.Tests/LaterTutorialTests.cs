@@ -104,6 +104,49 @@ public class LaterTutorialTests
 	}
 
 	[Fact]
+	public void TheSecondStageTutorialHandsOutArchersAndHasTheHeroThenTheArchersDroppedWhereItPoints()
+	{
+		// The second stage open after the first; the hero employed in ReEmploy.
+		using (GameRun run = NewPlayerAt(Tutorial.Single2, delegate(GlobalVariable g)
+		{
+			g.SetNpcTable(0, NpcReleaseStatus.ReleaseStage);
+			g.SetNpcTable(1, NpcReleaseStatus.NewStage);
+			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
+			g.GetFactoryList().Add(ArmyTests.HeroBase(18));
+		}))
+		{
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			Assert.Equal(TutorialParam.NPC002_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/001", "frames 30",
+				"send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			TalkThrough(run);
+			// The archers handed out (the first icon) are refused while the hero is pointed at.
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 5");
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.ARCHER_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			run.Do("touch " + Cell(9, 1), "frames 2", "release", "frames 5");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			// The early exit: PreMulti is kept on the server before the result's talk ends.
+			Assert.Contains("\\\"sTutorial\\\":[5,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.PreMulti, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
+	[Fact]
 	public void TheSkipButtonDuringALaterTutorialAsksAndTheBaseReloadsWithTheTutorialDone()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Single1))
