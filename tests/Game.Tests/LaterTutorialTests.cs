@@ -147,6 +147,42 @@ public class LaterTutorialTests
 	}
 
 	[Fact]
+	public void TheThirdStagesFirstBattleTalksBeforeAndAfterItAndKeepsItsFlagOnTheServer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.ReleaseStage);
+			GlobalVariable.Instance.SetNpcTable(1, NpcReleaseStatus.ReleaseStage);
+			GlobalVariable.Instance.SetNpcTable(2, NpcReleaseStatus.NewStage);
+			for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			run.EnterBase();
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60",
+				"send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/002", "frames 30",
+				"send " + Map + "/Infomation OnOkButtonClick", "frames 30");
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Single3));
+			TalkThrough(run);
+			run.Do("frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			Assert.Contains("fight any stage you have opened again", run.Show(Maid));
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal(1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Single3));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		}
+	}
+
+	[Fact]
 	public void TheSkipButtonDuringALaterTutorialAsksAndTheBaseReloadsWithTheTutorialDone()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Single1))
