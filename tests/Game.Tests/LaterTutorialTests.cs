@@ -9,6 +9,7 @@ public class LaterTutorialTests
 	const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 	const string Map = "UI/Camera/Anchor/SingleMapMenu";
 	const string Maid = "UI/Camera/Anchor/TutorialSet/Maid";
+	const string Icons = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
 	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
 	static void Tap(GameRun run)
@@ -33,12 +34,22 @@ public class LaterTutorialTests
 	}
 
 	/// <summary>A new player at the base whose save data has the tutorials before the one given
-	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.</summary>
-	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null)
+	/// done (the first stage open, as the start tutorial leaves it); the base's first talk is shown.
+	/// With a lender, another player on another device has employed a hero first, which she lends.</summary>
+	static GameRun NewPlayerAt(Tutorial tutorial, System.Action<GlobalVariable> give = null, string lender = null)
 	{
 		GameRun run = new GameRun();
 		run.StartServer();
-		run.Start();
+		if (lender != null)
+		{
+			run.Device(lender);
+			run.SignUp(lender);
+			run.EnterBase(ArmyTests.HeroBase(12));
+			ArmyTests.EmployHero(run, "item000");
+			run.Do("frames 330");
+			run.Device("userdata");
+		}
+		else run.Start();
 		run.SignUp("Aria");
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start03, 0);
@@ -89,6 +100,85 @@ public class LaterTutorialTests
 			TalkThrough(run);
 			Assert.False(TutorialManager.Instance.IsProcess());
 			Assert.Equal((int)Tutorial.ReEmploy, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
+	[Fact]
+	public void TheSecondStageTutorialHandsOutArchersAndHasTheHeroThenTheArchersDroppedWhereItPoints()
+	{
+		// The second stage open after the first; the hero employed in ReEmploy.
+		using (GameRun run = NewPlayerAt(Tutorial.Single2, delegate(GlobalVariable g)
+		{
+			g.SetNpcTable(0, NpcReleaseStatus.ReleaseStage);
+			g.SetNpcTable(1, NpcReleaseStatus.NewStage);
+			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
+			g.GetFactoryList().Add(ArmyTests.HeroBase(18));
+		}))
+		{
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			Assert.Equal(TutorialParam.NPC002_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/001", "frames 30",
+				"send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			TalkThrough(run);
+			// The archers handed out (the first icon) are refused while the hero is pointed at.
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 5");
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.ARCHER_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			run.Do("touch " + Cell(9, 1), "frames 2", "release", "frames 5");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			// The early exit: PreMulti is kept on the server before the result's talk ends.
+			Assert.Contains("\\\"sTutorial\\\":[5,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.PreMulti, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
+	[Fact]
+	public void TheThirdStagesFirstBattleTalksBeforeAndAfterItAndKeepsItsFlagOnTheServer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.StartServer();
+			run.Start();
+			run.SignUp("Aria");
+			GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.ReleaseStage);
+			GlobalVariable.Instance.SetNpcTable(1, NpcReleaseStatus.ReleaseStage);
+			GlobalVariable.Instance.SetNpcTable(2, NpcReleaseStatus.NewStage);
+			for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			run.EnterBase();
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60",
+				"send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/002", "frames 30",
+				"send " + Map + "/Infomation OnOkButtonClick", "frames 30");
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Single3));
+			TalkThrough(run);
+			run.Do("frames 400");
+			Assert.Equal("Battle", Engine.LoadedScene);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			Assert.Contains("fight any stage you have opened again", run.Show(Maid));
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal(1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Single3));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[10,1,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 
@@ -187,23 +277,25 @@ public class LaterTutorialTests
 		}
 	}
 
-	/// <summary>The multiplayer tutorial up to its rental hero (the rental menu lists none yet): the
-	/// bundled opponent, its talk, and the tower it asks to be touched.</summary>
+	/// <summary>The multiplayer tutorial against its bundled opponent, with a hero rented from Bea
+	/// and the player's own hero (the one ReEmploy has her employ) beside her knights.</summary>
 	[Fact]
-	public void TheMultiplayerTutorialFightsTheBundledOpponentAndWaitsForItsTowerToBeTouched()
+	public void TheMultiplayerTutorialFightsTheBundledOpponentWithARentedHeroAndItsOwnToItsEnd()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Multi, delegate(GlobalVariable g)
 		{
 			g.GetGoldValue().SetValue(300);
 			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-		}))
+			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
+		}, "Bea"))
 		{
 			TalkThrough(run);
 			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
 				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.HERO_RENTAL_MENU, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
+			run.Do("send UI/Camera/Anchor/RentalMenu InuOnButtonClick UI/Camera/Anchor/RentalMenu/List/Grid/item000", "frames 2",
+				"send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
 			Assert.Equal("Battle", Engine.LoadedScene);
 			Assert.Contains("This is the other lord's base", run.Show(Maid));
 			TalkThrough(run);
@@ -217,17 +309,44 @@ public class LaterTutorialTests
 			run.Do("touch " + tower.x + " " + tower.y, "frames 2", "release", "frames 30");
 			Tap(run);
 			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
+			TalkThrough(run);
+			// The rented hero (the third icon) first, then her own (the second).
+			Assert.Equal(TutorialParam.RENTAL_HERO_ICON, TutorialManager.Instance.GetNowParam());
+			// The camera moves once the hero is chosen, so the cell is found after.
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "002", "frames 5");
+			run.Do("touch " + Cell(13, 1), "frames 2", "release", "frames 30");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 2");
+			run.Do("touch " + Cell(12, 1), "frames 2", "release", "frames 5");
+			Assert.Equal(2, CharacterManager.Instance.GetCharaCount(CharacterType.All));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.TAP_START_2, TutorialManager.Instance.GetNowParam());
+			run.Do("touch " + Cell(29, 1), "frames 2", "release", "frames 40");
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
+			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
+			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.Do("frames 200");
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Ending, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[7,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 
 	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
 
 	[Fact]
-	public void TheReEmployTutorialHiresArchersAtTheInnAndOnceThreeAreHiredPointsAtTheHeroBaseInTheShop()
+	public void TheReEmployTutorialHiresArchersThenBuildsAHeroBaseWithCrystalsAndEmploysAHero()
 	{
+		// The inn on a block of its own at 22 leaves 18 free for the hero base.
 		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
 		{
-			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(18, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
+			g.GetFactoryList().Add(GameRun.Facility(22, FacilityType.Block));
+			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(22, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":11,\"Date\":\"0\",\"Make\":0,\"unitData\":{\"m_pUnitList\":[]},\"num\":{\"m_iValue\":0,\"m_iMaxValue\":0},\"m_sBoostEndTime\":\"0\",\"m_bBoost\":false}"));
 		}))
 		{
 			TalkThrough(run);
@@ -253,6 +372,29 @@ public class LaterTutorialTests
 			Assert.Equal(TutorialParam.SHOP_ITEM_HEROBASE_BTN, TutorialManager.Instance.GetNowParam());
 			Assert.Contains("Arrow", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item003"));
 			Assert.Contains("GrayOut\n", run.Show("UI/Camera/Anchor/FacilityMenu/Button/Grid/item000"));
+
+			// 260 mana of its 1000: the rest is paid with crystals, and the base is placed at 18.
+			run.Do("send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item003", "frames 5",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
+			Assert.Equal(TutorialParam.HEROBASE_CREATE_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("touch 568 466", "frames 1", "touch 824 466", "frames 2", "release", "frames 2",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/OnBtn", "frames 10");
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			// Its building is finished at once for a crystal.
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5",
+				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/CrystalBtn", "frames 5",
+				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			Assert.True(MapManager.Instance.GetFacilityData(FacilityType.HeroBase).IsCompleteData());
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			ArmyTests.EmployHero(run, "item000");
+			Assert.Equal(CharacterType.HERO_MASTERKNIGHT, ((HeroBaseClass)MapManager.Instance.GetFacilityData(FacilityType.HeroBase)).GetHeroType());
+			TalkThrough(run);
+
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single2, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[4,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 }
