@@ -344,19 +344,7 @@ public class CharaBaseClass : ModelBase
 			return;
 		}
 
-		MapManager pMapMng = MapManager.Instance;
-		FacilityBlockPos pos;
-		pMapMng.GetWorldPos2BlockPoint(GetPosition(), false, new Vector3(0f, 0f, 0f), out pos);
-		pos.y -= 1;
-		while(0 < pos.y && pMapMng.GetBlockPosToBlockType(pos.x, pos.y) == FacilityType.None)
-		{
-			pos.y -= 1;
-		}
-		if(pos.y < 0)
-		{
-			pos.y = 0;
-		}
-		m_sFallBlockPos	= pos;
+		m_sFallBlockPos	= MapManager.Instance.GetFloorPos(GetPosition());
 		m_fFlySpeed		= 0f;
 		m_fGravity		= FALL_GRAVITY;
 		m_bFly			= true;

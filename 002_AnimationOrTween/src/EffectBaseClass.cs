@@ -49,16 +49,9 @@ public class EffectBaseClass : MonoBehaviour
 		m_pHitList.Clear();
 
 		// The floor under the effect, as a character falling there finds it.
-		MapManager pMapMng = MapManager.Instance;
-		FacilityBlockPos pos;
-		pMapMng.GetWorldPos2BlockPoint(GetPosition(), false, new Vector3(0f, 0f, 0f), out pos);
-		pos.y -= 1;
-		while(0 < pos.y && pMapMng.GetBlockPosToBlockType(pos.x, pos.y) == FacilityType.None)
-		{
-			pos.y -= 1;
-		}
-		m_iRollLine		= Mathf.Max(pos.y, 0);
-		m_fRollVector	= pos.x < pMapMng.GetWorldBlockWidthNum() / 2 ? 1f : -1f;
+		FacilityBlockPos pos = MapManager.Instance.GetFloorPos(GetPosition());
+		m_iRollLine		= pos.y;
+		m_fRollVector	= pos.x < MapManager.Instance.GetWorldBlockWidthNum() / 2 ? 1f : -1f;
 	}
 
 	public void SetAddDamage(int iDamage)

@@ -751,6 +751,20 @@ public class MapManager : SingletonMonoBehaviourBase<MapManager>
 		return bIn;
 	}
 
+	/// <summary>The cell over the first block under the world position: where a character falling
+	/// there lands, row 0 at the lowest.</summary>
+	public FacilityBlockPos GetFloorPos( Vector3 vPos )
+	{
+		FacilityBlockPos pos;
+		GetWorldPos2BlockPoint( vPos, false, Vector3.zero, out pos );
+		pos.y -= 1;
+		while( 0 < pos.y && GetBlockPosToBlockType( pos.x, pos.y ) == FacilityType.None ){
+			pos.y -= 1;
+		}
+		pos.y = Mathf.Max( pos.y, 0 );
+		return pos;
+	}
+
 	/// <summary>The cell holding the world position; false outside the map unless bClamp.</summary>
 	public bool GetWorldPos2BlockPoint( Vector3 vPos, bool bClamp, Vector3 vOffset, out int x, out int y )
 	{
