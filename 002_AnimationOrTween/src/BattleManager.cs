@@ -4307,6 +4307,11 @@ public class BattleManager : MonoBehaviour
 							// minus one.
 							pIcon.SetHeroIndex( m_pCharaMng.GetCharaCount( CharacterType.All ) - 1 );
 							m_pEffMng.CreateEffect( EffectType.HeroAura, m_vFallPos, true, false,string.Empty );
+							// 自分のヒーローは出撃したら休息に入る
+							if( !pIcon.IsRental() && m_pGlobalValMng.GetPossessHeroData( eType ) != null )
+							{
+								m_pGlobalValMng.GetPossessHeroData( eType ).SetWaitTime( m_pGlobalValMng.GetNowTime().AddMinutes( m_pCharaMng.CalculationWaitTime( m_pCharaMng.GetUnitLevel( eType ) + 1 ) ) );
+							}
 							SoundManager.Instance.PlaySE( SE_LIST.EFFECT_HERO_CALL, false );
 						}
                         // 

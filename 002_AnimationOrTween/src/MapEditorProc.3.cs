@@ -3165,6 +3165,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.AddAssetCost(AssetCostKind.Mana, 300 - m_pGlobalVal.GetManaValue().GetValue());
                                 FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
                                 m_pInfomationMenuMng.Reflesh();
+                                m_pFactoryInfoMenuMng.Initialize(this, m_pNewObjectBaseClass, infoMenutype);
                             }
                         }
                     }

@@ -111,6 +111,7 @@ public class LaterTutorialTests
 		{
 			g.SetNpcTable(0, NpcReleaseStatus.ReleaseStage);
 			g.SetNpcTable(1, NpcReleaseStatus.NewStage);
+			g.AddPossessHeroData(g.GetHeroData(CharacterType.HERO_BARUKYURIA));
 			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
 			g.GetFactoryList().Add(ArmyTests.HeroBase(18));
 		}))
@@ -138,6 +139,8 @@ public class LaterTutorialTests
 			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
 			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
 			run.Do("frames 200");
+			// The hero sent rests now.
+			Assert.True(CharacterManager.Instance.IsHeroWaitTime(CharacterType.HERO_BARUKYURIA));
 			// The early exit: PreMulti is kept on the server before the result's talk ends.
 			Assert.Contains("\\\"sTutorial\\\":[5,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 			TalkThrough(run);
@@ -202,37 +205,6 @@ public class LaterTutorialTests
 	}
 
 	[Fact]
-	public void TheMultiplayButtonStartsTheTalkBeforeMultiplayWhichEndsWithAShieldAndOpensTheRentalMenu()
-	{
-		// The army and the gold that matching asks for.
-		using (GameRun run = NewPlayerAt(Tutorial.PreMulti, delegate(GlobalVariable g)
-		{
-			g.GetGoldValue().SetValue(300);
-			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-		}))
-		{
-			Assert.False(TutorialManager.Instance.IsProcess());
-			// The multiplayer button is no longer locked at this tutorial.
-			Assert.True(GameObject.Find(Top + "MultiPlayBtn").GetComponent<Collider>().enabled);
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
-				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 60");
-			Assert.Contains("Other lords' bases", run.Show(Maid));
-			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
-			TalkThrough(run);
-			run.Do("frames 30");
-
-			Assert.False(TutorialManager.Instance.IsProcess());
-			Assert.Equal((int)Tutorial.Multi, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
-			Assert.True(GlobalVariable.Instance.IsShieldTime());
-			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
-			run.Do("frames 330");
-			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
-			Assert.Contains("\\\"sTutorial\\\":[6,", server);
-			Assert.Contains("\"shield\"", server);
-		}
-	}
-
-	[Fact]
 	public void TheLastTutorialPointsAtTheBattleLogAndEndsTheTutorialOnTheServer()
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Ending))
@@ -277,21 +249,68 @@ public class LaterTutorialTests
 		}
 	}
 
-	/// <summary>The multiplayer tutorial against its bundled opponent, with a hero rented from Bea
-	/// and the player's own hero (the one ReEmploy has her employ) beside her knights.</summary>
+	const string Operation = "MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+
+	/// <summary>The multiplayer button starts the tutorial before multiplay, which wakes the hero that
+	/// Single2 left resting and upgrades the gold pump; then the multiplayer tutorial against its bundled
+	/// opponent, with a hero rented from Bea and the player's own beside her knights.</summary>
 	[Fact]
-	public void TheMultiplayerTutorialFightsTheBundledOpponentWithARentedHeroAndItsOwnToItsEnd()
+	public void ThePreMultiplayerTutorialWakesTheHeroUpgradesAPumpAndTheMultiplayerTutorialFightsWithItToItsEnd()
 	{
-		using (GameRun run = NewPlayerAt(Tutorial.Multi, delegate(GlobalVariable g)
+		// As Single2 leaves her: the hero sent rests, out of the army; the gold pump a base has.
+		using (GameRun run = NewPlayerAt(Tutorial.PreMulti, delegate(GlobalVariable g)
 		{
 			g.GetGoldValue().SetValue(300);
+			g.GetManaValue().SetValue(100);
 			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 1);
+			g.AddPossessHeroData(g.GetHeroData(CharacterType.HERO_BARUKYURIA));
+			g.GetPossessHeroData(CharacterType.HERO_BARUKYURIA).SetWaitTime(g.GetNowTime().AddMinutes(5));
+			g.AddEmployUnit(CharacterType.HERO_BARUKYURIA, 0);
+			g.GetFactoryList().Add(ArmyTests.HeroBase(18));
+			g.GetFactoryList().Add(new FacilitySaveItem(new FacilityBlockPos(16, 0), "{\"Ver\":1,\"Hp\":0,\"Lv\":0,\"Type\":" + (int)FacilityType.GoldPomp + ",\"Date\":\"0\",\"Make\":0,\"iValue\":0,\"sLastUpdateDate\":\"0\",\"sBoostEndTime\":\"0\",\"bBoost\":false}"));
 		}, "Bea"))
 		{
+			Assert.False(TutorialManager.Instance.IsProcess());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 60");
+			Assert.Contains("Other lords' bases", run.Show(Maid));
 			TalkThrough(run);
+			// The resting hero alone is taken from the hero base's list, and woken for a crystal.
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5", "send " + Operation + "HeroBtn", "frames 10",
+				"send UI/Camera/Anchor/HeroMenu InuOnButtonClick UI/Camera/Anchor/HeroMenu/Button/Grid/item000", "frames 5");
+			Assert.Equal(TutorialParam.DORMANT_HERO, TutorialManager.Instance.GetNowParam());
+			run.Do("send UI/Camera/Anchor/HeroMenu InuOnButtonClick UI/Camera/Anchor/HeroMenu/Button/Grid/item001", "frames 5",
+				"send UI/Camera/Anchor/HeroInfoMenu OnCrystalButtonClick", "frames 5");
+			Assert.Contains("Finish now for 1 crystals?", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
+			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 10");
+			Assert.False(CharacterManager.Instance.IsHeroWaitTime(CharacterType.HERO_BARUKYURIA));
+			Assert.Equal(1, GlobalVariable.Instance.GetEmployUnitData(CharacterType.HERO_BARUKYURIA).GetCapacityNum());
+			Assert.Equal(33, TutorialManager.Instance.GetStep());
+			TalkThrough(run);
+			// The gold pump's upgrade, its 300 mana topped up, finished for a crystal.
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + Operation + "UpgradeBtn", "frames 10",
+				"send UI/Camera/Anchor/FactoryInfomationMenu InuOnButtonClick UI/Camera/Anchor/FactoryInfomationMenu/Upgrade/UpgradeBtn00", "frames 10");
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + Operation + "CrystalBtn", "frames 5",
+				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			Assert.Equal(1, MapManager.Instance.GetFacilityData(FacilityType.GoldPomp).GetLevel());
+			run.Do("frames 30");
+			Assert.Contains("Your gold", run.Show(Maid));
+			TalkThrough(run);
+			// Multiplay follows at once, with a shield, and the server keeps both.
+			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Multi));
+			Assert.True(GlobalVariable.Instance.IsShieldTime());
+			run.Do("frames 330");
+			string server = File.ReadAllText(Path.Combine(run.Folder, "server.json"));
+			Assert.Contains("\\\"sTutorial\\\":[6,", server);
+			Assert.Contains("\"shield\"", server);
+
+			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
 			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
 				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
+			// Matching asks first to end the shield.
+			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
+			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 30");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.HERO_RENTAL_MENU, TutorialManager.Instance.GetNowParam());
 			run.Do("send UI/Camera/Anchor/RentalMenu InuOnButtonClick UI/Camera/Anchor/RentalMenu/List/Grid/item000", "frames 2",
