@@ -1533,7 +1533,8 @@ public class FacilityMenuManager : MonoBehaviour {
 
 
                                 // チュートリアル中
-                                if (TutorialManager.Instance.GetNowParam() == TutorialParam.SHOP_ITEM_HEROBASE_BTN)
+                                if (TutorialManager.Instance.GetNowParam() == TutorialParam.SHOP_ITEM_HEROBASE_BTN ||
+                                    TutorialManager.Instance.GetNowParam() == TutorialParam.SHOP_ITEM_MANAPOMP_BTN)
                                 {
                                     TutorialManager.Instance.NextStep();
                                 }

@@ -15,6 +15,13 @@ public class TutorialTests
 		run.Do("touch 500 300", "frames 2", "release", "frames 60");
 	}
 
+	/// <summary>Taps the talk away until the tutorial waits for a step of play (or has ended).</summary>
+	static void TalkThrough(GameRun run)
+	{
+		TutorialManager tutorial = TutorialManager.Instance;
+		for (int i = 0; i < 40 && tutorial.IsProcess() && (tutorial.GetNowAction() != TutorialAction.WAIT || tutorial.GetNowParam() == TutorialParam.OK_BUTTON); i++) Tap(run);
+	}
+
 	/// <summary>A new player at the base, with the save data as the start tutorial's end leaves it:
 	/// the base's first tutorial (Edit) is next.</summary>
 	static GameRun NewPlayerAtTheEditTutorial()
@@ -110,6 +117,27 @@ public class TutorialTests
 		return result;
 	}
 
+	/// <summary>The talk that sends the player to the shop, then a pump bought from the shop's
+	/// factories, placed where it stands and finished with a crystal; gives the talk.</summary>
+	static string BuildPump(GameRun run, string item, string model, bool paidWithCrystals)
+	{
+		const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+		const string Op = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+		Tap(run);
+		string talk = run.Show("UI/Camera/Anchor/TutorialSet/Maid");
+		TalkThrough(run);
+		Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
+		run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Factory", "frames 30",
+			"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/" + item, "frames 5");
+		if (paidWithCrystals) run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
+		run.Do("send MapEditorProcObj InuOnButtonClick " + Op + "OnBtn", "frames 10",
+			"send MapEditorProcObj TouchSelectObject MapManager/" + model, "frames 5",
+			"send MapEditorProcObj InuOnButtonClick " + Op + "CrystalBtn", "frames 5",
+			"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+		return talk;
+	}
+
 	[Fact]
 	public void TheTutorialBattlesAreWonByTouchesAndTheStartTutorialsEndAtTheBaseWithTheNextTutorialSaved()
 	{
@@ -137,13 +165,16 @@ public class TutorialTests
 			Tap(run);
 			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
 
-			// The skip declined asks nothing; the start tutorials are over and the base is free;
-			// the next tutorial is saved.
+			// The skip declined asks nothing and goes on into the base's building: a gold pump
+			// then a mana pump, each bought in the shop's factories, placed and finished with a
+			// crystal (the mana pump's gold is paid with crystals too).
 			Assert.Equal(0, run.Count("apiendpoint/tutorial_skip"));
-			Assert.False(TutorialManager.Instance.IsProcess());
-			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
-			run.Do("frames 330");
-			Assert.Contains("\\\"sTutorial\\\":[2,0,0,0,0,0,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+			Assert.Contains("build a gold pump", BuildPump(run, "item002", "GoldPomp", false));
+			Assert.Equal(148, TutorialManager.Instance.GetStep());
+			Assert.Contains("Now a mana pump", BuildPump(run, "item000", "ManaPomp", true));
+			Assert.Equal(183, TutorialManager.Instance.GetStep());
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SAKABA_ETC_PLACE, TutorialManager.Instance.GetNowParam());
 		}
 	}
 }
