@@ -199,7 +199,9 @@ public partial class MapEditorProc : MonoBehaviour {
 							&& i != (int)TouchObject.FctGirl
 							&& i != (int)TouchObject.FctShieldHuman
 							&& i != (int)TouchObject.FctShieldGirl
-							&& i != (int)TouchObject.FctArrowTower )
+							&& i != (int)TouchObject.FctArrowTower
+							&& i != (int)TouchObject.OnBtn
+							&& i != (int)TouchObject.NoBtn )
 						{
 							return;
 						}

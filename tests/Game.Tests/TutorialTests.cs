@@ -138,6 +138,38 @@ public class TutorialTests
 		return talk;
 	}
 
+	/// <summary>A facility of the shop's menu given (its first item) bought, with crystals for
+	/// what the mana lacks.</summary>
+	static void Buy(GameRun run, string menu)
+	{
+		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/" + menu, "frames 30",
+			"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 5");
+		if (GlobalVariable.Instance.IsShowDialog()) run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
+	}
+
+	/// <summary>The facility being placed dragged by its middle onto the map's cell (x, y), and set.</summary>
+	static void Drop(GameRun run, int x, int y)
+	{
+		BoxCollider box = GameObject.Find("MapEditorProcObj").GetComponent<MapEditorProc>().GetTouchObject().GetComponent<BoxCollider>();
+		run.Do("touch " + Screen(box.transform.position + box.center), "frames 1",
+			"touch " + Screen(MapManager.Instance.GetBlockPoint2WorldPos(x, y) + box.center), "frames 2", "release", "frames 2",
+			"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/OnBtn", "frames 10");
+	}
+
+	static string Screen(Vector3 world)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(world);
+		return p.x + " " + p.y;
+	}
+
+	/// <summary>Ten minutes pass: what is being built or trained is done.</summary>
+	static void PassTime(GameRun run)
+	{
+		GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().AddMinutes(10).ToBinary().ToString());
+		run.Do("frames 60");
+	}
+
 	[Fact]
 	public void TheTutorialBattlesAreWonByTouchesAndTheStartTutorialsEndAtTheBaseWithTheNextTutorialSaved()
 	{
@@ -175,6 +207,35 @@ public class TutorialTests
 			Assert.Equal(183, TutorialManager.Instance.GetStep());
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.SAKABA_ETC_PLACE, TutorialManager.Instance.GetNowParam());
+
+			// 25 blocks: five to the right and five to the left on the ground row, then the row
+			// above (its first block is its stairs, built in a minute); then an inn and a guard camp.
+			for (int i = 0; i < 19; i++)
+			{
+				Buy(run, "Decoration");
+				Drop(run, i < 5 ? 21 + 2 * i : i < 10 ? 7 - 2 * (i - 5) : 11 + 2 * (i - 10), i < 10 ? 0 : 2);
+				if (i == 10) PassTime(run);
+			}
+			Assert.Equal(25, MapManager.Instance.GetBlockNum());
+			Buy(run, "Offense");
+			Drop(run, 2, 0);
+			PassTime(run);
+			Buy(run, "Defense");
+			Drop(run, 26, 0);
+			PassTime(run);
+
+			// The inn's knights: those the start tutorial left are three already, so the jump to 244
+			// (the last talk) follows at once.
+			TalkThrough(run);
+			Assert.Equal(1, run.Count("WAIT SAKABA_MODEL"));
+			Assert.Equal(0, run.Count("WAIT KOYOU_BTN"));
+
+			// Edit is over with its inn kept for ReEmploy; the next tutorial is saved.
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+			Assert.Equal(1, MapManager.Instance.GetFacilityDataNum(FacilityType.Inn, true));
+			run.Do("frames 330");
+			Assert.Contains("\\\"sTutorial\\\":[2,0,0,0,0,0,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 		}
 	}
 }
