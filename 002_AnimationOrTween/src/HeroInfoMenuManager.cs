@@ -84,13 +84,7 @@ public class HeroInfoMenuManager : MonoBehaviour {
 			// The hero is the player's from now on and takes the army's hero place (one hero at
 			// a time), then the owner closes the menu as after Close.
 			GlobalVariable.Instance.AddPossessHeroData( GlobalVariable.Instance.GetHeroData( m_eCharaType ) );
-			if( !GlobalVariable.Instance.ChangeHeroData( m_eCharaType ) ) {
-				GlobalVariable.Instance.AddEmployUnit( m_eCharaType, 1 );
-			}
-			FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
-			FacilityAutoUpload.Instance.AddSyncUnitSaveData();
-			FacilityAutoUpload.Instance.SendAllData();
-			m_bClose = true;
+			_SetInArmy();
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}
 		else if( obj == m_pCrystalBtn && m_eMenuType == HeroBaseMenuType.REST && m_pDialog == null ) {
@@ -115,16 +109,24 @@ public class HeroInfoMenuManager : MonoBehaviour {
 		// OK with the crystals held: the rest ends now and the hero takes the army's hero place again.
 		if( m_pDialog.IsOk() && GlobalVariable.Instance.UseAssetCost( AssetCostKind.Crystal, m_iCrystal ) ) {
 			GlobalVariable.Instance.GetPossessHeroData( m_eCharaType ).SetWaitTime( GlobalVariable.Instance.GetNowTime() );
-			if( !GlobalVariable.Instance.ChangeHeroData( m_eCharaType ) ) {
-				GlobalVariable.Instance.AddEmployUnit( m_eCharaType, 1 );
-			}
-			FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
-			FacilityAutoUpload.Instance.AddSyncUnitSaveData();
-			FacilityAutoUpload.Instance.SendAllData();
-			m_bClose = true;
+			_SetInArmy();
 		}
 		GlobalVariable.Instance.CloseDialog();
 		m_pDialog = null;
+	}
+
+	/// <summary>
+	/// The hero takes the army's hero place (one hero at a time), is synced, and the owner closes
+	/// the menu as after Close.
+	/// </summary>
+	void _SetInArmy() {
+		if( !GlobalVariable.Instance.ChangeHeroData( m_eCharaType ) ) {
+			GlobalVariable.Instance.AddEmployUnit( m_eCharaType, 1 );
+		}
+		FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
+		FacilityAutoUpload.Instance.AddSyncUnitSaveData();
+		FacilityAutoUpload.Instance.SendAllData();
+		m_bClose = true;
 	}
 
 	public void OnCloseButtonClick() {
