@@ -47,7 +47,6 @@ public class BattleTests
 		run.Do("send " + SP + " InuOnButtonClick " + SP + "/EventList/Grid/eventItem000", "frames 30");
 	}
 
-	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
 	[Fact]
 	public void TheSingleMapListsTheStagesOfTheDataAndAStageShowsWhatTheServerAnswers()
@@ -80,9 +79,8 @@ public class BattleTests
 		{
 			ToBattle(run);
 			Assert.Equal("Battle", Engine.LoadedScene);
-			int frames = 0;
-			while (!Battle().IsResult() && frames < 20000) { run.Do("frames 300"); frames += 300; }
-			Assert.True(Battle().IsResult());
+			run.UntilResult(300);
+			Assert.True(GameRun.Battle().IsResult());
 			run.Do("frames 60");
 			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
 			Assert.Contains("\"NPC_000\"", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
@@ -121,7 +119,7 @@ public class BattleTests
 			Assert.True(CharacterManager.Instance.GetChara(CharacterType.All, 0).transform.position.x > 120 - MapManager.Instance.GetWorldBlockWidthNum() / 2 * MapManager.Instance.GetBlockWidth());
 
 			int frames = 1200;
-			while (!Battle().IsResult() && frames < 20000) { run.Do("frames 30"); frames += 30; }
+			while (!GameRun.Battle().IsResult() && frames < 20000) { run.Do("frames 30"); frames += 30; }
 			// Ended by the destruction, before the time.
 			Assert.True(frames < GlobalVariable.Instance.GetBattleTime());
 			run.Do("frames 60");
@@ -151,11 +149,11 @@ public class BattleTests
 				"send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2");
 			// Cancelled, the battle goes on.
 			run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCloseButtonClick", "frames 30");
-			Assert.True(Battle().IsBattle());
+			Assert.True(GameRun.Battle().IsBattle());
 
 			run.Do("send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/ExitGameBtn", "frames 2",
 				"send UI/Camera/Anchor/DialogBox(Clone) OnOkButtonClick", "frames 120");
-			Assert.True(Battle().IsResult());
+			Assert.True(GameRun.Battle().IsResult());
 			Assert.Contains("\"Lose\"", run.Show(RESULT));
 			Assert.Equal(1, run.Count("apiendpoint/map_result_reflection"));
 			run.Do("send " + RESULT + " ExitBtn", "frames 300");
@@ -285,7 +283,7 @@ public class BattleTests
 			Assert.Equal(max - 2 * knight.GetAttackPoint(), Hp(FacilityType.ManaTank));
 
 			// The mana tank falls, the fortress stands when time runs out: one facility in three.
-			for (int f = 0; !Battle().IsResult() && f < 100; f++) run.Do("frames 300");
+			for (int f = 0; !GameRun.Battle().IsResult() && f < 100; f++) run.Do("frames 300");
 			Assert.True(MapManager.Instance.GetFacilityData(FacilityType.ManaTank).IsDead());
 			Assert.False(MapManager.Instance.GetFacilityData(FacilityType.Fortress).IsDead());
 			Assert.Contains("ResultLabel: \"Lose\"", run.Show(RESULT));

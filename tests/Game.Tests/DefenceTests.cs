@@ -8,7 +8,6 @@ public class DefenceTests
 	const string GRID = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
 
-	static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
 	/// <summary>A touch over the column of the map, at the height the units are dropped from.</summary>
 	static string Column(int x)
@@ -57,7 +56,7 @@ public class DefenceTests
 
 			// No unit is left: the battle ends before its time, lost.
 			run.Do("frames 120");
-			Assert.True(Battle().IsResult());
+			Assert.True(GameRun.Battle().IsResult());
 			Assert.Contains("ResultLabel: \"Lose\"", run.Show("UI/Camera/Anchor/Result"));
 		}
 	}

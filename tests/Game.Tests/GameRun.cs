@@ -101,6 +101,15 @@ public sealed class GameRun : IDisposable
 
 	public string Show(string path) { return Player.Show(path); }
 
+	/// <summary>The battle scene's manager.</summary>
+	public static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
+
+	/// <summary>Frames, the given number at a time, until the battle shows its result (20000 at most).</summary>
+	public void UntilResult(int step)
+	{
+		for (int frames = 0; !Battle().IsResult() && frames < 20000; frames += step) Do("frames " + step);
+	}
+
 	public int Count(string text) { return Log.Count(l => l.Contains(text)); }
 
 	/// <summary>A new player, from the title's terms to the base, with the name given.</summary>

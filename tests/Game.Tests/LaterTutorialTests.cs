@@ -90,8 +90,7 @@ public class LaterTutorialTests
 			Assert.Equal(TutorialAction.MAID_FRAME_IN, TutorialManager.Instance.GetNowAction());
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
-			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.UntilResult(30);
 			run.Do("frames 200");
 			// The early exit: the server holds the next tutorial before the result's talk ends.
 			Assert.Contains("\\\"sTutorial\\\":[3,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
@@ -136,8 +135,7 @@ public class LaterTutorialTests
 			run.Do("touch " + Cell(9, 1), "frames 2", "release", "frames 5");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
-			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.UntilResult(30);
 			run.Do("frames 200");
 			// The hero sent rests now.
 			Assert.True(CharacterManager.Instance.IsHeroWaitTime(CharacterType.HERO_BARUKYURIA));
@@ -172,8 +170,7 @@ public class LaterTutorialTests
 			Assert.Equal("Battle", Engine.LoadedScene);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
 			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
-			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.UntilResult(30);
 			run.Do("frames 200");
 			Assert.Contains("fight any stage you have opened again", run.Show(Maid));
 			TalkThrough(run);
@@ -344,8 +341,7 @@ public class LaterTutorialTests
 			run.Do("touch " + Cell(29, 1), "frames 2", "release", "frames 40");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
-			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+			run.UntilResult(30);
 			run.Do("frames 200");
 			TalkThrough(run);
 

@@ -47,7 +47,7 @@ public class PvpTests
 
 	internal static void ToResult(GameRun run)
 	{
-		for (int frames = 0; !Battle().IsResult() && frames < 20000; frames += 300) run.Do("frames 300");
+		run.UntilResult(300);
 		run.Do("frames 60");
 	}
 
@@ -78,7 +78,6 @@ public class PvpTests
 		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 30");
 	}
 
-	internal static BattleManager Battle() { return GameObject.Find("BattleProcObj").GetComponent<BattleManager>(); }
 
 	internal static int Percent() { return GameObject.Find("UI/Camera/Anchor/InformationContainer/Information").GetComponent<BattleInfomationMenuManager>().GetConpletePercent(); }
 
@@ -176,7 +175,7 @@ public class PvpTests
 		using (GameRun run = new GameRun())
 		{
 			Attacked(run);
-			int end = Battle().GetBattleFrame();
+			int end = GameRun.Battle().GetBattleFrame();
 			AriaAtBase(run);
 			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
 			OpenLog(run);
@@ -188,7 +187,7 @@ public class PvpTests
 			ToResult(run);
 			// The knights land at their recorded frames and take the base at the same frame.
 			Assert.Equal(3, CharacterManager.Instance.GetCharaCount(CharacterType.All));
-			Assert.Equal(end, Battle().GetBattleFrame());
+			Assert.Equal(end, GameRun.Battle().GetBattleFrame());
 			Assert.Equal(100, Percent());
 			// Seen from the defender, and nothing is reflected.
 			Assert.Contains("ResultLabel: \"Lose\"", run.Show(RESULT));

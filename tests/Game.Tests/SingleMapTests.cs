@@ -60,8 +60,7 @@ public class SingleMapTests
 			run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
 				"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
 				"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2");
-			BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-			for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 300) run.Do("frames 300");
+			run.UntilResult(300);
 			run.Do("frames 60", "send UI/Camera/Anchor/Result ExitBtn", "frames 300");
 			OpenMap(run);
 
@@ -80,7 +79,7 @@ public class SingleMapTests
 		using (GameRun run = new GameRun())
 		{
 			PvpTests.Attacked(run);
-			int end = PvpTests.Battle().GetBattleFrame();
+			int end = GameRun.Battle().GetBattleFrame();
 			PvpTests.AriaAtBase(run);
 			run.Do("send UI/Camera/Anchor/Defense(Clone) InuOnButtonClick UI/Camera/Anchor/Defense(Clone)/Window/CloseBtn", "frames 30");
 			PvpTests.OpenLog(run);
@@ -89,7 +88,7 @@ public class SingleMapTests
 			string speed = "send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Replay/SpeedBtn";
 			run.Do(speed, speed);
 			PvpTests.ToResult(run);
-			Assert.Equal(end, PvpTests.Battle().GetBattleFrame());
+			Assert.Equal(end, GameRun.Battle().GetBattleFrame());
 			Assert.Equal(100, PvpTests.Percent());
 		}
 	}

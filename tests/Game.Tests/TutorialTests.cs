@@ -109,8 +109,7 @@ public class TutorialTests
 		run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
 			"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
 			"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2");
-		BattleManager battle = GameObject.Find("BattleProcObj").GetComponent<BattleManager>();
-		for (int frames = 0; !battle.IsResult() && frames < 20000; frames += 30) run.Do("frames 30");
+		run.UntilResult(30);
 		run.Do("frames 60");
 		string result = run.Show("UI/Camera/Anchor/Result");
 		run.Do("send UI/Camera/Anchor/Result ExitBtn", "frames 400");
