@@ -103,11 +103,11 @@ public class ExtrasTests
 
 	const string FM = "UI/Camera/Anchor/FacilityMenu";
 
-	/// <summary>The shop's treasure list, from the top menu's shop button.</summary>
-	static void OpenTreasure(GameRun run)
+	/// <summary>A list of the shop (Treasure, Decoration, …), from the top menu's shop button.</summary>
+	static void OpenShop(GameRun run, string list)
 	{
 		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
-			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Treasure", "frames 30");
+			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/" + list, "frames 30");
 	}
 
 	[Fact]
@@ -116,7 +116,7 @@ public class ExtrasTests
 		using (GameRun run = AtBase(new GameRun()))
 		{
 			TakeReward(run, 0);
-			OpenTreasure(run);
+			OpenShop(run, "Treasure");
 			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
 			string list = run.Show(FM + "/Button/Grid");
 			for (int i = 0; i < 5; i++) Assert.Contains("item00" + i + "\n", list);
@@ -136,7 +136,7 @@ public class ExtrasTests
 		{
 			TakeReward(run, 0);
 			GlobalVariable.Instance.GetSystemData().SetLanguage(LanguageType.Japanese);
-			OpenTreasure(run);
+			OpenShop(run, "Treasure");
 
 			// Cancelling the age question checks nothing.
 			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30",
@@ -253,12 +253,6 @@ public class ExtrasTests
 
 	const string RANK = "UI/Camera/Anchor/RankingAnnounce(Clone)";
 
-	static void OpenDecorations(GameRun run)
-	{
-		run.Do("send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
-			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Decoration", "frames 30");
-	}
-
 	[Fact]
 	public void ARankingChangeIsAnnouncedAndAHeldSpecialDecorationIsOfferedForItsTime()
 	{
@@ -284,12 +278,12 @@ public class ExtrasTests
 			// A special decoration held in the save data is offered while its time runs, not after.
 			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
 			GlobalVariable.Instance.GetSpDecoSaveInfo(deco).SetNum(1);
-			OpenDecorations(run);
+			OpenShop(run, "Decoration");
 			Assert.Contains("Label: \"Your heroes stay longer in battle.\"", run.Show(FM + "/Button/Grid"));
 			run.Do("send " + FM + " OnCloseButtonClick", "frames 30");
 			System.DateTime now = GlobalVariable.Instance.GetNowTime();
 			SpecialDecoManager.Instance.SetSpDecoLimitTime(deco, now.AddDays(-2), now.AddDays(-1));
-			OpenDecorations(run);
+			OpenShop(run, "Decoration");
 			Assert.DoesNotContain("Your heroes stay longer in battle.", run.Show(FM + "/Button/Grid"));
 		}
 	}
