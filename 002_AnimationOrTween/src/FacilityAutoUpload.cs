@@ -16,6 +16,8 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 	private List<string>	m_pKindList = new List<string>();	// 送信待ちのプレイヤーデータの種類
 	private ConnectionInfo	m_pConnectInfo;
 	private Action			m_pSendBeforeCallback;
+	private int[]			m_pSentTutorial;	// 送信したTUTORIALのフラグ (ahead of the player's own until it catches up)
+	private int				m_iSentTutorialStep;
 	private SceneMode		m_eSceneMode;
 	private bool			m_bAutoUpdate;
 	private bool			m_bSendReserve;
@@ -170,6 +172,8 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 		JsonData pData = _Add( "TUTORIAL" );
 		pData["step"] = iStep;
 		pData["flags"] = LitJson.JsonMapper.ToObject( JsonMapper.ToJson( iFlags ) );
+		m_pSentTutorial = iFlags;
+		m_iSentTutorialStep = iStep;
 	}
 
 	public void AddSyncPlayerSaveData()			{ _AddKind( SYNC_DATA_TYPE.PLAYER_DATA.ToString() ); }
@@ -248,12 +252,30 @@ public class FacilityAutoUpload : SingletonMonoBehaviourBase<FacilityAutoUpload>
 		BattlePlayType eType = GlobalVariable.Instance.GetBattlePlayType();
 		bool bOther = m_eSceneMode == SceneMode.Battle && ( eType == BattlePlayType.Replay || eType == BattlePlayType.Recovery );
 		if( m_pKindList.Count > 0 && !bOther ){
-			pSend["player"] = JsonMapper.ToJson( GlobalVariable.Instance.GetPlayerInfo() );
+			pSend["player"] = _PlayerSaveData();
 		}
 		ClearData();
 		if( GlobalVariable.Instance.IsServerNotConnect() ) return;
 		GlobalVariable pGlobal = GlobalVariable.Instance;
 		m_pConnectInfo = NetworkManager.Instance.Connect( API_NAME, pGlobal.GetPlayerUID(), pGlobal.GetServerSID(), pSend.ToJson(), false );
+	}
+
+	/// <summary>
+	/// The player's save data; while a TUTORIAL record sent is further on than the player's own
+	/// tutorial (a battle tutorial's early exit), it holds the tutorial of that record.
+	/// </summary>
+	private string _PlayerSaveData()
+	{
+		PlayerSaveData pSave = GlobalVariable.Instance.GetPlayerInfo();
+		if( m_pSentTutorial == null || m_pSentTutorial[(int)TutorialIndex.FirstDesc] <= pSave.GetTutorialIndex() ) return JsonMapper.ToJson( pSave );
+		int[] pOwnTutorial = pSave.sTutorial;
+		int iOwnStep = pSave.iTutorialStep;
+		pSave.sTutorial = m_pSentTutorial;
+		pSave.iTutorialStep = m_iSentTutorialStep;
+		string strJson = JsonMapper.ToJson( pSave );
+		pSave.sTutorial = pOwnTutorial;
+		pSave.iTutorialStep = iOwnStep;
+		return strJson;
 	}
 	#endregion
 }

@@ -192,6 +192,8 @@ public partial class MapEditorProc : MonoBehaviour
         m_pAutoUploadProc.SetSceneMode(SceneMode.MapEditor);
         // 自動ULする施設情報を格納する間隔
         m_pAutoUploadProc.StartAutoUpdate(10);
+		// The save data sent holds the map's facilities as they are, as on leaving the map
+		m_pAutoUploadProc.SetSendBeforeCallback(_SaveFacilityList);
 		
 		GlobalVariable.Instance.UpdateMaxManaValue();
 		GlobalVariable.Instance.UpdateMaxGoldValue();
@@ -856,6 +858,17 @@ public partial class MapEditorProc : MonoBehaviour
 	}
 	#endregion
 	
+	/// <summary>The save data's facility list takes the map's facilities (sent before each upload).</summary>
+	private void _SaveFacilityList()
+	{
+		List<FacilitySaveItem> pSaveList = GlobalVariable.Instance.GetFactoryList();
+		FacilityDataManager.Instance.CreateSaveData( ref pSaveList );
+		// A picked-up facility is off the map until it is set: it stands where it was picked up
+		if( m_strOldFacilityJsonString != null ){
+			pSaveList.Add( new FacilitySaveItem( m_sOldBlockPos, m_pNewObjectBaseClass.ToJsonString() ) );
+		}
+	}
+
 	#region サーバーから帰ってきた時用のデータを更新
 	private void _ServerPlayerDataDownload()
 	{

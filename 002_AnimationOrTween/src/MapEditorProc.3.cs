@@ -842,6 +842,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         m_pEffMng.ReleaseEffect();
 
                         CharacterManager.Instance.DestroyCharaResource();
+                        m_pAutoUploadProc.SetSendBeforeCallback(null);
                         m_pMapMng.ReleaseFacilityData();
 
                         SoundManager.Instance.StopSE();
@@ -4643,6 +4644,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         m_pEffMng.ReleaseEffect();
 
                         CharacterManager.Instance.DestroyCharaResource();
+                        m_pAutoUploadProc.SetSendBeforeCallback(null);
                         m_pMapMng.ReleaseFacilityData();
 
                         m_eState = MapEditorProc.MapEditorState.End;
@@ -4674,6 +4676,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                         m_pEffMng.ReleaseEffect();
 
                         CharacterManager.Instance.DestroyCharaResource();
+                        m_pAutoUploadProc.SetSendBeforeCallback(null);
                         m_pMapMng.ReleaseFacilityData();
 
                         SoundManager.Instance.StopSE();

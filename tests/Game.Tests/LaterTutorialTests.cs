@@ -91,8 +91,9 @@ public class LaterTutorialTests
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
 			run.UntilResult(30);
-			run.Do("frames 200");
-			// The early exit: the server holds the next tutorial before the result's talk ends.
+			run.Do("frames 600");
+			// The early exit: the server holds the next tutorial before the result's talk ends,
+			// through the syncs that follow.
 			Assert.Contains("\\\"sTutorial\\\":[3,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
 			Assert.Contains("The stage is over", run.Show(Maid));

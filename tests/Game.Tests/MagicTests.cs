@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using LitJson;
 using UnityEngine;
@@ -101,6 +102,42 @@ public class MagicTests
 			Assert.Equal(2, Magics(MagicType.Explosion));
 			run.Do("send " + MAGIC + " OnCloseButtonClick", "frames 10");
 			Assert.Equal(0, ((MagicLaboClass)MapManager.Instance.GetFacilityData(FacilityType.MagicLabo)).GetMagicProduceData().GetProductionUnitNum());
+		}
+	}
+
+	/// <summary>The game closed and started again on the same device and server, at the base.</summary>
+	static GameRun Restart(GameRun run)
+	{
+		run.Dispose();
+		GameRun next = new GameRun(run.Folder);
+		next.StartServer();
+		next.Start();
+		next.Do("frames 400");
+		next.ToBase();
+		return next;
+	}
+
+	[Fact]
+	public void AMagicMadeAtLoginIsCountedOnceAfterTheNextRestart()
+	{
+		GameRun run = AtBase(100, 12000);
+		Open(run, "MagicLabo", "MagicBtn");
+		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick", "frames 330");
+		run = Restart(run);
+		// The magic is made and synced while the labo is picked up (off the map) with its menu open:
+		// the server keeps the labo.
+		Open(run, "Training", "LaboBtn");
+		Later(run, TimeSpan.FromMinutes(6));
+		Assert.Equal(1, Magics(MagicType.Explosion));
+		run.Do("frames 330");
+		Assert.Contains("\\\\\\\"Type\\\\\\\":" + (int)FacilityType.Training + ",", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
+		// Then the save data with a research started.
+		run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Defense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10",
+			"send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 330");
+		using (run = Restart(run))
+		{
+			Later(run, TimeSpan.FromMinutes(6));
+			Assert.Equal(1, Magics(MagicType.Explosion));
 		}
 	}
 
