@@ -44,7 +44,6 @@ namespace UnityEngine
 		string m_strPlaying;
 		public bool Play() { return Play(""); }
 		public bool Play(string name) { m_strPlaying = name; return true; }
-		public void Stop() { m_strPlaying = null; }
 		public bool IsPlaying(string name) { return m_strPlaying == name; }
 	}
 

@@ -259,7 +259,7 @@ namespace UnityEngine
 
 		static void Step(Coroutine co)
 		{
-			if (co.m_bStopped || co.m_pOwner.m_bDestroyed) { End(co); return; }
+			if (co.m_pOwner.m_bDestroyed) { End(co); return; }
 			bool more;
 			try { more = co.m_pRoutine.MoveNext(); }
 			catch (Exception ex) { Debug.LogException(ex); more = false; }
@@ -292,10 +292,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			s_pInvokes.RemoveAll(i => i.Owner == mb && (method == null || i.Method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_pInvokes.Any(i => i.Owner == mb && i.Method == method);
 		}
 
 		// ---- objects ----

@@ -14,13 +14,8 @@ namespace UnityEngine
 			var m = Engine.FindMethod(GetType(), methodName, 0);
 			return m == null ? null : Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_bStopped = true; }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 
 	/// <summary>A running coroutine; yielding it waits until it ends.</summary>
@@ -30,7 +25,6 @@ namespace UnityEngine
 		internal IEnumerator m_pRoutine;
 		internal object m_pWait;
 		internal Coroutine m_pChild;
-		internal bool m_bStopped;
 		internal bool m_bDone;
 	}
 
