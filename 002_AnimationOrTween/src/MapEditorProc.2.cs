@@ -52,9 +52,15 @@ public partial class MapEditorProc : MonoBehaviour
 		if (m_pGlobalVal.GetMapViewPID() != string.Empty)
 		{
 			ConnectionInfo pConnect = ResultProfileData.Connect(m_pGlobalVal.GetMapViewPID());
-			while (!pConnect.IsEnd()) yield return true;
+			while (!pConnect.IsEnd())
+			{
+				yield return true;
+			}
 			ResultProfileData pResult = new ResultProfileData();
-			if (!pConnect.IsError()) pResult.LoadFromJsonString(pConnect.GetDownloadText());
+			if (!pConnect.IsError())
+			{
+				pResult.LoadFromJsonString(pConnect.GetDownloadText());
+			}
 			pViewData = pResult.fielddata;
 		}
 		m_bMapViewer = pViewData != null;
@@ -138,11 +144,17 @@ public partial class MapEditorProc : MonoBehaviour
 		yield return Resources.UnloadUnusedAssets();
 		
 		// 記念碑の作成
-		if (!m_bMapViewer) GlobalVariable.Instance.AddMonumentData();
+		if (!m_bMapViewer)
+		{
+			GlobalVariable.Instance.AddMonumentData();
+		}
 		yield return true;
 		
 		//各スペシャルデコ作成
-		if (!m_bMapViewer) FacilityAutoUpload.Instance.AddSpDecoData();
+		if (!m_bMapViewer)
+		{
+			FacilityAutoUpload.Instance.AddSpDecoData();
+		}
 		yield return true;
 		m_pGlobalVal.ResetTime();
 		// ＺＯＣテーブルを作成
