@@ -173,7 +173,7 @@ public class FriendRankingManager : MonoBehaviour {
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 			_LoadList();
 		}
-		else if( obj.transform.parent != null && obj.transform.parent.parent == m_pGrid.transform && obj.activeSelf && m_pActionConnect == null ) {
+		else if( obj.transform.parent != null && obj.transform.parent.parent == m_pGrid.transform && m_pActionConnect == null ) {
 			_ItemButton( obj.transform.parent.name, (FriendListItemButtonItem)System.Enum.Parse( typeof( FriendListItemButtonItem ), obj.name ) );
 		}
 	}

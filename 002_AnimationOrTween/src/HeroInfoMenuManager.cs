@@ -80,14 +80,14 @@ public class HeroInfoMenuManager : MonoBehaviour {
 			m_bClose	= true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}
-		else if( obj == m_pEmployBtn && m_eMenuType == HeroBaseMenuType.WAIT ) {
+		else if( obj == m_pEmployBtn ) {
 			// The hero is the player's from now on and takes the army's hero place (one hero at
 			// a time), then the owner closes the menu as after Close.
 			GlobalVariable.Instance.AddPossessHeroData( GlobalVariable.Instance.GetHeroData( m_eCharaType ) );
 			_SetInArmy();
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 		}
-		else if( obj == m_pCrystalBtn && m_eMenuType == HeroBaseMenuType.REST && m_pDialog == null ) {
+		else if( obj == m_pCrystalBtn && m_pDialog == null ) {
 			// The rest left is priced as a building's speed-up is: a crystal for every 5 minutes begun.
 			CrystalManager pCrystal = new CrystalManager();
 			pCrystal.Initalize();

@@ -92,7 +92,7 @@ public class ProfileMenuManager : MonoBehaviour {
 			m_bBack = true;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_CANCEL, false );
 		}
-		else if( obj == m_pFortBtn && m_pFortBtn.activeSelf ) {
+		else if( obj == m_pFortBtn ) {
 			// 閲覧するプレイヤー: the viewer shows this player's base, the player's own from my page
 			GlobalVariable.Instance.SetMapViewPID( m_eType == PageType.UserPage ? m_strUserID : GlobalVariable.Instance.GetServerPID() );
 			m_bFort = true;

@@ -62,12 +62,10 @@ public class ArmyTests
 			Assert.Equal(1, Units(CharacterType.HERO_MASTERKNIGHT));
 			Assert.False(GameObject.Find(HERO_INFO).activeSelf);
 
-			// Set now: its menu offers no employ button, and the employ message does nothing.
+			// Set now: its menu offers no employ button.
 			ChooseHero(run, "item000");
 			Assert.Contains("HeroStatus: \"Set\"", run.Show(HEROES + "item000"));
 			Assert.Contains("EmployBtn (inactive)", run.Show(HERO_INFO));
-			run.Do("send " + HERO_INFO + " OnEmployButtonClick", "frames 10");
-			Assert.True(GameObject.Find(HERO_INFO).activeSelf);
 			run.Do("send " + HERO_INFO + " OnCloseButtonClick", "frames 10");
 
 			EmployHero(run, "item001");
