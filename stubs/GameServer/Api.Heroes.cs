@@ -26,8 +26,8 @@ namespace GameServer
 				pItem[ "borrownum" ] = _Count( _Object( pOther, "rentals" ), pHero[ "m_eCharaType" ].ToString() ).ToString();
 				pItem[ "unitid" ] = pHero[ "m_eCharaType" ].ToString();
 				pItem[ "unitrank" ] = pHero[ "m_iLevel" ].ToString();
-				// A lender whose hero this player's results have used before.
-				pItem[ "friendflg" ] = _Contains( _Array( pPlayer, "lenders" ), (string)pOther[ "pid" ] ) ? "1" : "0";
+				// A lender who is the player's friend.
+				pItem[ "friendflg" ] = _Contains( _Array( pPlayer, "friends" ), (string)pOther[ "pid" ] ) ? "1" : "0";
 				pList.Add( pItem );
 			}
 			if( pList.Count == 0 ) return Reply( "0150", "no data" );
@@ -37,8 +37,8 @@ namespace GameServer
 		}
 
 		/// <summary>Counts each rental hero a result reflected (rentalherodata: ServerHeroData, the
-		/// lender's pid and the hero's id) on its lender, and the lender on the player.</summary>
-		private void _KeepRentals( JsonData pPlayer, JsonData pRental )
+		/// lender's pid and the hero's id) on its lender.</summary>
+		private void _KeepRentals( JsonData pRental )
 		{
 			if( pRental == null || (string)pRental == "" ) return;
 			foreach( JsonData pHero in JsonMapper.ToObject( (string)pRental ) )
@@ -47,7 +47,6 @@ namespace GameServer
 				if( pLender == null ) continue;
 				JsonData pRentals = _Object( pLender, "rentals" );
 				pRentals[ (string)pHero[ "id" ] ] = _Count( pRentals, (string)pHero[ "id" ] ) + 1;
-				if( !_Contains( _Array( pPlayer, "lenders" ), (string)pHero[ "pid" ] ) ) pPlayer[ "lenders" ].Add( (string)pHero[ "pid" ] );
 			}
 		}
 

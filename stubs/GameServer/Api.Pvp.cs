@@ -109,7 +109,7 @@ namespace GameServer
 			JsonData pBattle = _Battle( (string)pSend[ "replayseq" ] );
 			if( pBattle == null || (string)pBattle[ "recoveryflg" ] != "1" ) return Reply( "0540", "no recovery" );
 			pBattle[ "recoveryflg" ] = "0";
-			_KeepRentals( pPlayer, pSend.ContainsKey( "herodata" ) ? pSend[ "herodata" ] : null );
+			_KeepRentals( pSend.ContainsKey( "herodata" ) ? pSend[ "herodata" ] : null );
 			JsonData pSave = JsonMapper.ToObject( (string)pPlayer[ "player" ] );
 			_AddValue( pSave, "sGold", Math.Min( (int)pSend[ "gold" ], (int)pBattle[ "gold" ] ) );
 			_AddValue( pSave, "sMana", Math.Min( (int)pSend[ "mana" ], (int)pBattle[ "mana" ] ) );
@@ -213,7 +213,7 @@ namespace GameServer
 			pBattle[ "newheropoint" ] = pSave[ "sHero" ][ "m_iValue" ];
 			pDeff[ "player" ] = pSave.ToJson();
 			( (System.Collections.IDictionary)pDeff ).Remove( "battle" );
-			_KeepRentals( pPlayer, pSend.ContainsKey( "rentalherodata" ) ? pSend[ "rentalherodata" ] : null );
+			_KeepRentals( pSend.ContainsKey( "rentalherodata" ) ? pSend[ "rentalherodata" ] : null );
 
 			pPlayer[ "lastdeffpid" ] = pSend[ "deffpid" ];
 			m_pStore.Battles.Add( pBattle );

@@ -122,13 +122,18 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void AFriendRequestIsAcceptedThroughTheServerAndTheFriendRankingListsBoth()
+	public void AFriendRequestIsAcceptedThroughTheServerAndTheFriendRankingAndTheRentalListShowTheFriend()
 	{
 		using (GameRun run = new GameRun())
 		{
 			run.StartServer();
 			NewPlayer(run, "userdata", "Aria");
-			NewPlayer(run, "brin", "Brin");
+			// Brin's army holds a hero, which he lends.
+			run.Device("brin");
+			run.SignUp("Brin");
+			GlobalVariable.Instance.AddEmployUnit(CharacterType.HERO_MASTERKNIGHT, 1);
+			run.EnterBase();
+			run.Do("frames 330");
 			Menu(run, "FriendBtn", "FriendTab/Regist");
 			ItemButton(run, "1", "BTN_REGIST");
 			run.Do("send " + MENU + " InuOnButtonClick " + MENU + "/Window/FriendTab/Pending", "frames 30");
@@ -150,6 +155,13 @@ public class SocialTests
 			Menu(run, "RankingBtn", "RankingTab/MENU_FRIEND");
 			Assert.Contains("Rank: \"1\"", run.Show(GRID + "1"));
 			Assert.Contains("Rank: \"2\"", run.Show(GRID + "2"));
+
+			run.Do("send " + MENU + " OnCloseButtonClick", "frames 30");
+			GlobalVariable.Instance.GetGoldValue().SetValue(300);
+			GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "MultiPlayBtn", "frames 30");
+			Assert.Contains("  Friend\n", run.Show("UI/Camera/Anchor/RentalMenu/List/Grid/item000"));
 		}
 	}
 
