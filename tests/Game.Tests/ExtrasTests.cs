@@ -111,7 +111,7 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void TheShopListsTheCrystalPacksAndAPurchaseAnsweredUnpaidAddsNoCrystal()
+	public void TheShopListsTheCrystalPacksAndAPurchaseAnsweredUnpaidOrRefusedByTheServerAddsNoCrystal()
 	{
 		using (GameRun run = AtBase(new GameRun()))
 		{
@@ -126,6 +126,17 @@ public class ExtrasTests
 			Assert.Contains("nothing was paid", run.Show("UI/Camera/Anchor/DialogBox(Clone)"));
 			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
 			Assert.Equal(0, run.Count("payment_verify"));
+
+			// Back at the shop, a pack that the store lets through is sent for verification; the server
+			// refuses it, its code is shown after the first send and three resends, and no crystal is added.
+			run.Do("send " + DLG + " OnOkButtonClick", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Treasure", "frames 30",
+				"send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 30");
+			QrpgStoreKitManager.SetPurchaseForTest("crystal001", "{\"productId\":\"crystal001\"}", "c2lnbmF0dXJl");
+			run.Do("send " + FM + " InuOnButtonClick " + FM + "/Button/Grid/item000", "frames 120");
+			Assert.Equal(4, run.Count("apiendpoint/payment_verify_play_signature"));
+			Assert.Contains("0160", run.Show(DLG));
+			Assert.Equal(350, GlobalVariable.Instance.GetCrystalValue());
 		}
 	}
 
