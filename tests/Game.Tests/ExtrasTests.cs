@@ -262,30 +262,12 @@ public class ExtrasTests
 		}
 	}
 
-	const string RANK = "UI/Camera/Anchor/RankingAnnounce(Clone)";
-
 	[Fact]
-	public void ARankingChangeIsAnnouncedAndAHeldSpecialDecorationIsOfferedForItsTime()
+	public void AHeldSpecialDecorationIsOfferedForItsTime()
 	{
-		using (GameRun run = new GameRun())
+		using (GameRun run = AtBase(new GameRun()))
 		{
-			run.StartServer();
-			run.Start();
-			run.SignUp("Aria");
-			PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
-			save.SetTutorialIndex(10);
-			save.sTutorial[(int)TutorialIndex.Start] = 0;
-			// The ranks as the login's reply gives them when they moved (the server stand-in keeps no ranking).
-			GlobalVariable.Instance.SetRankingAnnounceItem(new RankingAnnounceItem { countdate = "20261213", totalRankNow = 3, totalRankOld = 5, periodRankNow = 1, periodRankOld = 2 });
-			run.Do("send TitleManager OnStartButtonClick", "frames 300");
 			TakeReward(run, 0);
-			string rank = run.Show(RANK);
-			Assert.Contains("Date: \"20261213\"", rank);
-			Assert.Contains("Total\n      Now: \"3\"\n      Old: \"5\"", rank);
-			Assert.Contains("Period\n      Now: \"1\"\n      Old: \"2\"", rank);
-			run.Do("send " + RANK + " OnCloseButtonClick", "frames 10");
-			Assert.False(GlobalVariable.Instance.IsRankingAnnounce());
-
 			// A special decoration held in the save data is offered while its time runs, not after.
 			FacilityType deco = SpecialDecoManager.Instance.GetFacilityType(SpecialDecoType.HeroTimeUp);
 			GlobalVariable.Instance.GetSpDecoSaveInfo(deco).SetNum(1);

@@ -6,19 +6,19 @@ using Xunit;
 // they wait for, what they refuse meanwhile, their end saved on the server, and the skip.
 public class LaterTutorialTests
 {
-	const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
-	const string Map = "UI/Camera/Anchor/SingleMapMenu";
-	const string Maid = "UI/Camera/Anchor/TutorialSet/Maid";
-	const string Icons = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
+	const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+	const string MAP = "UI/Camera/Anchor/SingleMapMenu";
+	const string MAID = "UI/Camera/Anchor/TutorialSet/Maid";
+	const string ICONS = "UI/Camera/Anchor/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
 	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
-	static void Tap(GameRun run)
+	internal static void Tap(GameRun run)
 	{
 		run.Do("touch 500 300", "frames 2", "release", "frames 60");
 	}
 
 	/// <summary>Taps the talk away until the tutorial waits for a step of play (or has ended).</summary>
-	static void TalkThrough(GameRun run)
+	internal static void TalkThrough(GameRun run)
 	{
 		TutorialManager tutorial = TutorialManager.Instance;
 		for (int i = 0; i < 40 && tutorial.IsProcess() && (tutorial.GetNowAction() != TutorialAction.WAIT || tutorial.GetNowParam() == TutorialParam.OK_BUTTON); i++) Tap(run);
@@ -54,7 +54,6 @@ public class LaterTutorialTests
 		PlayerSaveData save = GlobalVariable.Instance.GetPlayerInfo();
 		save.SetTutorialIndex(Tutorial.Start03, 0);
 		save.SetTutorialIndex((int)tutorial);
-		GlobalVariable.Instance.SetNpcTable(0, NpcReleaseStatus.NewStage);
 		if (give != null) give(GlobalVariable.Instance);
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
@@ -67,19 +66,19 @@ public class LaterTutorialTests
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Single1))
 		{
-			Assert.Contains("Now for a real stage", run.Show(Maid));
+			Assert.Contains("Now for a real stage", run.Show(MAID));
 			TalkThrough(run);
 			// While the arrow points at Battle, the shop's button is refused.
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ShopBtn", "frames 30");
 			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/ShopMenu").Split('\n')[0]);
 			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30");
 			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_KNIGHT, false));
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "SinglePlayBtn", "frames 60");
 			Assert.Equal(TutorialParam.NPC001_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
+			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/000", "frames 30");
 			Assert.Equal(TutorialParam.INFO_OK_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			run.Do("send " + MAP + "/Infomation OnOkButtonClick", "frames 400");
 			Assert.Equal("Battle", Engine.LoadedScene);
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.TAP_START, TutorialManager.Instance.GetNowParam());
@@ -95,7 +94,7 @@ public class LaterTutorialTests
 			// The early exit: the server holds the next tutorial before the result's talk ends.
 			Assert.Contains("\\\"sTutorial\\\":[3,", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
 			Assert.Equal((int)Tutorial.Single1, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
-			Assert.Contains("The stage is over", run.Show(Maid));
+			Assert.Contains("The stage is over", run.Show(MAID));
 			TalkThrough(run);
 			Assert.False(TutorialManager.Instance.IsProcess());
 			Assert.Equal((int)Tutorial.ReEmploy, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
@@ -116,22 +115,22 @@ public class LaterTutorialTests
 		}))
 		{
 			TalkThrough(run);
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
-				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "SinglePlayBtn", "frames 60");
 			Assert.Equal(TutorialParam.NPC002_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/001", "frames 30",
-				"send " + Map + "/Infomation OnOkButtonClick", "frames 400");
+			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/001", "frames 30",
+				"send " + MAP + "/Infomation OnOkButtonClick", "frames 400");
 			Assert.Equal("Battle", Engine.LoadedScene);
 			TalkThrough(run);
 			// The archers handed out (the first icon) are refused while the hero is pointed at.
 			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + ICONS + "000", "frames 5");
 			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 5");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + ICONS + "001", "frames 5");
 			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.ARCHER_ICON, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "000", "frames 5");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + ICONS + "000", "frames 5");
 			run.Do("touch " + Cell(9, 1), "frames 2", "release", "frames 5");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.BATTLE_END, TutorialManager.Instance.GetNowParam());
@@ -160,10 +159,10 @@ public class LaterTutorialTests
 			GlobalVariable.Instance.SetNpcTable(2, NpcReleaseStatus.NewStage);
 			for (int i = 0; i < 3; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
 			run.EnterBase();
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
-				"send MapEditorProcObj InuOnButtonClick " + Top + "SinglePlayBtn", "frames 60",
-				"send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/002", "frames 30",
-				"send " + Map + "/Infomation OnOkButtonClick", "frames 30");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "SinglePlayBtn", "frames 60",
+				"send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/002", "frames 30",
+				"send " + MAP + "/Infomation OnOkButtonClick", "frames 30");
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Single3));
 			TalkThrough(run);
 			run.Do("frames 400");
@@ -172,7 +171,7 @@ public class LaterTutorialTests
 			run.Do("touch " + Cell(11, 1), "frames 2", "release", "frames 30");
 			run.UntilResult(30);
 			run.Do("frames 200");
-			Assert.Contains("fight any stage you have opened again", run.Show(Maid));
+			Assert.Contains("fight any stage you have opened again", run.Show(MAID));
 			TalkThrough(run);
 
 			Assert.False(TutorialManager.Instance.IsProcess());
@@ -206,12 +205,12 @@ public class LaterTutorialTests
 	{
 		using (GameRun run = NewPlayerAt(Tutorial.Ending))
 		{
-			Assert.Contains("My lessons are nearly over", run.Show(Maid));
+			Assert.Contains("My lessons are nearly over", run.Show(MAID));
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.REPLAY_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ReplayBtn", "frames 60");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ReplayBtn", "frames 60");
 			Assert.DoesNotContain("(inactive)", run.Show("UI/Camera/Anchor/BattleLogSelectMenu").Split('\n')[0]);
-			Assert.Contains("Battles against your base", run.Show(Maid));
+			Assert.Contains("Battles against your base", run.Show(MAID));
 			TalkThrough(run);
 
 			Assert.False(TutorialManager.Instance.IsProcess());
@@ -237,7 +236,7 @@ public class LaterTutorialTests
 			run.Do("frames 300");
 
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Recovery));
-			Assert.Contains("Your magic labo is built", run.Show(Maid));
+			Assert.Contains("Your magic labo is built", run.Show(MAID));
 			TalkThrough(run);
 			Assert.False(TutorialManager.Instance.IsProcess());
 			Assert.True(GlobalVariable.Instance.GetPlayerInfo().IsTutorialProgress(Tutorial.Recovery));
@@ -246,7 +245,7 @@ public class LaterTutorialTests
 		}
 	}
 
-	const string Operation = "MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+	const string OPERATION = "MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
 
 	/// <summary>The multiplayer button starts the tutorial before multiplay, which wakes the hero that
 	/// Single2 left resting and upgrades the gold pump; then the multiplayer tutorial against its bundled
@@ -268,12 +267,12 @@ public class LaterTutorialTests
 		}, "Bea"))
 		{
 			Assert.False(TutorialManager.Instance.IsProcess());
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
-				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 60");
-			Assert.Contains("Other lords' bases", run.Show(Maid));
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "MultiPlayBtn", "frames 60");
+			Assert.Contains("Other lords' bases", run.Show(MAID));
 			TalkThrough(run);
 			// The resting hero alone is taken from the hero base's list, and woken for a crystal.
-			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5", "send " + Operation + "HeroBtn", "frames 10",
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5", "send " + OPERATION + "HeroBtn", "frames 10",
 				"send UI/Camera/Anchor/HeroMenu InuOnButtonClick UI/Camera/Anchor/HeroMenu/Button/Grid/item000", "frames 5");
 			Assert.Equal(TutorialParam.DORMANT_HERO, TutorialManager.Instance.GetNowParam());
 			run.Do("send UI/Camera/Anchor/HeroMenu InuOnButtonClick UI/Camera/Anchor/HeroMenu/Button/Grid/item001", "frames 5",
@@ -285,14 +284,14 @@ public class LaterTutorialTests
 			Assert.Equal(33, TutorialManager.Instance.GetStep());
 			TalkThrough(run);
 			// The gold pump's upgrade, its 300 mana topped up, finished for a crystal.
-			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + Operation + "UpgradeBtn", "frames 10",
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + OPERATION + "UpgradeBtn", "frames 10",
 				"send UI/Camera/Anchor/FactoryInfomationMenu InuOnButtonClick UI/Camera/Anchor/FactoryInfomationMenu/Upgrade/UpgradeBtn00", "frames 10");
 			TalkThrough(run);
-			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + Operation + "CrystalBtn", "frames 5",
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + OPERATION + "CrystalBtn", "frames 5",
 				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
 			Assert.Equal(1, MapManager.Instance.GetFacilityData(FacilityType.GoldPomp).GetLevel());
 			run.Do("frames 30");
-			Assert.Contains("Your gold", run.Show(Maid));
+			Assert.Contains("Your gold", run.Show(MAID));
 			TalkThrough(run);
 			// Multiplay follows at once, with a shield, and the server keeps both.
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Multi));
@@ -303,8 +302,8 @@ public class LaterTutorialTests
 			Assert.Contains("\"shield\"", server);
 
 			Assert.Equal(TutorialParam.BATTLE_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "BattleBtn", "frames 30",
-				"send MapEditorProcObj InuOnButtonClick " + Top + "MultiPlayBtn", "frames 30");
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "BattleBtn", "frames 30",
+				"send MapEditorProcObj InuOnButtonClick " + TOP + "MultiPlayBtn", "frames 30");
 			// Matching asks first to end the shield.
 			Assert.Contains("(inactive)", run.Show("UI/Camera/Anchor/RentalMenu").Split('\n')[0]);
 			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 30");
@@ -313,7 +312,7 @@ public class LaterTutorialTests
 			run.Do("send UI/Camera/Anchor/RentalMenu InuOnButtonClick UI/Camera/Anchor/RentalMenu/List/Grid/item000", "frames 2",
 				"send UI/Camera/Anchor/RentalMenu OnOkButtonClick", "frames 400");
 			Assert.Equal("Battle", Engine.LoadedScene);
-			Assert.Contains("This is the other lord's base", run.Show(Maid));
+			Assert.Contains("This is the other lord's base", run.Show(MAID));
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.ARCHERTOWER_MODEL, TutorialManager.Instance.GetNowParam());
 			// A touch on the field sends nobody while the tower is pointed at.
@@ -324,16 +323,16 @@ public class LaterTutorialTests
 			Vector3 tower = Camera.main.WorldToScreenPoint(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetComponent<BoxCollider>().bounds.center);
 			run.Do("touch " + tower.x + " " + tower.y, "frames 2", "release", "frames 30");
 			Tap(run);
-			Assert.Contains("Its circle is how far it shoots", run.Show(Maid));
+			Assert.Contains("Its circle is how far it shoots", run.Show(MAID));
 			TalkThrough(run);
 			// The rented hero (the third icon) first, then her own (the second).
 			Assert.Equal(TutorialParam.RENTAL_HERO_ICON, TutorialManager.Instance.GetNowParam());
 			// The camera moves once the hero is chosen, so the cell is found after.
-			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "002", "frames 5");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + ICONS + "002", "frames 5");
 			run.Do("touch " + Cell(13, 1), "frames 2", "release", "frames 30");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.HERO_ICON, TutorialManager.Instance.GetNowParam());
-			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + Icons + "001", "frames 2");
+			run.Do("send UI/Camera/Anchor/UnitMenu InuOnButtonClick " + ICONS + "001", "frames 2");
 			run.Do("touch " + Cell(12, 1), "frames 2", "release", "frames 5");
 			Assert.Equal(2, CharacterManager.Instance.GetCharaCount(CharacterType.All));
 			TalkThrough(run);
@@ -352,7 +351,7 @@ public class LaterTutorialTests
 		}
 	}
 
-	const string Inn = "UI/Camera/Anchor/UnitProductionMenu";
+	const string INN = "UI/Camera/Anchor/UnitProductionMenu";
 
 	[Fact]
 	public void TheReEmployTutorialHiresArchersThenBuildsAHeroBaseWithCrystalsAndEmploysAHero()
@@ -369,8 +368,8 @@ public class LaterTutorialTests
 			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Inn", "frames 5",
 				"send MapEditorProcObj InuOnButtonClick UI/Camera/Anchor/Editor/OparationContainer/Oparation/EmployBtn", "frames 10");
 			Assert.Equal(TutorialParam.KOYOU_ARCHER_DIALOG_YES_BTN, TutorialManager.Instance.GetNowParam());
-			for (int i = 0; i < 3; i++) run.Do("send " + Inn + " InuOnButtonClick " + Inn + "/Units/Grid/unit001", "frames 1");
-			run.Do("send " + Inn + " OnCloseButtonClick", "frames 10");
+			for (int i = 0; i < 3; i++) run.Do("send " + INN + " InuOnButtonClick " + INN + "/Units/Grid/unit001", "frames 1");
+			run.Do("send " + INN + " OnCloseButtonClick", "frames 10");
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.SAKABA_MODEL, TutorialManager.Instance.GetNowParam());
 			GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().AddMinutes(10).ToBinary().ToString());
@@ -378,10 +377,10 @@ public class LaterTutorialTests
 			Assert.Equal(3, GlobalVariable.Instance.GetEmploymentUnitCount(CharacterType.PC_ARCHER, false));
 			Assert.Equal(20, TutorialManager.Instance.GetStep());
 			Tap(run);
-			Assert.Contains("Now a hero base", run.Show(Maid));
+			Assert.Contains("Now a hero base", run.Show(MAID));
 			TalkThrough(run);
 			Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
-			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+			run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ShopBtn", "frames 30",
 				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Offense", "frames 30");
 			// The shop's list points at the hero base alone.
 			Assert.Equal(TutorialParam.SHOP_ITEM_HEROBASE_BTN, TutorialManager.Instance.GetNowParam());

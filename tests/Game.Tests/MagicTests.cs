@@ -40,18 +40,6 @@ public class MagicTests
 		return run;
 	}
 
-	static void Open(GameRun run, string facility, string button)
-	{
-		run.Do("send MapEditorProcObj TouchSelectObject MapManager/" + facility, "frames 5",
-			"send MapEditorProcObj InuOnButtonClick " + OPERATION + button, "frames 10");
-	}
-
-	static void Later(GameRun run, TimeSpan span)
-	{
-		GlobalVariable.Instance.SetServerTime(GlobalVariable.Instance.GetNowTime().Add(span).ToBinary().ToString());
-		run.Do("frames 10");
-	}
-
 	static bool Shown(GameRun run, string button) { return !run.Show(OPERATION + button).StartsWith(button + " (inactive)"); }
 
 	static int Magics(MagicType type) { return GlobalVariable.Instance.GetMagicData(type).GetCapacityNum(); }
@@ -68,7 +56,7 @@ public class MagicTests
 			run.Do("send MapEditorProcObj InuOnButtonClick " + OPERATION + "OnBtn", "frames 10");
 
 			// A labo in research offers its cancel and finish-now, and no more research.
-			Open(run, "Training", "LaboBtn");
+			HeroesTests.Open(run, "Training", "LaboBtn");
 			run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Offense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10",
 				"send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
 			run.Do("send MapEditorProcObj TouchSelectObject MapManager/Training", "frames 5");
@@ -82,7 +70,7 @@ public class MagicTests
 	{
 		using (GameRun run = AtBase(250, 0))
 		{
-			Open(run, "MagicLabo", "MagicBtn");
+			HeroesTests.Open(run, "MagicLabo", "MagicBtn");
 			Assert.Contains("Cost: \"100\"", run.Show(MAGIC + "/List/Grid/item000"));
 			run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 1",
 				"send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5");
@@ -93,11 +81,11 @@ public class MagicTests
 			Assert.Equal(50, GlobalVariable.Instance.GetManaValue().GetValue());
 
 			// An explosion takes five minutes, the second from when the first is done.
-			Later(run, TimeSpan.FromMinutes(6));
+			HeroesTests.Later(run, TimeSpan.FromMinutes(6));
 			Assert.Equal(1, Magics(MagicType.Explosion));
-			Later(run, TimeSpan.FromMinutes(3));
+			HeroesTests.Later(run, TimeSpan.FromMinutes(3));
 			Assert.Equal(1, Magics(MagicType.Explosion));
-			Later(run, TimeSpan.FromMinutes(2));
+			HeroesTests.Later(run, TimeSpan.FromMinutes(2));
 			Assert.Equal(2, Magics(MagicType.Explosion));
 			run.Do("send " + MAGIC + " OnCloseButtonClick", "frames 10");
 			Assert.Equal(0, ((MagicLaboClass)MapManager.Instance.GetFacilityData(FacilityType.MagicLabo)).GetMagicProduceData().GetProductionUnitNum());
@@ -109,7 +97,7 @@ public class MagicTests
 	{
 		using (GameRun run = AtBase(0, 12000))
 		{
-			Open(run, "Training", "LaboBtn");
+			HeroesTests.Open(run, "Training", "LaboBtn");
 			run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Defense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10");
 			string research = run.Show(RESEARCH);
 			Assert.Contains("Cost: \"10000\"", research);
@@ -117,7 +105,7 @@ public class MagicTests
 
 			run.Do("send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 10");
 			Assert.Equal(2000, GlobalVariable.Instance.GetGoldValue().GetValue());
-			Later(run, TimeSpan.FromHours(4.1));
+			HeroesTests.Later(run, TimeSpan.FromHours(4.1));
 			Assert.Equal(1, MagicManager.Instance.GetMagicLevel(MagicType.Explosion));
 		}
 	}

@@ -6,21 +6,8 @@ using Xunit;
 // its saved step, and the skip offered by the base's tutorial; then the rules these rest on.
 public class TutorialTests
 {
-	const string Map = "UI/Camera/Anchor/SingleMapMenu";
-	const string Stage998 = Map + "/BG_Offset/Scroll/Grid/BG002/998";
-
-	/// <summary>A tap on the screen: it shows a talk's whole text, or closes the "next" button.</summary>
-	static void Tap(GameRun run)
-	{
-		run.Do("touch 500 300", "frames 2", "release", "frames 60");
-	}
-
-	/// <summary>Taps the talk away until the tutorial waits for a step of play (or has ended).</summary>
-	static void TalkThrough(GameRun run)
-	{
-		TutorialManager tutorial = TutorialManager.Instance;
-		for (int i = 0; i < 40 && tutorial.IsProcess() && (tutorial.GetNowAction() != TutorialAction.WAIT || tutorial.GetNowParam() == TutorialParam.OK_BUTTON); i++) Tap(run);
-	}
+	const string MAP = "UI/Camera/Anchor/SingleMapMenu";
+	const string STAGE998 = MAP + "/BG_Offset/Scroll/Grid/BG002/998";
 
 	/// <summary>A new player at the base, with the save data as the start tutorial's end leaves it:
 	/// the base's first tutorial (Edit) is next.</summary>
@@ -36,7 +23,7 @@ public class TutorialTests
 		run.Do("send TitleManager OnStartButtonClick", "frames 300",
 			"send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 			"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
-		Tap(run);
+		LaterTutorialTests.Tap(run);
 		return run;
 	}
 
@@ -53,14 +40,14 @@ public class TutorialTests
 
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Start01));
 			Assert.Contains("Let us start with a practice battle", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-			Assert.DoesNotContain("Arrow", run.Show(Stage998));
+			Assert.DoesNotContain("Arrow", run.Show(STAGE998));
 
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
-			Assert.Contains("Arrow", run.Show(Stage998));
+			Assert.Contains("Arrow", run.Show(STAGE998));
 			// A stage not pointed at is refused while the tutorial waits.
-			run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/999", "frames 5");
-			Assert.False(GameObject.Find(Map).GetComponent<SingleMapManager>().IsEnd());
+			run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/999", "frames 5");
+			Assert.False(GameObject.Find(MAP).GetComponent<SingleMapManager>().IsEnd());
 			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
 			Assert.Equal(7, GlobalVariable.Instance.GetPlayerInfo().GetTutorialStep());
 			run.Do("frames 330");
@@ -74,7 +61,7 @@ public class TutorialTests
 			run.Do("frames 400", "send TitleManager OnStartButtonClick", "frames 300");
 			Assert.Equal(0, run.Count("MAID_FRAME_IN"));
 			Assert.Equal(TutorialParam.NPC998_BTN, TutorialManager.Instance.GetNowParam());
-			Assert.Contains("Arrow", run.Show(Stage998));
+			Assert.Contains("Arrow", run.Show(STAGE998));
 		}
 	}
 
@@ -83,7 +70,7 @@ public class TutorialTests
 	{
 		using (GameRun run = NewPlayerAtTheEditTutorial())
 		{
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 			Assert.Contains("Skip the tutorial?", run.Show("UI/Camera/Anchor/DialogBox"));
 
 			run.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 200");
@@ -102,10 +89,10 @@ public class TutorialTests
 	/// out sent in by touches until the enemy base falls (the timer is pinned), and the result left.</summary>
 	static string WinTutorialBattle(GameRun run, string stage, string talk)
 	{
-		run.Do("send " + Map + " InuOnButtonClick " + Map + "/BG_Offset/Scroll/Grid/BG002/" + stage, "frames 400");
+		run.Do("send " + MAP + " InuOnButtonClick " + MAP + "/BG_Offset/Scroll/Grid/BG002/" + stage, "frames 400");
 		Assert.Equal("Battle", Engine.LoadedScene);
 		Assert.Contains(talk, run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-		Tap(run);
+		LaterTutorialTests.Tap(run);
 		run.Do("touch " + GameRun.At(909, 242), "frames 2", "release", "frames 2",
 			"touch " + GameRun.At(800, 242), "frames 2", "release", "frames 2",
 			"touch " + GameRun.At(700, 242), "frames 2", "release", "frames 2");
@@ -120,19 +107,19 @@ public class TutorialTests
 	/// factories, placed where it stands and finished with a crystal; gives the talk.</summary>
 	static string BuildPump(GameRun run, string item, string model, bool paidWithCrystals)
 	{
-		const string Top = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
-		const string Op = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
-		Tap(run);
+		const string TOP = "UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/";
+		const string OP = "UI/Camera/Anchor/Editor/OparationContainer/Oparation/";
+		LaterTutorialTests.Tap(run);
 		string talk = run.Show("UI/Camera/Anchor/TutorialSet/Maid");
-		TalkThrough(run);
+		LaterTutorialTests.TalkThrough(run);
 		Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
-		run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+		run.Do("send MapEditorProcObj InuOnButtonClick " + TOP + "ShopBtn", "frames 30",
 			"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Factory", "frames 30",
 			"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/" + item, "frames 5");
 		if (paidWithCrystals) run.Do("send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5");
-		run.Do("send MapEditorProcObj InuOnButtonClick " + Op + "OnBtn", "frames 10",
+		run.Do("send MapEditorProcObj InuOnButtonClick " + OP + "OnBtn", "frames 10",
 			"send MapEditorProcObj TouchSelectObject MapManager/" + model, "frames 5",
-			"send MapEditorProcObj InuOnButtonClick " + Op + "CrystalBtn", "frames 5",
+			"send MapEditorProcObj InuOnButtonClick " + OP + "CrystalBtn", "frames 5",
 			"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
 		return talk;
 	}
@@ -178,22 +165,22 @@ public class TutorialTests
 			run.Start();
 			run.SignUp("Aria");
 			run.Do("send TitleManager OnStartButtonClick", "frames 300");
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 
 			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "998", "Tap the field to send out your troops"));
 			Assert.Equal((int)Tutorial.Start02, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
 			Assert.Contains("Now tap Training 3", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 			Assert.Contains("ResultLabel: \"Prefect\"", WinTutorialBattle(run, "999", "Golems are sturdy"));
 			Assert.Equal((int)Tutorial.Start03, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex(TutorialIndex.Start));
 			Assert.Contains("Let us go to your base", run.Show("UI/Camera/Anchor/TutorialSet/Maid"));
 
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 			run.Do("frames 400", "send UI/Camera/Anchor/LoginRewardMenu OnClickCloseButton", "frames 30",
 				"send UI/Camera/Anchor/InfoWebViewMenu OnCloseButtonClick", "frames 300");
 			Assert.Equal("MapEditor", Engine.LoadedScene);
 			Assert.True(TutorialManager.Instance.IsTutorialProgress(Tutorial.Edit));
-			Tap(run);
+			LaterTutorialTests.Tap(run);
 			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
 
 			// The skip declined asks nothing and goes on into the base's building: a gold pump
@@ -204,7 +191,7 @@ public class TutorialTests
 			Assert.Equal(148, TutorialManager.Instance.GetStep());
 			Assert.Contains("Now a mana pump", BuildPump(run, "item000", "ManaPomp", true));
 			Assert.Equal(183, TutorialManager.Instance.GetStep());
-			TalkThrough(run);
+			LaterTutorialTests.TalkThrough(run);
 			Assert.Equal(TutorialParam.SAKABA_ETC_PLACE, TutorialManager.Instance.GetNowParam());
 
 			// 25 blocks: five to the right and five to the left on the ground row, then the row
@@ -225,7 +212,7 @@ public class TutorialTests
 
 			// The inn's knights: those the start tutorial left are three already, so the jump to 244
 			// (the last talk) follows at once.
-			TalkThrough(run);
+			LaterTutorialTests.TalkThrough(run);
 			Assert.Equal(1, run.Count("WAIT SAKABA_MODEL"));
 			Assert.Equal(0, run.Count("WAIT KOYOU_BTN"));
 
