@@ -875,8 +875,9 @@ public partial class MapEditorProc : MonoBehaviour
 	{
 		List<FacilitySaveItem> pSaveList = GlobalVariable.Instance.GetFactoryList();
 		FacilityDataManager.Instance.CreateSaveData( ref pSaveList );
-		// A picked-up facility is off the map until it is set: it stands where it was picked up
-		if( m_strOldFacilityJsonString != null ){
+		// A picked-up facility (not a new one, nor one put into storage) is off the map until it
+		// is set: it stands where it was picked up
+		if( m_strOldFacilityJsonString != null && m_pNewObjectBaseClass != null && m_eState != MapEditorState.CreateObj ){
 			pSaveList.Add( new FacilitySaveItem( m_sOldBlockPos, m_pNewObjectBaseClass.ToJsonString() ) );
 		}
 	}

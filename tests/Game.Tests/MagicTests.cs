@@ -109,13 +109,13 @@ public class MagicTests
 	public void AMagicMadeAtLoginIsCountedOnceAfterTheNextRestart()
 	{
 		GameRun run = AtBase(100, 12000);
-		Open(run, "MagicLabo", "MagicBtn");
+		HeroesTests.Open(run, "MagicLabo", "MagicBtn");
 		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick", "frames 330");
 		run = Restart(run);
 		// The magic is made and synced while the labo is picked up (off the map) with its menu open:
 		// the server keeps the labo.
-		Open(run, "Training", "LaboBtn");
-		Later(run, TimeSpan.FromMinutes(6));
+		HeroesTests.Open(run, "Training", "LaboBtn");
+		HeroesTests.Later(run, TimeSpan.FromMinutes(6));
 		Assert.Equal(1, Magics(MagicType.Explosion));
 		run.Do("frames 330");
 		Assert.Contains("\\\\\\\"Type\\\\\\\":" + (int)FacilityType.Training + ",", File.ReadAllText(Path.Combine(run.Folder, "server.json")));
@@ -124,7 +124,7 @@ public class MagicTests
 			"send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 330");
 		using (run = Restart(run))
 		{
-			Later(run, TimeSpan.FromMinutes(6));
+			HeroesTests.Later(run, TimeSpan.FromMinutes(6));
 			Assert.Equal(1, Magics(MagicType.Explosion));
 		}
 	}
