@@ -36,10 +36,11 @@ namespace GameServer
 			return pReply;
 		}
 
-		/// <summary>The player passed over is not matched again until a search resets.</summary>
+		/// <summary>The player passed over is not matched again until a search resets; a cancel
+		/// with none (a single-map battle's Stop) passes nobody over.</summary>
 		private JsonData Api_matching_cancel( JsonData pPlayer, JsonData pSend )
 		{
-			_Array( pPlayer, "skip" ).Add( (string)pSend[ "cancelpid" ] );
+			if( pSend.ContainsKey( "cancelpid" ) && pSend[ "cancelpid" ] != null ) _Array( pPlayer, "skip" ).Add( (string)pSend[ "cancelpid" ] );
 			m_pStore.Save();
 			return Reply( "0000", "success" );
 		}

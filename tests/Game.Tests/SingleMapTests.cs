@@ -74,6 +74,19 @@ public class SingleMapTests
 	}
 
 	[Fact]
+	public void StopInAStagesBattleGoesBackToTheBase()
+	{
+		using (GameRun run = AtBase())
+		{
+			OpenMap(run);
+			Tap(run, "000");
+			run.Do("send " + MAP + "/Infomation OnOkButtonClick", "frames 300",
+				"send BattleProcObj InuOnButtonClick UI/Camera/Anchor/InformationContainer/Information/Battle/CanselMatchingBtn", "frames 300");
+			Assert.Equal("MapEditor", Engine.LoadedScene);
+		}
+	}
+
+	[Fact]
 	public void AReplayAtFourTimesTheSpeedEndsAsTheBattleItReplays()
 	{
 		using (GameRun run = new GameRun())
