@@ -1,5 +1,6 @@
 // Stand-in for Unity's GameObject. No scene file exists, so Find makes the objects it looks up, and
-// GetComponent adds a concrete component that is not there yet, as the prefab would have held it.
+// GetComponent adds a concrete component that is not there yet, as the prefab would have held it (a
+// script of the game's only where no object above holds one of its type).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,6 +70,15 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition;
 		}
 
+		/// <summary>Whether an object above this one holds a script of the game's of the type: a prefab
+		/// holds its script at its top, and the objects under it (a button, a mesh) hold none of it.</summary>
+		bool HeldAbove(Type type)
+		{
+			if (type.Assembly == typeof(GameObject).Assembly) return false;
+			for (Transform t = transform.parent; t != null; t = t.parent) if (t.gameObject.Find(type) != null) return true;
+			return false;
+		}
+
 		internal Component Find(Type type)
 		{
 			foreach (Component c in m_pComponents) if (type.IsInstanceOfType(c) && !c.m_bDestroyed) return c;
@@ -81,7 +91,7 @@ namespace UnityEngine
 			Component c = Find(type);
 			// A prefab's collider is a box: the one that touches hit.
 			if (c == null && type == typeof(Collider)) c = AddComponent(typeof(BoxCollider));
-			if (c == null && Makeable(type)) c = AddComponent(type);
+			if (c == null && Makeable(type) && !HeldAbove(type)) c = AddComponent(type);
 			return c;
 		}
 		public Component GetComponent(string type)

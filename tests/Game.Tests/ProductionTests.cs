@@ -298,11 +298,15 @@ public class ProductionTests
 			Assert.Equal( 40, lab.GetRecourceValue() );
 			Assert.Equal( 0, lab.GetAlchemyValue() );
 
-			// The lab's collect button, touched, moves the coins to the player, as the info bar shows.
+			// The lab's collect button, touched, moves the coins to the player, as the info bar shows,
+			// and selects no facility: the next tap opens the fortress's upgrade window.
 			int after = GlobalVariable.Instance.GetResourceInfoValue().GetValue() + 40;
 			Vector3 p = Camera.main.WorldToScreenPoint( lab.transform.FindChild( "ResCollectButton" ).position );
 			run.Do( "touch " + p.x + " " + p.y, "frames 1", "release", "frames 2" );
 			Assert.Contains( "Number: \"" + after + "\"", run.Show( "UI/Camera/Anchor/Editor/InfoContainer/Information/ResourceNumUI" ) );
+			Tap( run, MapManager.Instance.GetFacilityData( FacilityType.Fortress ) );
+			Operate( run, "UpgradeBtn" );
+			Assert.Contains( "title: \"Fortress (Level1\"", run.Show( INFO_MENU ) );
 		}
 	}
 	const string INFO_BAR = "UI/Camera/Anchor/Editor/InfoContainer/Information/GoldUI";
