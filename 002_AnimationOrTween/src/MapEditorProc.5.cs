@@ -776,7 +776,7 @@ public partial class MapEditorProc : MonoBehaviour
 								int[,] pTable = m_pMapMng.GetFacilityTable();
 								bool CanInstall = true;
 								for( int j = 0; j < m_pTouchModelBaseClass.GetBlockSize(); j++ ){
-									if( pTable[PosY, PosX + j] != 0 ){
+									if( PosY < 0 || pTable[PosY, PosX + j] != 0 ){
 										
 										CanInstall = false;
 									}

@@ -58,6 +58,40 @@ public class BaseTests
 		run.Do("touch " + from + " 466", "frames 1", "touch " + to + " 466", "frames 2", "release", "frames 2");
 	}
 
+	/// <summary>A block dragged by its slab onto the ground row's cell x: the finger goes down over
+	/// the row, as over a facility.</summary>
+	static void DragBlock(GameRun run, FacilityBaseClass block, int x)
+	{
+		Vector3 from = Camera.main.WorldToScreenPoint(block.GetComponent<BoxCollider>().bounds.center);
+		Vector3 to = Camera.main.WorldToScreenPoint(MapManager.Instance.GetBlockPoint2WorldPos(x, 0));
+		run.Do("touch " + from.x + " " + from.y, "frames 1", "touch " + to.x + " " + (to.y + 146), "frames 2", "release", "frames 2",
+			"send " + Proc + " InuOnButtonClick " + Oparation + "OnBtn", "frames 5");
+	}
+
+	[Fact]
+	public void ABlockIsPlacedAndMovedOnTheGroundRowWithTheFinger()
+	{
+		using (GameRun run = NewPlayerAtTheBase())
+		{
+			// The camera dragged twice to the right, where the ground row is free from cell 22.
+			for (int i = 0; i < 2; i++) run.Do("touch 900 500", "frames 1", "touch 300 500", "frames 1", "release", "frames 30");
+			run.Do("send " + Proc + " InuOnButtonClick UI/Camera/Anchor/Editor/TopMenuContainer/TopMenu/ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Decoration", "frames 30",
+				"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item000", "frames 5");
+			DragBlock(run, GameObject.Find(Proc).GetComponent<MapEditorProc>().GetTouchObject(), 24);
+			FacilityBaseClass block = MapManager.Instance.GetBlockData(24, 0);
+			Assert.NotNull(block);
+			Assert.Equal(7, MapManager.Instance.GetBlockNum());
+
+			Vector3 p = Camera.main.WorldToScreenPoint(block.GetComponent<BoxCollider>().bounds.center);
+			run.Do("touch " + p.x + " " + p.y, "frames 1", "release", "frames 2");
+			DragBlock(run, block, 22);
+			Assert.Null(MapManager.Instance.GetBlockData(24, 0));
+			Assert.NotNull(MapManager.Instance.GetBlockData(22, 0));
+			Assert.Equal(0, run.Count("Exception"));
+		}
+	}
+
 	[Fact]
 	public void TheBaseShowsTheSavedFacilitiesAtTheirBlocksWithGoldManaAndCrystals()
 	{
