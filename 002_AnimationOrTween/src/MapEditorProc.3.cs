@@ -701,15 +701,6 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                         m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                                     {
-                                        // The Edit and ReEmploy tutorials always restart from step
-                                        // 0.
-                                        if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
-                                            m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy)
-                                        {
-                                            // 再雇用チュートリアルへ
-                                            m_pGlobalVal.GetPlayerInfo().SetTutorialStep(0);
-                                        }
-
                                         m_pTutorialMng.InitMode((Tutorial)(m_pGlobalVal.GetPlayerInfo().GetTutorialIndex()));
                                         m_pTutorialMng.SetStep(m_pGlobalVal.GetPlayerInfo().GetTutorialStep());
                                         m_pTutorialMng.NextStep();
@@ -1110,13 +1101,6 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
-                                if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
-                                    m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy)
-                                {
-                                    // 再雇用チュートリアルへ
-                                    m_pGlobalVal.GetPlayerInfo().SetTutorialStep(0);
-                                }
-
                                 m_pTutorialMng.InitMode((Tutorial)(m_pGlobalVal.GetPlayerInfo().GetTutorialIndex()));
                                 m_pTutorialMng.SetStep(m_pGlobalVal.GetPlayerInfo().GetTutorialStep());
                                 m_pTutorialMng.NextStep();
@@ -1192,13 +1176,6 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
-                                if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
-                                    m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy)
-                                {
-                                    // 再雇用チュートリアルへ
-                                    m_pGlobalVal.GetPlayerInfo().SetTutorialStep(0);
-                                }
-
                                 m_pTutorialMng.InitMode((Tutorial)(m_pGlobalVal.GetPlayerInfo().GetTutorialIndex()));
                                 m_pTutorialMng.SetStep(m_pGlobalVal.GetPlayerInfo().GetTutorialStep());
                                 m_pTutorialMng.NextStep();
@@ -1269,13 +1246,6 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending ||
                                 m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Multi)
                             {
-                                if (m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Edit ||
-                                    m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.ReEmploy)
-                                {
-                                    // 再雇用チュートリアルへ
-                                    m_pGlobalVal.GetPlayerInfo().SetTutorialStep(0);
-                                }
-
                                 m_pTutorialMng.InitMode((Tutorial)(m_pGlobalVal.GetPlayerInfo().GetTutorialIndex()));
                                 m_pTutorialMng.SetStep(m_pGlobalVal.GetPlayerInfo().GetTutorialStep());
                                 m_pTutorialMng.NextStep();

@@ -62,6 +62,91 @@ public class LaterTutorialTests
 		return run;
 	}
 
+	/// <summary>The game closed and started again on the device and server of the run in the folder;
+	/// the base's tutorial goes on where its save left it.</summary>
+	static GameRun Restart(string folder)
+	{
+		GameRun run = new GameRun(folder);
+		run.StartServer();
+		run.Start();
+		run.Do("frames 400");
+		run.ToBase();
+		run.Do("frames 300");
+		return run;
+	}
+
+	/// <summary>Edit quit with its gold pump placed goes on at the pump: finished for a crystal, then
+	/// quit again, it goes on at the mana pump; the shop, where the gold pump is at its limit, is not
+	/// asked for again.</summary>
+	[Fact]
+	public void TheEditTutorialQuitWithItsGoldPumpPlacedThenFinishedGoesOnFromThereAfterEachRestart()
+	{
+		string folder;
+		using (GameRun run = NewPlayerAt(Tutorial.Edit))
+		{
+			Tap(run);
+			run.Do("send UI/Camera/Anchor/DialogBox OnCloseButtonClick", "frames 30");
+			TalkThrough(run);
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Factory", "frames 30",
+				"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item002", "frames 5",
+				"send " + Operation + "OnBtn", "frames 330");
+			folder = run.Folder;
+		}
+		using (GameRun run = Restart(folder))
+		{
+			Assert.Equal(TutorialParam.GOLDPOMP_MODEL, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/GoldPomp", "frames 5", "send " + Operation + "CrystalBtn", "frames 5",
+				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			Assert.Equal(148, TutorialManager.Instance.GetStep());
+			run.Do("frames 330");
+		}
+		using (GameRun run = Restart(folder))
+		{
+			Assert.Contains("Now a mana pump", run.Show(Maid));
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
+		}
+	}
+
+	/// <summary>ReEmploy quit with its hero base placed goes on at the hero base: finished for a crystal,
+	/// it has a hero employed there and ends with Single2 saved.</summary>
+	[Fact]
+	public void TheReEmployTutorialQuitWithItsHeroBasePlacedGoesOnFromThereToItsEnd()
+	{
+		string folder;
+		// The archers hired already move the tutorial past the inn at once.
+		using (GameRun run = NewPlayerAt(Tutorial.ReEmploy, delegate(GlobalVariable g)
+		{
+			for (int i = 0; i < 3; i++) g.AddEmploymentUnit(CharacterType.PC_ARCHER);
+		}))
+		{
+			// The first talk, then the hero base's, which the archers' jump starts.
+			TalkThrough(run);
+			TalkThrough(run);
+			Assert.Equal(TutorialParam.SHOP_BTN, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj InuOnButtonClick " + Top + "ShopBtn", "frames 30",
+				"send UI/Camera/Anchor/ShopMenu InuOnButtonClick UI/Camera/Anchor/ShopMenu/Button/Offense", "frames 30",
+				"send UI/Camera/Anchor/FacilityMenu InuOnButtonClick UI/Camera/Anchor/FacilityMenu/Button/Grid/item003", "frames 5",
+				"send UI/Camera/Anchor/DialogBox(Clone) OnCrystalButtonClick", "frames 5",
+				"touch 568 466", "frames 1", "touch 824 466", "frames 2", "release", "frames 2",
+				"send " + Operation + "OnBtn", "frames 330");
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			folder = run.Folder;
+		}
+		using (GameRun run = Restart(folder))
+		{
+			Assert.Equal(TutorialParam.HEROBASE_MODEL, TutorialManager.Instance.GetNowParam());
+			run.Do("send MapEditorProcObj TouchSelectObject MapManager/HeroBase", "frames 5", "send " + Operation + "CrystalBtn", "frames 5",
+				"send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+			TalkThrough(run);
+			ArmyTests.EmployHero(run, "item000");
+			TalkThrough(run);
+			Assert.False(TutorialManager.Instance.IsProcess());
+			Assert.Equal((int)Tutorial.Single2, GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex());
+		}
+	}
+
 	[Fact]
 	public void TheFirstStageTutorialHandsOutKnightsFightsItsBattleAndSavesTheNextTutorial()
 	{
