@@ -96,11 +96,7 @@ public class MagicTests
 	/// <summary>The game closed and started again on the same device and server, at the base.</summary>
 	static GameRun Restart(GameRun run)
 	{
-		run.Dispose();
-		GameRun next = new GameRun(run.Folder);
-		next.StartServer();
-		next.Start();
-		next.Do("frames 400");
+		GameRun next = BaseTests.Restart(run);
 		next.ToBase();
 		return next;
 	}
@@ -110,7 +106,7 @@ public class MagicTests
 	{
 		GameRun run = AtBase(100, 12000);
 		HeroesTests.Open(run, "MagicLabo", "MagicBtn");
-		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick", "frames 330");
+		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick");
 		run = Restart(run);
 		// The magic is made and synced while the labo is picked up (off the map) with its menu open:
 		// the server keeps the labo.
