@@ -232,11 +232,11 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_pRoutines.ToArray())
 			{
-				if (co.m_pOwner == owner && (routine == null || co.m_pRoutine == routine)) End(co);
+				if (co.m_pOwner == owner) End(co);
 			}
 		}
 
@@ -289,9 +289,9 @@ namespace UnityEngine
 		{
 			s_pInvokes.Add(new InvokeItem { Owner = mb, Method = method, Time = Time.time + time, Repeat = repeat });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method)
+		internal static void CancelInvoke(MonoBehaviour mb)
 		{
-			s_pInvokes.RemoveAll(i => i.Owner == mb && (method == null || i.Method == method));
+			s_pInvokes.RemoveAll(i => i.Owner == mb);
 		}
 
 		// ---- objects ----
@@ -332,8 +332,8 @@ namespace UnityEngine
 				if (active && mb.m_bEnabled) Call(mb, "OnDisable");
 				Call(mb, "OnDestroy");
 				s_pBehaviours.Remove(mb);
-				StopCoroutines(mb, null);
-				CancelInvoke(mb, null);
+				StopCoroutines(mb);
+				CancelInvoke(mb);
 			}
 			c.m_bDestroyed = true;
 		}
