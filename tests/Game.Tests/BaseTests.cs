@@ -34,7 +34,7 @@ public class BaseTests
 	}
 
 	/// <summary>The same player started again: the save data comes from the server.</summary>
-	internal static GameRun Restart(GameRun first)
+	static GameRun Restart(GameRun first)
 	{
 		first.Do("frames 330");
 		first.Dispose();

@@ -63,7 +63,7 @@ public class LaterTutorialTests
 
 	/// <summary>The game closed and started again on the device and server of the run in the folder;
 	/// the base's tutorial goes on where its save left it.</summary>
-	static GameRun Restart(string folder)
+	internal static GameRun Restart(string folder)
 	{
 		GameRun run = new GameRun(folder);
 		run.StartServer();

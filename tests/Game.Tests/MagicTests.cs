@@ -93,21 +93,14 @@ public class MagicTests
 		}
 	}
 
-	/// <summary>The game closed and started again on the same device and server, at the base.</summary>
-	static GameRun Restart(GameRun run)
-	{
-		GameRun next = BaseTests.Restart(run);
-		next.ToBase();
-		return next;
-	}
-
 	[Fact]
 	public void AMagicMadeAtLoginIsCountedOnceAfterTheNextRestart()
 	{
 		GameRun run = AtBase(100, 12000);
 		HeroesTests.Open(run, "MagicLabo", "MagicBtn");
-		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick");
-		run = Restart(run);
+		run.Do("send " + MAGIC + " InuOnButtonClick " + MAGIC + "/List/Grid/item000", "frames 5", "send " + MAGIC + " OnCloseButtonClick", "frames 330");
+		run.Dispose();
+		run = LaterTutorialTests.Restart(run.Folder);
 		// The magic is made and synced while the labo is picked up (off the map) with its menu open:
 		// the server keeps the labo.
 		HeroesTests.Open(run, "Training", "LaboBtn");
@@ -118,7 +111,8 @@ public class MagicTests
 		// Then the save data with a research started.
 		run.Do("send UI/Camera/Anchor/LaboMenu InuOnButtonClick UI/Camera/Anchor/LaboMenu/Defense/ScrollOffset/ScrollPanel/Grid/item000", "frames 10",
 			"send " + RESEARCH + " InuOnButtonClick " + RESEARCH + "/Research/ResearchBtn", "frames 330");
-		using (run = Restart(run))
+		run.Dispose();
+		using (run = LaterTutorialTests.Restart(run.Folder))
 		{
 			HeroesTests.Later(run, TimeSpan.FromMinutes(6));
 			Assert.Equal(1, Magics(MagicType.Explosion));
