@@ -378,6 +378,7 @@ public class AlchemyClass : FacilityBaseClass
 			{
 				m_pCollectButton.SetActive(false);
 				m_pCollectButton.GetComponent<Collider>().enabled = false;
+				m_eCollectButtonType = DispTexture.None;
 			}
 			if(m_pTimeObj != null)
 			{
