@@ -337,14 +337,14 @@ public class BattleInfomationMenuManager : MonoBehaviour
 		fLimitMin = -20.0f;
 
 		
-		// Loss uses the same ratio from a base of -20; the decoration percent is added to a
+		// Loss uses the same ratio from a base of -20; the decoration percent is taken off the
 		// negative value, so it shrinks the loss. Clamped to -20..-1. Example: ratio 20/19 gives
 		// -9.47, shown as ↓-10 by FloorToInt.
 		fTmpValue = fOffsetLosePoint + ((fEnemyValue / fSelfValue) * fVariablePoint );
 		fSpecialVariable = fTmpValue * fConstantValue;
-		// Adding a negative fraction of a negative value moves it toward zero, unlike the win
-		// side, which subtracts.
-		fTmpValue += fSpecialVariable;
+		// Subtracting a negative fraction of a negative value moves it toward zero, as on the
+		// win side.
+		fTmpValue -= fSpecialVariable;
 		
 		if(fLimitMax < fTmpValue)
 		{
