@@ -5241,6 +5241,7 @@ public class BattleManager : MonoBehaviour
             if (m_eState == State.TouchWait)
             {
                 m_iBattleStartTimer -= iEventCount;
+                iEventCount = 0;
 
                 //
                 if (m_iBattleStartTimer <= 0)
