@@ -163,8 +163,7 @@ public class FacilityMenuBtn : ButtonBaseClass
 			}
 
 			// temp stays -1 when the payout is below the first step or at or above the last one;
-			// the indexing below then reads pRefValue[-1] or reads the last step as the start of a
-			// band.
+			// the nearest band is then used and its line extended.
 			int temp = -1;
 			if( m_iMoneyNum > 0 ){
 				// The loop stops one short because each band needs an upper bound at i + 1; a
@@ -174,6 +173,9 @@ public class FacilityMenuBtn : ButtonBaseClass
 						temp = i;
 						break;
 					}
+				}
+				if( temp < 0 ){
+					temp = ( m_iMoneyNum < pRefValue[0] ) ? 0 : pRefValue.Length - 2;
 				}
 
 				// The crystal cost is a straight line between the two step points around the
@@ -933,6 +935,9 @@ public class FacilityMenuBtn : ButtonBaseClass
 					idx = i;
 					break;
 				}
+			}
+			if( idx < 0 ){
+				idx = ( m_iMoneyNum < costRef[0] ) ? 0 : costRef.Length - 2;
 			}
 			
 			float fSabun = (float)m_iMoneyNum - costRef[idx];		// 対象の差分
