@@ -1507,13 +1507,13 @@ public class FacilityMenuManager : MonoBehaviour {
                                 m_pAssetCostList.Add(new UseAssetCostItem(AssetCostKind.Crystal, m_pCrystalMng.GetLastCrystal()));
                                 if (m_pSelectItem.GetCostType() != AssetCostKind.None)
                                 {
-                                    // Both entries use m_iBuyCostValue, the full cost of the
-                                    // resource being converted.
-                                    m_pAssetCostList.Add(new UseAssetCostItem(m_pSelectItem.GetCostType(), m_iBuyCostValue));
+                                    // Each entry is the full cost of its own kind; the converted
+                                    // one is clamped at 0 when it is spent.
+                                    m_pAssetCostList.Add(new UseAssetCostItem(m_pSelectItem.GetCostType(), m_pSelectItem.GetCostNum()));
                                 }
                                 if (m_pSelectItem.GetSecondCostType() != AssetCostKind.None)
                                 {
-                                    m_pAssetCostList.Add(new UseAssetCostItem(m_pSelectItem.GetSecondCostType(), m_iBuyCostValue));
+                                    m_pAssetCostList.Add(new UseAssetCostItem(m_pSelectItem.GetSecondCostType(), m_pSelectItem.GetSecondCostNum()));
                                 }
 
                                 if (m_pBaseClass != null)
