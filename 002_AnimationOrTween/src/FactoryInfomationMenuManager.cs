@@ -2171,7 +2171,14 @@ public class FactoryInfomationMenuManager : MonoBehaviour
 		AssetCostKind[] Types;
 		// Charges the next level's full cost, including kinds that were affordable. Call only
 		// after the upgrade is confirmed.
-		FacilityLevelItem item = m_pFacilityLevelInfo.GetItem( m_pBaseClass.GetLevel()+1 );
+		FacilityLevelInfo levelInfo = m_pFacilityLevelInfo;
+		// 階段だけ特例で、ブロックのアップグレード情報を使用する
+		if( m_eFacilityType == FacilityType.BlockStaircaseL ||
+			m_eFacilityType == FacilityType.BlockStaircaseR )
+		{
+			levelInfo = FacilityItemManager.Instance.GetLevelInfo( FacilityItemManager.Instance.GetItem( FacilityType.Block ).GetItemID() );
+		}
+		FacilityLevelItem item = levelInfo.GetItem( m_pBaseClass.GetLevel()+1 );
 		iValue = item.GetCostNum();
 		Types = item.GetCostKind();
 
