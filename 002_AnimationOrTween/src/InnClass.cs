@@ -152,7 +152,7 @@ public class InnClass : FacilityBaseClass
 	 */
 	public override OperationMenuMode   GetOperationMenuMode()
 	{
-		FacilityItem        pFacilityItem   = FacilityItemManager.Instance.GetItem(FacilityType.GoldPomp);
+		FacilityItem        pFacilityItem   = FacilityItemManager.Instance.GetItem(FacilityType.Inn);
 		FacilityLevelInfo   pLevelInfo      = FacilityItemManager.Instance.GetLevelInfo( pFacilityItem.GetItemID() );
 		FacilityLevelItem   pLevelItem      = pLevelInfo.GetItem(m_iLevel);
 
