@@ -126,7 +126,13 @@ public class LoginRewardManager : MonoBehaviour
     
         
         string time             = Regex.Match(html, "(?<=\\btime=\")[^\"]*").Value;
-        double milliseconds     = Convert.ToDouble( time ) * 0.001f;
+        double parsedTime;
+        if( !double.TryParse( time, out parsedTime ) )
+        {
+            OnFailedRetrieveData(   "internet time" );
+            yield break;
+        }
+        double milliseconds     = parsedTime * 0.001f;
         System.TimeSpan ts      = System.TimeSpan.FromMilliseconds( milliseconds );
         currentDateTime         = new DateTime( 1970, 1, 1 ) + ts;
         currentDateTime         = currentDateTime.ToLocalTime();
