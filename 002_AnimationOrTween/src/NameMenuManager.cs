@@ -254,7 +254,7 @@ public class NameMenuManager : OptionMenuBase {
 	 */
 	public void OnClickNameObj()
 	{
-		InputManager.Instance.ShowKeyboard( "" , TouchScreenKeyboardType.NumberPad );
+		InputManager.Instance.ShowKeyboard( "" , TouchScreenKeyboardType.Default );
 		m_eState = State.Keyboard;
 	}
 
