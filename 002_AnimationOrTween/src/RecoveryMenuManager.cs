@@ -357,7 +357,7 @@ public class RecoveryMenuManager : MonoBehaviour {
 				DispBase();
 				m_ePrevType = m_eType;
 			}
-			if(m_iSelectIndex != -1)
+			if(m_iSelectIndex != -1 && !m_bInfo)
 			{				
 				// The cost check runs only when a slot actually took the selection; a full list
 				// leaves costs unchanged.
