@@ -940,6 +940,7 @@ public class SpecialMapManager : MonoBehaviour
 			m_pInfoWindowObj.SetActive (false);
 
 			m_pSelectItem = null;
+			m_bInfo = false;
 			SoundManager.Instance.PlaySE( SE_LIST.SYS_ENTER, false );
 			m_pHowToPlayWindow.SetActive ( true );
 			m_pHowToPlayMng.Initialize( m_pSelectEventItem.GetEventDesc(), m_pSelectEventItem.GetTextureVer() );
