@@ -1675,7 +1675,9 @@ public class TitleManager : MonoBehaviour
 				// バージョン
 				this.m_pAppVer.text = GlobalVariable.Instance.GetAppVersion();
 				// ユーザーID表記
-				this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				if(GlobalVariable.Instance.GetServerPID() != String.Empty) {
+					this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				}
 				
 				Camera.main.backgroundColor = new Color(0.0f,0.0f,0.0f, 1.0f);
 				
@@ -1728,7 +1730,7 @@ public class TitleManager : MonoBehaviour
 				pGlobal.SetPlayerGUID(Guid.NewGuid().ToString());
 				pGlobal.SetPlayerUID(String.Empty);
 				this._SeverRegist();
-				return true;
+				return false;
 			}
 			else if( result.code == ErrorCode.Err_9899 ) {
 				// サービス終了
@@ -1922,7 +1924,9 @@ public class TitleManager : MonoBehaviour
 				// バージョン
 				this.m_pAppVer.text = GlobalVariable.Instance.GetAppVersion();
 				// ユーザーID表記
-				this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				if(GlobalVariable.Instance.GetServerPID() != String.Empty) {
+					this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				}
 				
 				Camera.main.backgroundColor = new Color(0.0f,0.0f,0.0f, 1.0f);
 				
@@ -1962,7 +1966,9 @@ public class TitleManager : MonoBehaviour
 				// バージョン
 				this.m_pAppVer.text = GlobalVariable.Instance.GetAppVersion();
 				// ユーザーID表記
-				this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				if(GlobalVariable.Instance.GetServerPID() != String.Empty) {
+					this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+				}
 				
 				Camera.main.backgroundColor = new Color(0.0f,0.0f,0.0f, 1.0f);
 				
@@ -2125,7 +2131,9 @@ public class TitleManager : MonoBehaviour
 			// バージョン
 			this.m_pAppVer.text = GlobalVariable.Instance.GetAppVersion();
 			// ユーザーID表記
-			this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+			if(GlobalVariable.Instance.GetServerPID() != String.Empty) {
+				this.m_pUserID.text = MessageManager.Instance.GetText(Msg.TIL_USER_ID_LABEL, GlobalVariable.Instance.NumberSpacing(int.Parse(GlobalVariable.Instance.GetServerPID()), true));
+			}
 			
 			Camera.main.backgroundColor = new Color(0.0f,0.0f,0.0f, 1.0f);
 			
