@@ -150,6 +150,7 @@ public class TutorialManager : MonoBehaviour
 			m_iStep = -1;
 		}
 		//--- SpEvent確認.
+		m_bSpEventMode = false;
 		if( eType == Tutorial.Sp1_begin || eType == Tutorial.Sp1_end || eventID != 0 )
 		{
 			m_bSpEventMode = true;
