@@ -291,8 +291,8 @@ public class TyphoonClass : MagicBaseClass
 		// ブロックテーブルの取得
 		int[,] table = m_pMapManager.GetBlockTable();
 
-		// This default swaps x and y. It is kept only when the upward search finds no block.
-		fallBlock = new FacilityBlockPos(blockPos.y, blockPos.x);
+		// This default is the unit's own block. It is kept only when the upward search finds no block.
+		fallBlock = new FacilityBlockPos(blockPos.x, blockPos.y);
 
 		// 境界線を超えるかどうかの判定
 
@@ -321,14 +321,14 @@ public class TyphoonClass : MagicBaseClass
 		for(int h = m_iHeight; 0 <= h; --h)
 		{
 			// マップの高さを超えていた場合は判定を飛ばす
-			if(m_pMapManager.GetWorldBlockHeightNum() <= blockPos.y + h)
+			if(m_pMapManager.GetWorldBlockHeightNum() <= h)
 			{
 				continue;
 			}
 			if(table[h, blockPos.x + directionValue] != 0)
 			{
 				fallBlock.x = blockPos.x + directionValue;
-				fallBlock.y = blockPos.y + h;
+				fallBlock.y = h;
 				return;
 			}
 		}
