@@ -153,8 +153,14 @@ public class ServerTests
 		{
 			const string SP = "UI/Camera/Anchor/SingleMapMenu/SpMapInfo";
 			BattleTests.ToEventStages(run);
-			run.Do("send " + SP + " InuOnButtonClick " + SP + "/EventOperation/info", "frames 30");
+			// Asked with a stage's info open; once it is closed the panel slides again.
+			run.Do("send " + SP + " InuOnButtonClick " + SP + "/List/Grid/item001", "frames 30",
+				"send " + SP + " InuOnButtonClick " + SP + "/EventOperation/info", "frames 30");
 			Assert.Contains("Label: \"Attack the stages of the slime caves.", run.Show(SP + "/HowToWindow"));
+			SpecialMapManager map = GameObject.Find(SP).GetComponent<SpecialMapManager>();
+			bool open = map.IsOpen();
+			run.Do("send " + SP + "/HowToWindow OnCloseButtonClick", "frames 30", "send " + SP + " OnSlideBtnObjClick", "frames 30");
+			Assert.NotEqual(open, map.IsOpen());
 		}
 	}
 
