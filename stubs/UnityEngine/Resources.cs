@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources: data files are read from 002_AnimationOrTween/Resources/<path>.*,
+// Stand-in for Unity's Resources: data files are read from Resources/<path>.* of the project,
 // art gives a blank Texture2D and a prefab path a blank GameObject, since neither was ever in the files.
 using System;
 using System.IO;
@@ -23,8 +23,7 @@ namespace UnityEngine
 					{
 						for (DirectoryInfo d = new DirectoryInfo(start); d != null && dir == null; d = d.Parent)
 						{
-							string c = Path.Combine(d.FullName, "002_AnimationOrTween");
-							if (Directory.Exists(Path.Combine(c, "src"))) dir = c;
+							if (Directory.Exists(Path.Combine(d.FullName, "src")) && Directory.Exists(Path.Combine(d.FullName, "Resources"))) dir = d.FullName;
 						}
 						if (dir != null) break;
 					}
