@@ -455,13 +455,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour
 			m_eUpgradeCostType[2] = AssetCostKind.None;
 
 			// 階段だけ特例で、ブロックのアップグレード情報を使用する
-			if( m_eFacilityType == FacilityType.BlockStaircaseL ||
-				m_eFacilityType == FacilityType.BlockStaircaseR )
-			{
-				FacilityItem pFacilityItem = FacilityItemManager.Instance.GetItem( FacilityType.Block );		// 施設情報を取得
-				FacilityLevelInfo facilityLevelInfo = FacilityItemManager.Instance.GetLevelInfo( pFacilityItem.GetItemID() );	// 指定施設レベル情報を取得
-				pFacilityLevelItem = facilityLevelInfo.GetItem( m_iLevel+1 );
-			}
+			pFacilityLevelItem = _GetUpgradeLevelInfo().GetItem( m_iLevel+1 );
 
 			// コスト足りるかと、大会議室足りるか
 			if( _IsCostCheck( pFacilityLevelItem ) && pFacilityLevelItem.GetNeedLevel() <= pFortressClass.GetLevel()+1 )
@@ -2163,6 +2157,18 @@ public class FactoryInfomationMenuManager : MonoBehaviour
 		return iCount;
 	}
 	//==========================================================================
+	// 機　能:アップグレード情報のレベルデータ (階段だけ特例で、ブロックのもの)
+	private FacilityLevelInfo _GetUpgradeLevelInfo()
+	{
+		if( m_eFacilityType == FacilityType.BlockStaircaseL ||
+			m_eFacilityType == FacilityType.BlockStaircaseR )
+		{
+			FacilityItem pFacilityItem = FacilityItemManager.Instance.GetItem( FacilityType.Block );		// 施設情報を取得
+			return FacilityItemManager.Instance.GetLevelInfo( pFacilityItem.GetItemID() );	// 指定施設レベル情報を取得
+		}
+		return m_pFacilityLevelInfo;
+	}
+	//==========================================================================
 	// 機　能:アップグレードに必要なコストを使用する
 	// 返り値:なし
 	public void UseUpgradeCost()
@@ -2171,14 +2177,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour
 		AssetCostKind[] Types;
 		// Charges the next level's full cost, including kinds that were affordable. Call only
 		// after the upgrade is confirmed.
-		FacilityLevelInfo levelInfo = m_pFacilityLevelInfo;
-		// 階段だけ特例で、ブロックのアップグレード情報を使用する
-		if( m_eFacilityType == FacilityType.BlockStaircaseL ||
-			m_eFacilityType == FacilityType.BlockStaircaseR )
-		{
-			levelInfo = FacilityItemManager.Instance.GetLevelInfo( FacilityItemManager.Instance.GetItem( FacilityType.Block ).GetItemID() );
-		}
-		FacilityLevelItem item = levelInfo.GetItem( m_pBaseClass.GetLevel()+1 );
+		FacilityLevelItem item = _GetUpgradeLevelInfo().GetItem( m_pBaseClass.GetLevel()+1 );
 		iValue = item.GetCostNum();
 		Types = item.GetCostKind();
 
