@@ -115,7 +115,6 @@ public class AssetBundleManager : MonoBehaviour
 
 		if (null != www.error )
 		{
-			pLoadItem.bIsLoad = true;
 			Debug.LogError("WWWダウンロードにエラーがありました:" + www.error);
 			if(null != pLoadItem.itemName){
 				// Pre-increment with <= 3 gives three retries after the first failure, so four
@@ -126,6 +125,7 @@ public class AssetBundleManager : MonoBehaviour
 					// Continue restarts the while loop and downloads again with the same item.
 					continue;
 				}
+				pLoadItem.bIsLoad = true;
 				if ( null != pLoadItem.pCallback ) {
 					pLoadItem.pCallback(pLoadItem.pObject , null);
 				}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -137,6 +138,59 @@ public class SaveAndNetworkTests
 		ResultBase result = new ResultBase();
 		result.LoadFromJsonString(info.GetDownloadText());
 		Assert.Equal("0001", result.code);
+	}
+
+	/// <summary>A server on a free loopback port that has no file: it answers 404 and keeps the paths asked.</summary>
+	sealed class MissingFileServer : IDisposable
+	{
+		readonly HttpListener m_pListener = new HttpListener();
+		public List<string> Paths = new List<string>();
+		public string Url;
+
+		public MissingFileServer()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			m_pListener.Prefixes.Add(Url);
+			m_pListener.Start();
+			Next();
+		}
+
+		void Next()
+		{
+			m_pListener.BeginGetContext(ar =>
+			{
+				HttpListenerContext ctx = m_pListener.EndGetContext(ar);
+				lock (Paths) Paths.Add(Path.GetFileName(ctx.Request.Url.AbsolutePath));
+				ctx.Response.StatusCode = 404;
+				ctx.Response.Close();
+				Next();
+			}, null);
+		}
+
+		public void Dispose() { m_pListener.Close(); }
+	}
+
+	[Fact]
+	public void ABannerThatFailsToLoadIsAskedFourTimesBeforeTheNextBannerIsAsked()
+	{
+		using (MissingFileServer server = new MissingFileServer())
+		{
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+			AssetBundleManager assets = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+			List<string> calls = new List<string>();
+			foreach (string name in new[] { "a", "b" })
+			{
+				assets.LoadData(name, name, null, 1, false, (obj, data) => calls.Add(name + (data == null ? " null" : "") + " after " + server.Paths.Count));
+			}
+			for (int i = 0; i < 30; i++) Engine.Frame();
+
+			Assert.Equal(new[] { "a null after 4", "b null after 8" }, calls);
+			Assert.Equal(new[] { "a", "a", "a", "a", "b", "b", "b", "b" }, server.Paths.Select(p => p.Substring(0, 1)));
+		}
 	}
 
 	[Fact]
