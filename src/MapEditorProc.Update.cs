@@ -3482,6 +3482,7 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                     // 解放直後完成日時をリセットすると1つ下のレベルの施設となってしまう現象が発生していたので作られたもの
                     int nMakingFlag = m_pNewObjectBaseClass.GetMakingFlag();
                     m_pNewObjectBaseClass.CloseCompleteDate(false);
+                    CharaBaseClass pWorker = this._GetUseWorker(m_pNewObjectBaseClass);
 
                     if (m_pNewObjectBaseClass.GetLevel() == 0 &&
                         nMakingFlag == (int)UpgradeType.New)
@@ -3525,7 +3526,6 @@ public partial class MapEditorProc : UnityEngine.MonoBehaviour
                     }
 
                     // The worker assigned to this facility is released in both cases.
-                    CharaBaseClass pWorker = this._GetUseWorker(m_pNewObjectBaseClass);
                     if (pWorker != null)
                     {
                         pWorker.InitWorkerState(null);

@@ -109,7 +109,7 @@ public class BaseTests
 	}
 
 	[Fact]
-	public void AGoldPumpBoughtFromTheFacilityMenuTakesItsManaStandsOnAFreeBlockAndIsSaved()
+	public void AGoldPumpBoughtFromTheFacilityMenuTakesItsManaStandsOnAFreeBlockIsSavedAndACancelFreesItsWorker()
 	{
 		using (GameRun run = NewPlayerAtTheBase())
 		{
@@ -126,6 +126,14 @@ public class BaseTests
 			{
 				Assert.Equal(new FacilityBlockPos(18, 0), Saved(FacilityType.GoldPomp).GetBlockPos());
 				Assert.Equal(425, GlobalVariable.Instance.GetManaValue().GetValue());
+
+				// The build cancelled: half its mana back, and its worker free of it.
+				again.ToBase();
+				HeroesTests.Open(again, "GoldPomp", "NoBtn");
+				again.Do("send UI/Camera/Anchor/DialogBox OnOkButtonClick", "frames 10");
+				Assert.Null(At(FacilityType.GoldPomp));
+				Assert.Equal(462, GlobalVariable.Instance.GetManaValue().GetValue());
+				Assert.Null((object)Object.FindObjectOfType<maid>().GetAttackObj());
 			}
 		}
 	}
