@@ -145,9 +145,9 @@ public class HeroBaseInfoMenuManager : MonoBehaviour
 		for( int j = 0; j < iMax; j++)
 		{
 			pBaseClass = MapManager.Instance.GetFacilityData(j);
-            eType = pBaseClass.GetFacilityType();
             if (pBaseClass == null)
                 continue;
+            eType = pBaseClass.GetFacilityType();
 
             //情緒施設以外はスルー | オブジェクトの建築時も対象外
             switch (eType)
