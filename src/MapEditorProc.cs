@@ -537,8 +537,8 @@ public partial class MapEditorProc : MonoBehaviour {
 
 
     //マルチプレイ表示ウィンドウ
-    m_pMultiGoldWindow = m_pButtonList[(int)TouchObject.MultiPlayBtn];
-    m_pMultiGoldLabel = m_pMultiGoldWindow.transform.FindChild("Window/Label").GetComponent<UILabel>();
+    m_pMultiGoldWindow = m_pButtonList[(int)TouchObject.MultiPlayBtn].transform.FindChild("Window").gameObject;
+    m_pMultiGoldLabel = m_pMultiGoldWindow.transform.FindChild("Label").GetComponent<UILabel>();
     m_pMultiGoldWindow.SetActive(false);
     m_pMultiGoldLabel.text = string.Empty;
 
