@@ -9,7 +9,7 @@ using Org.BouncyCastle.Crypto.Paddings;
 
 public class NetworkManager : MonoBehaviour
 {
-	public const string SERVER_URL = "http://203.0.113.10/apiendpoint/";	// 稼動サーバー
+	public const string SERVER_URL = "https://203.0.113.10/apiendpoint/";	// 稼動サーバー
 	protected static NetworkManager instance;
 
 	private bool m_bCipherFlag = true;
