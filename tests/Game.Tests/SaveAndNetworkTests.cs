@@ -40,6 +40,16 @@ public class SaveAndNetworkTests
 		Assert.Equal(new DateTime(2026, 1, 2), item.GetTime());
 	}
 
+	/// <summary>The address of a loopback port that no one listens on.</summary>
+	static string FreeUrl()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return "http://127.0.0.1:" + port + "/";
+	}
+
 	/// <summary>A one-request server on a free loopback port that keeps the form it was sent.</summary>
 	sealed class OneShotServer : IDisposable
 	{
@@ -49,11 +59,7 @@ public class SaveAndNetworkTests
 
 		public OneShotServer(string answer)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			Url = "http://127.0.0.1:" + port + "/";
+			Url = FreeUrl();
 			m_pListener.Prefixes.Add(Url);
 			m_pListener.Start();
 			m_pListener.BeginGetContext(ar =>
@@ -125,11 +131,7 @@ public class SaveAndNetworkTests
 	[Fact]
 	public void ConnectReportsAServerThatIsDownAsAnError()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		NetworkManager net = MakeNetworkManager("http://127.0.0.1:" + port);
+		NetworkManager net = MakeNetworkManager(FreeUrl());
 
 		ConnectionInfo info = net.Connect("login", "u-1", null, "{}");
 
@@ -149,10 +151,7 @@ public class SaveAndNetworkTests
 
 		public MissingFileServer()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
+			Url = FreeUrl();
 			m_pListener.Prefixes.Add(Url);
 			m_pListener.Start();
 			Next();
